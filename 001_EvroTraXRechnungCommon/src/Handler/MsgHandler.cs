@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.IO;
+using System.Text;
+using OpenMcdf;
+
+namespace EvroTra.XRechnung.Common.Handler
+{
+    /// <summary>
+    /// Static lists are shared state, so concurrent calls on different threads would overwrite each
+    /// other's results.
+    /// </summary>
+    public class MsgHandler
+    {
+        private static List<CFStorage> Storages;
+        private static List<CFStream> Steams;
+        public static List<string> Files;
+        private static List<CFStorage> ChildStorages;
+        private static List<CFStream> ChildSteams;
+
+        private static void HandleEntry(CFItem item)
+        {
+
+            CFStorage attach = item as CFStorage;
+            if (attach != null)
+            {
+                Storages.Add(attach);
+            }
+            else
+            {
+                CFStream stream = item as CFStream;
+                if (stream != null)
+                {
+                    Steams.Add(stream);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns the temp-file paths of XML and PDF attachments found in an Outlook .msg file.
+        /// Any exception is swallowed, so an unreadable file yields the files written so far, or an
+        /// empty list.
+        /// </summary>
+        public static List<string> GetAttachemnts(string msgFilePath)
+        {
+            Files = new List<string>();
+            Storages = new List<CFStorage>();
+            Steams = new List<CFStream>();
+            try
+            {
+                using (var cf = new CompoundFile(msgFilePath))
+                {
+                    // Recursive visit collects every storage at any depth, not only the top-level
+                    // attachment storages.
+                    cf.RootStorage.VisitEntries(HandleEntry, true);
+
+                    // Only storages whose names start with "__attach_version" are treated as
+                    // attachments.
+                    foreach (CFStorage attach in Storages)
+                    {
+                        if (attach.Name.StartsWith("__attach_version"))
+                        {
+                            ExtractAttachment(attach);
+                        }
+                    }
+                }
+            }
+            catch { }
+            return Files;
+
+        }
+
+        private static void ChildHandleEntry(CFItem item)
+        {
+
+            CFStorage attach = item as CFStorage;
+            if (attach != null)
+            {
+                ChildStorages.Add(attach);
+            }
+            else
+            {
+                CFStream stream = item as CFStream;
+                if (stream != null)
+                {
+                    ChildSteams.Add(stream);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The child lists are reset on every call, so each attachment is scanned on its own.
+        /// </summary>
+        private static void ExtractAttachment(CFStorage storage)
+        {
+            ChildStorages = new List<CFStorage>();
+            ChildSteams = new List<CFStream>();
+            storage.VisitEntries(ChildHandleEntry, true);
+
+            foreach (CFStream stream in ChildSteams)
+            {
+                // The 37010102 substream holds the attachment's binary data.
+                if (stream.Name.StartsWith("__substg1.0_37010102")) // PDF oder XML
+                {
+                    // GetTempFileName creates an empty .tmp file on disk. It stays behind when the
+                    // data is neither XML nor PDF, and also when the name is renamed to .xml or
+                    // .pdf.
+                    string fileName = Path.GetTempFileName();
+                    var data = stream.GetData();
+                    if (data.Length >= 4)
+                    {
+                        string magicXml = Encoding.UTF8.GetString(data, 0, 4);
+                        if (magicXml == "<?xm")
+                        {
+                            fileName = fileName.Replace(".tmp", ".xml");
+                            File.WriteAllBytes(fileName, data);
+                            Files.Add(fileName);
+                        }
+                    }
+                    // Both checks run, but the two prefixes cannot both match, so at most one file
+                    // is written per stream.
+                    if (data.Length >= 5)
+                    {
+                        string magicPdf = Encoding.UTF8.GetString(data, 0, 5);
+                        if (magicPdf == "%PDF-")
+                        {
+                            fileName = fileName.Replace(".tmp", ".pdf");
+                            File.WriteAllBytes(fileName, data);
+                            Files.Add(fileName);
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

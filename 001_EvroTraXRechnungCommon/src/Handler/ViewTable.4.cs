@@ -1,0 +1,12 @@
+namespace EvroTra.XRechnung.Common.Handler
+{
+    /// <summary>
+    /// Without an access modifier this class is internal, visible only within its assembly.
+    /// </summary>
+    class ViewTable
+    {
+        public ViewTable()
+        {
+        }
+    }
+}

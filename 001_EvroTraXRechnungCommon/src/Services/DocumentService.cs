@@ -1,0 +1,731 @@
+using Cobra.Common;
+using Cobra.Common.Database;
+using Cobra.Common.Database.Data;
+using Cobra.Common.Database.Interfaces;
+using Cobra.Common.Database.Schema;
+using Cobra.Common.DocumentManagement.Interfaces;
+using Cobra.Common.UnitOfWorkManagement;
+using EvroTra.XRechnung.Common.Handler;
+using EvroTra.XRechnung.Common.Model;
+using DevExpress.Office;
+using DevExpress.Pdf;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
+using DevExpress.XtraPrinting;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.API.Native;
+using QRCoder;
+using s2industries.ZUGFeRD;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Contact = Cobra.Common.Database.Data.Contact;
+
+namespace EvroTra.XRechnung.Common.Services;
+
+public class DocumentService
+{
+	private readonly XRechnung_Setting setting;
+
+	private readonly DynamicClass data;
+
+	private readonly InvoiceDescriptor desc;
+
+	private readonly string path = Path.Combine(Path.GetTempPath(), "E-Rechnung");
+
+	private readonly string SystemPath = CobraMain.SystemPath;
+
+	public string Type;
+
+	public DocumentService(string xmlFile, XRechnung_Setting setting, DynamicClass data, InvoiceDescriptor desc, bool xmlOnly)
+	{
+		this.setting = setting;
+		this.data = data;
+		this.desc = desc;
+		// For XML only, the XML file itself is stored and no template is processed.
+		if (xmlOnly)
+		{
+			Type = "XRechnung";
+			AttachPdfToCobra(xmlFile, Type);
+			return;
+		}
+		string output = Path.Combine(path, Path.GetFileNameWithoutExtension(xmlFile) + ".pdf");
+		using RichEditDocumentServer richEditDocumentServer = new RichEditDocumentServer();
+		richEditDocumentServer.Document.LoadDocument(setting.Template1);
+		List<Placeholder> list = new List<Placeholder>();
+		TemplateHandler.AddDefault(list, setting, desc);
+		// Placeholders are collected from the body and from every header and footer, because a
+		// plain body search does not cover those sub-documents.
+		DocumentRange[] array = richEditDocumentServer.Document.FindAll(Helper.Regex);
+		foreach (DocumentRange range in array)
+		{
+			string aggregate = richEditDocumentServer.Document.GetText(range);
+			Placeholder placeholder = PlaceholderConverter.GetPlaceholder(aggregate, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
+			list.Add(placeholder);
+		}
+		foreach (Section section in richEditDocumentServer.Document.Sections)
+		{
+			foreach (HeaderFooterType value in Enum.GetValues(typeof(HeaderFooterType)))
+			{
+				SubDocument subDocument = section.BeginUpdateHeader(value);
+				DocumentRange[] array2 = subDocument.FindAll(Helper.Regex);
+				foreach (DocumentRange range2 in array2)
+				{
+					string aggregate2 = subDocument.GetText(range2);
+					Placeholder placeholder2 = PlaceholderConverter.GetPlaceholder(aggregate2, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
+					list.Add(placeholder2);
+				}
+				section.EndUpdateHeader(subDocument);
+			}
+			foreach (HeaderFooterType value2 in Enum.GetValues(typeof(HeaderFooterType)))
+			{
+				SubDocument subDocument2 = section.BeginUpdateFooter(value2);
+				DocumentRange[] array2 = subDocument2.FindAll(Helper.Regex);
+				foreach (DocumentRange range3 in array2)
+				{
+					string aggregate3 = subDocument2.GetText(range3);
+					Placeholder placeholder3 = PlaceholderConverter.GetPlaceholder(aggregate3, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
+					list.Add(placeholder3);
+				}
+				section.EndUpdateFooter(subDocument2);
+			}
+		}
+		// Line items and charges must be merged before ReplaceMain, because the merged tables may
+		// still contain document-level placeholders.
+		MergePositionDocument(richEditDocumentServer);
+		MergeChargeDocument(richEditDocumentServer);
+		// The placeholder list was built from the template before merging, so placeholders that
+		// only appear in the merged line content are not in it.
+		ReplaceMain(richEditDocumentServer.Document, list);
+		Save(richEditDocumentServer, output, xmlFile, desc.GetAdditionalReferencedDocuments());
+		Type = "ZUGFeRD";
+		AttachPdfToCobra(output, Type);
+	}
+
+	private void AddImage(Document document, string textToFind, string field, object value)
+	{
+		DocumentRange[] array = document.FindAll(textToFind, SearchOptions.None);
+		string[] array2 = field.Split('#');
+		DocumentRange[] array3 = array;
+		foreach (DocumentRange documentRange in array3)
+		{
+			document.Unit = DocumentUnit.Centimeter;
+			document.Delete(documentRange);
+			// The placeholder text is removed even if the value is not a bitmap, so a missing
+			// image leaves a blank space.
+			if (!(value is Bitmap image))
+			{
+				continue;
+			}
+			Shape shape = document.Shapes.InsertPicture(documentRange.Start, image);
+			shape.TextWrapping = TextWrappingType.InLineWithText;
+			if (array2.Length != 2)
+			{
+				continue;
+			}
+			// The field after "#" may hold a size such as "3,5x2", read with German number format
+			// as height and then width in centimetres. A zero or unreadable number keeps the
+			// picture's own size for that side.
+			string[] array4 = array2[1].Split(new char[2] { 'x', 'X' }, StringSplitOptions.RemoveEmptyEntries);
+			if (array4.Length != 0 && !string.IsNullOrEmpty(array4[0]))
+			{
+				float result;
+				float value2 = (float.TryParse(array4[0], NumberStyles.Float, new CultureInfo("de-DE"), out result) ? result : 0f);
+				if (value2 != 0f)
+				{
+					((DrawingObject)shape).Height = value2;
+				}
+			}
+			if (array4.Length <= 1 || string.IsNullOrEmpty(array4[1]))
+			{
+				continue;
+			}
+			float result2;
+			float value3 = (float.TryParse(array4[1], NumberStyles.Float, new CultureInfo("de-DE"), out result2) ? result2 : 0f);
+			if (value3 != 0f)
+			{
+				((DrawingObject)shape).Width = value3;
+			}
+		}
+	}
+
+	private void AddQR(Document document, string platzhalter)
+	{
+		QRCodeGenerator qRCodeGenerator = new QRCodeGenerator();
+		// Anything except letters, digits and whitespace is stripped from the holder name, so
+		// "Müller & Co." becomes "Mller  Co".
+		string text = Regex.Replace(setting.AccountHolder ?? "", "[^a-zA-Z0-9\\s]", "");
+		// The amount must use a dot as decimal separator regardless of the current culture, so
+		// 1234.5 becomes "1234.50". A missing grand total leaves the amount empty after "EUR".
+		string value = ((decimal?)desc.GrandTotalAmount)?.ToString("F2").Replace(",", ".");
+		// EPC payment QR payload, one field per CR-separated line: service tag, version, character
+		// set, transfer type, BIC, name, IBAN, "EUR" plus amount, then purpose and reference
+		// fields before the payment reference. Field order is fixed; moving or dropping a
+		// separator shifts every later field.
+		string plainText = "BCD\r002\r1\rSCT\r" + setting.BIC + "\r" + text + "\r" + setting.IBAN + "\rEUR" + value + "\r\r\r" + desc.PaymentReference + "\r";
+		QRCodeData qRCodeData = qRCodeGenerator.CreateQrCode(plainText, QRCodeGenerator.ECCLevel.M);
+		QRCode qRCode = new QRCode(qRCodeData);
+		Bitmap qrCodeImage = qRCode.GetGraphic(20, Color.Black, Color.White, false);
+		DocumentRange[] array = document.FindAll(platzhalter, SearchOptions.None);
+		DocumentRange[] array2 = array;
+		foreach (DocumentRange documentRange in array2)
+		{
+			document.Unit = DocumentUnit.Millimeter;
+			document.Delete(documentRange);
+			Shape shape = document.Shapes.InsertPicture(documentRange.Start, qrCodeImage);
+			shape.TextWrapping = TextWrappingType.InLineWithText;
+			// The QR code is forced to 20 x 20 in millimetres, as set just above, whatever size
+			// the generated bitmap has.
+			shape.Size = new SizeF(20f, 20f);
+		}
+	}
+
+	private void AttachPdfToCobra(string output, string description)
+	{
+		CobraUnitOfWork defaultUnitOfWork = CobraMain.UnitOfWorkProvider.DefaultUnitOfWork;
+		IDatabaseSchema iDatabaseSchema = CobraMain.Container.ResolveType<IDatabaseSchema>();
+		FieldInfo fieldByLogicalName = iDatabaseSchema.GetFieldByLogicalName(setting.InvoiceTable, setting.DocRef);
+		IDmsController iDmsController = CobraMain.Container.ResolveType<IDmsController>();
+		// Without an active document management nothing is stored or updated, and no contact entry
+		// is created.
+		if (!iDmsController.IsDmsActive)
+		{
+			return;
+		}
+		iDmsController.SuppressUserInterface = true;
+		string fileName = iDmsController.AddFile(string.Empty, output, fieldByLogicalName, ExternalDocumentOption.Link, (int)data.CurrentId, description);
+		((XPBaseObject)data).Reload();
+		((XPBaseObject)data).SetMemberValue(setting.DocDate, (object)DateTime.Now);
+		((XPBaseObject)data).SetMemberValue(setting.DocRef, (object)fileName);
+		string text = (string)((XPBaseObject)data).GetMemberValue(setting.E_Mail);
+		// With the "Replace" rule the buyer email always replaces the stored one; otherwise it
+		// only fills an empty field.
+		if (setting.CopyRule == "Replace" || string.IsNullOrEmpty(text))
+		{
+			((XPBaseObject)data).SetMemberValue(setting.E_Mail, (object)desc.BuyerContact.EmailAddress);
+		}
+		// An invoicee link is filled from the buyer only when that link is still empty.
+		if (!string.IsNullOrEmpty(setting.Invoicee) && GetAdressesFK2() == null)
+		{
+			((XPBaseObject)data).SetMemberValue(setting.Invoicee, (object)GetAdressesFK());
+		}
+		defaultUnitOfWork.CommitChanges();
+		LoggerHandler.Debug($"UPDATE {((ReadOnlyDynamicClass)data).GetTableDefintion(null).LogicalName} ID {((ReadOnlyDynamicClass)data).CurrentId}");
+		if (!setting.ContactEntry)
+		{
+			return;
+		}
+		Contact obj = new Contact(defaultUnitOfWork);
+		((XPBaseObject)obj).SetMemberValue("SUPERID", (object)((ReadOnlyDynamicClass)GetAdressesFK()).CurrentId);
+		((XPBaseObject)obj).SetMemberValue("ART", (object)setting.Art);
+		// The group "Öffentlich" is left out, so the entry has no user group.
+		if (setting.Group != "Öffentlich")
+		{
+			((XPBaseObject)obj).SetMemberValue("USERGROUP", (object)setting.Group);
+		}
+		((XPBaseObject)obj).SetMemberValue("NOTES0", (object)GetNotes(setting.Notes));
+		((XPBaseObject)obj).SetMemberValue("DOCUMENTREF1", (object)fileName);
+		defaultUnitOfWork.CommitChanges();
+		LoggerHandler.Debug($"INSERT CONTACT ID {obj.ID}");
+		AdditionalFieldsService additionalFieldsService = new AdditionalFieldsService();
+		additionalFieldsService.Update(obj, setting, desc, data);
+		// A second contact entry is made for the invoicee only when one is set and it is a
+		// different record from the buyer.
+		if (GetAdressesFK2() == null || ((ReadOnlyDynamicClass)GetAdressesFK()).CurrentId == ((ReadOnlyDynamicClass)GetAdressesFK2()).CurrentId)
+		{
+			return;
+		}
+		Contact obj2 = new Contact(defaultUnitOfWork);
+		((XPBaseObject)obj2).SetMemberValue("SUPERID", (object)((ReadOnlyDynamicClass)GetAdressesFK2()).CurrentId);
+		((XPBaseObject)obj2).SetMemberValue("ART", (object)setting.Art);
+		if (setting.Group != "Öffentlich")
+		{
+			((XPBaseObject)obj2).SetMemberValue("USERGROUP", (object)setting.Group);
+		}
+		((XPBaseObject)obj2).SetMemberValue("NOTES0", (object)GetNotes(setting.Notes));
+		((XPBaseObject)obj2).SetMemberValue("DOCUMENTREF1", (object)fileName);
+		defaultUnitOfWork.CommitChanges();
+		LoggerHandler.Debug($"INSERT CONTACT ID {obj2.ID}");
+		additionalFieldsService.Update(obj2, setting, desc, data);
+	}
+
+	private string GetNotes(string value)
+	{
+		// Empty notes fall back to the setting name and the invoice number.
+		if (string.IsNullOrEmpty(value))
+		{
+			return setting.Name + " " + desc.InvoiceNo;
+		}
+		MatchCollection matchCollection = Helper.Regex.Matches(value);
+		List<Placeholder> list = new List<Placeholder>();
+		TemplateHandler.AddDefault(list, setting, desc);
+		foreach (Match item in matchCollection)
+		{
+			Placeholder placeholder = PlaceholderConverter.GetPlaceholder(item.Value, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
+			list.Add(placeholder);
+		}
+		// Only address, invoice and default values are used in the notes; line-item placeholders
+		// are dropped.
+		list = list.Where((Placeholder w) => w.Type == Model.Type.Adresses || w.Type == Model.Type.XRechnung || w.Type == Model.Type.Default).ToList();
+		foreach (Placeholder item2 in list)
+		{
+			value = value.Replace(item2.Text, item2.Value?.ToString());
+		}
+		return value;
+	}
+
+	private DynamicClass GetAdressesFK()
+	{
+		// "SUPERID" as buyer field means the built-in address link "ADDRESSES" instead of a named
+		// field.
+		DynamicClass dynamicClass = ((setting.Buyer.ToUpper() == "SUPERID") ? (((XPBaseObject)data).GetMemberValue("ADDRESSES") as DynamicClass) : (((XPBaseObject)data).GetMemberValue(setting.Buyer) as DynamicClass));
+		return dynamicClass;
+	}
+
+	private DynamicClass GetAdressesFK2()
+	{
+		DynamicClass dynamicClass = null;
+		if (!string.IsNullOrEmpty(setting.Invoicee))
+		{
+			dynamicClass = ((setting.Invoicee.ToUpper() == "SUPERID") ? (((XPBaseObject)data).GetMemberValue("ADDRESSES") as DynamicClass) : (((XPBaseObject)data).GetMemberValue(setting.Invoicee) as DynamicClass));
+		}
+		return dynamicClass;
+	}
+
+	private void Save(RichEditDocumentServer srv, string output, string xmlFile, List<AdditionalReferencedDocument> attachments)
+	{
+		try
+		{
+			// PDF/A-3a is needed so the invoice XML can be embedded as a ZUGFeRD attachment.
+			// Images stay lossless and are not rasterised.
+			PdfExportOptions pdfExportOptions = new PdfExportOptions
+			{
+				PdfACompatibility = PdfACompatibility.PdfA3a,
+				ImageQuality = PdfJpegImageQuality.Highest,
+				ConvertImagesToJpeg = false,
+				RasterizeImages = false
+			};
+			using (FileStream stream = new FileStream(output, FileMode.Create))
+			{
+				srv.ExportToPdf(stream, pdfExportOptions);
+			}
+			// The PDF is written first and then reopened to add the invoice XML and any extra
+			// referenced documents as file attachments.
+			using (PdfDocumentProcessor pdfDocumentProcessor = new PdfDocumentProcessor())
+			{
+				pdfDocumentProcessor.LoadDocument(output);
+				PdfDocument document = pdfDocumentProcessor.Document;
+				document.AttachZugferdInvoice(File.ReadAllBytes(xmlFile), PdfZugferdVersion.Version2_1, PdfZugferdConformanceLevel.EN16931);
+				foreach (AdditionalReferencedDocument attachment in attachments)
+				{
+					string text = Path.GetTempFileName();
+					File.WriteAllBytes(text, attachment.AttachmentBinaryObject);
+					PdfFileAttachment pdfFileAttachment = new PdfFileAttachment();
+					pdfFileAttachment.Data = File.ReadAllBytes(text);
+					pdfFileAttachment.Description = attachment.ID;
+					pdfFileAttachment.FileName = attachment.Filename;
+					PdfFileAttachment embeddedFile = pdfFileAttachment;
+					pdfDocumentProcessor.AttachFile(embeddedFile);
+				}
+				pdfDocumentProcessor.SaveDocument(output);
+			}
+			// A Word copy of the filled document is also saved next to the PDF.
+			string fileName = Path.Combine(path, Path.GetFileNameWithoutExtension(xmlFile) + ".docx");
+			srv.Document.SaveDocument(fileName, DocumentFormat.OpenXml);
+		}
+		catch (Exception ex)
+		{
+			MessageBoxHandler.Exception(ex, "E-Rechnung");
+		}
+	}
+
+	private void MergePositionDocument(RichEditDocumentServer targetDocumentServer)
+	{
+		Document document = targetDocumentServer.Document;
+		IDatabaseSchema iDatabaseSchema = CobraMain.Container.ResolveType<IDatabaseSchema>();
+		TableInfo tableByName = iDatabaseSchema.GetTableByName(setting.LineTable);
+		string searchingText = "{" + tableByName.DisplayName + "}";
+		DocumentRange[] array = document.FindAll(searchingText, SearchOptions.WholeWord);
+		XPCollection xPCollection = ((setting.LineFK == "SUPERID") ? (((XPBaseObject)data).GetMemberValue(setting.LineTable) as XPCollection) : (((XPBaseObject)data).GetMemberValue(setting.LineTable + "_" + setting.LineFK) as XPCollection));
+		if (setting.LineSorting == "ASC")
+		{
+			((XPBaseCollection)xPCollection).Sorting = new SortingCollection(new SortProperty(setting.LineOrderBy, SortingDirection.Ascending));
+		}
+		else
+		{
+			((XPBaseCollection)xPCollection).Sorting = new SortingCollection(new SortProperty(setting.LineOrderBy, SortingDirection.Descending));
+		}
+		List<TradeLineItem> tradeLineItems = desc.GetTradeLineItems();
+		// Line items are matched to database rows by position after sorting, so both must have the
+		// same count and order. A shorter collection makes the index go out of range.
+		for (int i = 0; i < tradeLineItems.Count; i++)
+		{
+			DynamicClass position = xPCollection[i] as DynamicClass;
+			TradeLineItem line = tradeLineItems[i];
+			using RichEditDocumentServer richEditDocumentServer = new RichEditDocumentServer();
+			DocumentRange documentRange = null;
+			richEditDocumentServer.LoadDocument(setting.Template2);
+			if (richEditDocumentServer.Document.Tables.Count < 1)
+			{
+				continue;
+			}
+			// The first table of the second template is the layout for one line item; a template
+			// without tables adds no lines.
+			documentRange = richEditDocumentServer.Document.Tables[0].Range;
+			DocumentRange[] array2 = richEditDocumentServer.Document.FindAll(Helper.Regex, documentRange);
+			List<Placeholder> list = new List<Placeholder>();
+			AddDefaultPosition(list, line);
+			DocumentRange[] array3 = array2;
+			foreach (DocumentRange range in array3)
+			{
+				string aggregate = richEditDocumentServer.Document.GetText(range);
+				Placeholder placeholder = PlaceholderConverter.GetPlaceholder(aggregate, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
+				list.Add(placeholder);
+			}
+			ReplaceSub(richEditDocumentServer.Document, list, position);
+			DocumentRange[] array4 = array;
+			// Every occurrence of the table marker is replaced by the filled line table. The
+			// marker ranges were found once before the loop, so each later line is inserted at the
+			// same start position as the earlier ones.
+			foreach (DocumentRange position2 in array4)
+			{
+				document.Delete(position2);
+				DocumentPosition end = position2.Start;
+				targetDocumentServer.Document.InsertDocumentContent(end, documentRange);
+			}
+		}
+	}
+
+	private void MergeChargeDocument(RichEditDocumentServer targetDocumentServer)
+	{
+		if (string.IsNullOrEmpty(setting.ChargeTable))
+		{
+			return;
+		}
+		Document document = targetDocumentServer.Document;
+		IDatabaseSchema iDatabaseSchema = CobraMain.Container.ResolveType<IDatabaseSchema>();
+		TableInfo tableByName = iDatabaseSchema.GetTableByName(setting.ChargeTable);
+		string searchingText = "{" + tableByName.DisplayName + "}";
+		DocumentRange[] array = document.FindAll(searchingText, SearchOptions.WholeWord);
+		XPCollection xPCollection = ((setting.ChargeFK == "SUPERID") ? (((XPBaseObject)data).GetMemberValue(setting.ChargeTable) as XPCollection) : (((XPBaseObject)data).GetMemberValue(setting.ChargeTable + "_" + setting.ChargeFK) as XPCollection));
+		if (setting.ChargeSorting == "ASC")
+		{
+			((XPBaseCollection)xPCollection).Sorting = new SortingCollection(new SortProperty(setting.ChargeOrderBy, SortingDirection.Ascending));
+		}
+		else
+		{
+			((XPBaseCollection)xPCollection).Sorting = new SortingCollection(new SortProperty(setting.ChargeOrderBy, SortingDirection.Descending));
+		}
+		for (int i = 0; i < desc.GetTradeAllowances().Count; i++)
+		{
+			DynamicClass position = xPCollection[i] as DynamicClass;
+			TradeAllowance line = desc.GetTradeAllowances()[i];
+			using RichEditDocumentServer richEditDocumentServer = new RichEditDocumentServer();
+			DocumentRange documentRange = null;
+			richEditDocumentServer.LoadDocument(setting.Template2);
+			if (richEditDocumentServer.Document.Tables.Count < 1)
+			{
+				continue;
+			}
+			// Charges use the second table of the second template. The guard above only checks for
+			// at least one table, so a template with exactly one table fails here.
+			documentRange = richEditDocumentServer.Document.Tables[1].Range;
+			DocumentRange[] array2 = richEditDocumentServer.Document.FindAll(Helper.Regex, documentRange);
+			List<Placeholder> list = new List<Placeholder>();
+			AddDefaultCharge(list, line);
+			DocumentRange[] array3 = array2;
+			foreach (DocumentRange range in array3)
+			{
+				string aggregate = richEditDocumentServer.Document.GetText(range);
+				Placeholder placeholder = PlaceholderConverter.GetPlaceholder(aggregate, data, setting.InvoiceTable, setting.Buyer, setting.ChargeTable);
+				list.Add(placeholder);
+			}
+			ReplaceSub(richEditDocumentServer.Document, list, position);
+			DocumentRange[] array4 = array;
+			foreach (DocumentRange position2 in array4)
+			{
+				document.Delete(position2);
+				DocumentPosition end = position2.Start;
+				targetDocumentServer.Document.InsertDocumentContent(end, documentRange);
+			}
+		}
+	}
+
+	private void AddDefaultCharge(List<Placeholder> list, AbstractTradeAllowanceCharge line)
+	{
+		string[] chargePlaceHolder = TemplateHandler.ChargePlaceHolder;
+		foreach (string text in chargePlaceHolder)
+		{
+			Placeholder placeholder = new Placeholder
+			{
+				Type = Model.Type.Default,
+				Text = text
+			};
+			switch (text)
+			{
+			case "{Grund}":
+				placeholder.Value = line.Reason;
+				break;
+			case "{Prozentsatz}":
+				// An empty percentage gives no text at all, without the "%" sign.
+				placeholder.Value = ((decimal?)line.ChargePercentage).HasValue ? $"{line.ChargePercentage:G} %" : null;
+				break;
+			case "{Basisbetrag}":
+				placeholder.Value = ((decimal?)line.BasisAmount)?.ToString("N2");
+				break;
+			case "{Betrag}":
+				// Allowances print as negative amounts and charges as positive, so an allowance of
+				// 10 prints as "-10.00".
+				placeholder.Value = $"{line.Amount * (decimal)(line.ChargeIndicator ? 1 : (-1)):N2}";
+				break;
+			case "{USt%}":
+				placeholder.Value = $"{line.Tax.Percent:G} %";
+				break;
+			default:
+				placeholder.Value = "Unknown placeholder";
+				break;
+			}
+			list.Add(placeholder);
+		}
+	}
+
+	private DocumentRange GetNextRange(Document document, DocumentPosition end)
+	{
+		DocumentPosition documentPosition = end;
+		foreach (Table table in document.Tables)
+		{
+			if (table.Range.Start.ToInt() > documentPosition.ToInt())
+			{
+				DocumentRange range = table.Range;
+				return range;
+			}
+		}
+		return null;
+	}
+
+	private void ReplaceMain(Document document, List<Placeholder> placeholder)
+	{
+		bool flag = false;
+		foreach (Placeholder item in placeholder)
+		{
+			if (item.Type == Model.Type.USt)
+			{
+				// A tax placeholder makes the template row be copied so there is one row per
+				// applicable tax. Two tax rates give one extra row copied from the original.
+				int count = desc.GetApplicableTradeTaxes().Count;
+				// The rows are duplicated only once, for the first tax placeholder found; the
+				// other tax placeholders in the same row are copied along with it.
+				if (!flag)
+				{
+					DocumentRange[] array = document.FindAll(item.Text, SearchOptions.CaseSensitive);
+					foreach (DocumentRange documentRange in array)
+					{
+						string text = document.GetText(documentRange);
+						if (text == item.Text)
+						{
+							TableRow row = document.Tables.GetTableCell(documentRange.Start).Row;
+							int index = row.Index;
+							Table table = row.Table;
+							// The row is copied cell by cell as RTF, so each copy still carries
+							// the unreplaced placeholders that the loop below fills.
+							for (int j = 0; j < count - 1; j++)
+							{
+								TableRow row2 = table.Rows.InsertAfter(index);
+								for (int k = 0; k < row2.Cells.Count; k++)
+								{
+									string rtfText = document.GetRtfText(table.Rows[index].Cells[k].ContentRange);
+									document.InsertRtfText(row2.Cells[k].ContentRange.Start, rtfText);
+								}
+							}
+							flag = true;
+						}
+					}
+				}
+				// Each pass replaces only the first remaining occurrence, so the tax rows are
+				// filled from top to bottom in the order of the applicable taxes.
+				foreach (Tax appplicableTradeTax in desc.GetApplicableTradeTaxes())
+				{
+					// Reverse-charge taxes (category AE) print a label instead of a percentage.
+					// Placeholder texts other than the three tax fields become empty.
+					string text2 = ((!(item.Text == "{USt%}")) ? ((!(item.Text == "{Basisbetrag}")) ? ((!(item.Text == "{Steuerbetrag}")) ? "" : appplicableTradeTax.TaxAmount.ToString("N2")) : appplicableTradeTax.BasisAmount.ToString("N2")) : ((appplicableTradeTax.CategoryCode != TaxCategoryCodes.AE) ? $"{appplicableTradeTax.Percent} %" : "Reverse Charge"));
+					DocumentRange[] array2 = document.FindAll(item.Text, SearchOptions.CaseSensitive);
+					foreach (DocumentRange range in array2.Take(1))
+					{
+						document.ReplaceAll(item.Text, text2.ToString().Trim(), SearchOptions.CaseSensitive, range);
+					}
+				}
+				continue;
+			}
+			// Line-item placeholders are filled per line in ReplaceSub; any left in the main
+			// document stay untouched here.
+			if (item.Type == Model.Type.XPosition)
+			{
+				continue;
+			}
+			if (item.Text == "{QR}")
+			{
+				AddQR(document, item.Text);
+				continue;
+			}
+			if (item.Feld != null && item.Feld.StartsWith("IMAGE#"))
+			{
+				AddImage(document, item.Text, item.Feld, item.Value);
+				continue;
+			}
+			// Plain placeholders are replaced in the body and then in every header and footer kind
+			// of every section. A null value removes the placeholder text.
+			string text3 = ((item.Value == null) ? string.Empty : item.Value.ToString());
+			document.ReplaceAll(item.Text, text3.Trim(), SearchOptions.CaseSensitive);
+			foreach (Section section in document.Sections)
+			{
+				foreach (HeaderFooterType value in Enum.GetValues(typeof(HeaderFooterType)))
+				{
+					SubDocument subDocument = section.BeginUpdateHeader(value);
+					subDocument.ReplaceAll(item.Text, text3.Trim(), SearchOptions.CaseSensitive);
+					section.EndUpdateHeader(subDocument);
+				}
+				foreach (HeaderFooterType value2 in Enum.GetValues(typeof(HeaderFooterType)))
+				{
+					SubDocument subDocument2 = section.BeginUpdateFooter(value2);
+					subDocument2.ReplaceAll(item.Text, text3.Trim(), SearchOptions.CaseSensitive);
+					section.EndUpdateFooter(subDocument2);
+				}
+			}
+		}
+	}
+
+	private void ReplaceSub(Document document, List<Placeholder> placeholder, DynamicClass position)
+	{
+		foreach (Placeholder place in placeholder)
+		{
+			if (place.Type == Model.Type.XPosition)
+			{
+				IDatabaseSchema iDatabaseSchema = CobraMain.Container.ResolveType<IDatabaseSchema>();
+				TableInfo tableByName = iDatabaseSchema.GetTableByName(setting.LineTable);
+				// A name made of three dot-separated parts refers to a field of a record linked to
+				// the line, read through the parent field's table by display name.
+				string[] arr = place.Text.Replace("{", "").Replace("}", "").Split('.');
+				if (arr.Count() == 3)
+				{
+					FieldInfo fieldInfo = tableByName.FieldCollection.FirstOrDefault((FieldInfo f) => f.LogicalName == place.Feld);
+					object obj = Helper.GetCobraValue(position, fieldInfo?.LogicalName);
+					DynamicClass dynamicClass = obj as DynamicClass;
+					if (dynamicClass != null)
+					{
+						fieldInfo = fieldInfo.ParentField.Table.FieldCollection.FirstOrDefault((FieldInfo f) => f.DisplayName == arr[2]);
+						obj = Helper.GetCobraValue(dynamicClass, fieldInfo?.LogicalName);
+					}
+					place.Value = Helper.ConvertFormat(fieldInfo, obj);
+					string text = ((place.Value == null) ? string.Empty : place.Value.ToString());
+					document.ReplaceAll(place.Text, text.Trim(), SearchOptions.CaseSensitive);
+				}
+				else if (place.Feld != null && place.Feld.StartsWith("IMAGE#"))
+				{
+					// An image placeholder on a line takes the line record's image. Without one,
+					// the value already on the placeholder is passed on.
+					ImageItem image = position.GetImage(null);
+					if (image != null)
+					{
+						place.Value = image.IMAGEDATA;
+					}
+					AddImage(document, place.Text, place.Feld, place.Value);
+				}
+				else
+				{
+					FieldInfo fieldInfo2 = tableByName.FieldCollection.FirstOrDefault((FieldInfo f) => f.LogicalName == place.Feld);
+					object cobraValue = Helper.GetCobraValue(position, fieldInfo2?.LogicalName);
+					place.Value = Helper.ConvertFormat(fieldInfo2, cobraValue);
+					string text2 = ((place.Value == null) ? string.Empty : place.Value.ToString());
+					document.ReplaceAll(place.Text, text2.Trim(), SearchOptions.CaseSensitive);
+				}
+			}
+			else
+			{
+				string text3 = ((place.Value == null) ? string.Empty : place.Value.ToString());
+				document.ReplaceAll(place.Text, text3.Trim(), SearchOptions.CaseSensitive);
+			}
+		}
+	}
+
+	private void ReplaceCharge(Document document, List<Placeholder> placeholder)
+	{
+		foreach (Placeholder item in placeholder)
+		{
+			if (item.Type == Model.Type.Default)
+			{
+				string text = ((item.Value == null) ? string.Empty : item.Value.ToString());
+				document.ReplaceAll(item.Text, text.Trim(), SearchOptions.CaseSensitive);
+			}
+		}
+	}
+
+	private void AddDefaultPosition(List<Placeholder> list, TradeLineItem line)
+	{
+		string[] subPlaceHolder = TemplateHandler.SubPlaceHolder;
+		foreach (string text in subPlaceHolder)
+		{
+			Placeholder placeholder = new Placeholder
+			{
+				Type = Model.Type.Default,
+				Text = text
+			};
+			switch (text)
+			{
+			case "{Pos}":
+				placeholder.Value = line.AssociatedDocument.LineID;
+				break;
+			case "{Menge}":
+				placeholder.Value = line.BilledQuantity;
+				break;
+			case "{Mengeneinheit}":
+				placeholder.Value = line.UnitCode;
+				break;
+			case "{Artikel-Nr}":
+				placeholder.Value = line.SellerAssignedID;
+				break;
+			case "{Bezeichnung}":
+				placeholder.Value = line.Name;
+				break;
+			case "{Detailbeschreibung}":
+				placeholder.Value = line.AssociatedDocument?.Notes?.FirstOrDefault()?.Content;
+				break;
+			case "{Einzelpreis}":
+				placeholder.Value = ((decimal?)line.GrossUnitPrice)?.ToString("N2");
+				break;
+			case "{Gesamtpreis}":
+				// The total price is unit price times quantity and is null if either is missing.
+				// Line allowances are not subtracted here.
+				placeholder.Value = (line.GrossUnitPrice * line.BilledQuantity)?.ToString("N2");
+				break;
+			case "{USt%}":
+				placeholder.Value = line.TaxPercent.ToString() + " %";
+				break;
+			case "{Rabatt%}":
+				// Discount fields are set only when the allowances on the line add up to a
+				// non-zero amount; otherwise the placeholder keeps a null value and prints empty.
+				if (line.GetSpecifiedTradeAllowances().Sum((TradeAllowance s) => s.ActualAmount) != 0m)
+				{
+					decimal? num3 = line.GetSpecifiedTradeAllowances().Sum((TradeAllowance s) => s.ChargePercentage);
+					placeholder.Value = (num3 > 0m) ? num3?.ToString("G") + " %" : "";
+				}
+				break;
+			case "{Rabatt}":
+				if (line.GetSpecifiedTradeAllowances().Sum((TradeAllowance s) => s.ActualAmount) != 0m)
+				{
+					// The discount is shown as a negative amount, so allowances of 5 prints as
+					// "-5.00".
+					placeholder.Value = (line.GetSpecifiedTradeAllowances().Sum((TradeAllowance s) => s.ActualAmount) * -1m).ToString("N2");
+				}
+				break;
+			default:
+				placeholder.Value = "Unknown placeholder";
+				break;
+			}
+			list.Add(placeholder);
+		}
+	}
+}

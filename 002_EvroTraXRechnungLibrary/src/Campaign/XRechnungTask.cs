@@ -1,0 +1,65 @@
+using Cobra.Common.Campaign;
+using Cobra.Common.Campaign.Interfaces;
+using DevExpress.Xpf.Core;
+using EvroTra.XRechnung.WPF.Views.ButtonCommand;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+
+
+namespace EvroTra.XRechnung.Library.Campaign
+{
+    public class XRechnungTask : ITaskItemRuntime
+    {
+        public string Name
+        {
+            get
+            {
+                // Campaign bug: Name enthaelt immer noch den Prefix, verwirrt den Anwender, daher Caption einfach Name zuweisen
+                return "EvroTra.XRechnung.Einzelrechnung";
+            }
+        }
+
+        public string Caption
+        {
+            get { return Name; }
+        }
+
+        /// <summary>
+        /// The dialog saves and Execute reads the format under this key, so changing it loses
+        /// formats already stored with existing steps.
+        /// </summary>
+        private readonly string PROPERTY = "XRECHNUNG_FORMAT";
+
+        public override string ToString()
+        {
+            return Caption;
+        }
+
+        public bool IsUserInteractionActiv(Task task)
+        {
+            return false;
+        }
+
+        public bool Execute(AdressActivity activity, TaskDataItem data)
+        {
+            var format = data.GetString(PROPERTY);
+            return true;
+        }
+
+        public bool ShowConfigDialog(TaskDataItem data, IEnumerable<VariableLink> variables, IWin32Window callerWindow)
+        {
+            var format = data.GetString(PROPERTY);
+            var arg = new Setting(Name, format, "");
+            arg.ShowDialog();
+
+            // A null or empty result keeps the previously saved format; only a non-empty choice
+            // overwrites it.
+            if (!string.IsNullOrEmpty(arg.Result))
+            {
+                data.SetString(PROPERTY, arg.Result);
+            }
+            return true;
+        }
+    }
+}
