@@ -36,7 +36,7 @@ namespace EvroTra.XRechnung.Common.Handler
                 string sql = $"SELECT [VALUE] FROM [{SqlService.table}] WHERE [KEY] like '%Table'";
 
 
-                SqlDataReader ret = unitOfWork.ExecuteReader(sql);
+                var ret = unitOfWork.ExecuteReader(sql);
                 while (ret.Read())
                 {
                     if (ret[0] is string table)

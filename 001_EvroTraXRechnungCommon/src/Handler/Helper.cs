@@ -9,6 +9,7 @@ using Cobra.Common.Utilities;
 using Cobra.Common.Utilities.Interfaces;
 using DevExpress.Xpf.Core;
 using s2industries.ZUGFeRD;
+using Contact = Cobra.Common.Database.Data.Contact;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

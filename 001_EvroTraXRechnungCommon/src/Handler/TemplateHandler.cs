@@ -320,7 +320,7 @@ namespace EvroTra.XRechnung.Common.Handler
             string cmdtext = $"SELECT [Userlevel] FROM [UserAttrib]";
             var db = Cobra.Common.CobraMain.UnitOfWorkProvider.UnitOfWorkSystemDB;
             // The reader is never closed here, so it stays open until it is garbage-collected.
-            SqlDataReader dr = db.ExecuteReader(cmdtext);
+            var dr = db.ExecuteReader(cmdtext);
 
             while (dr.Read())
             {

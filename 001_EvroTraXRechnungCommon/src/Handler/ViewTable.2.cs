@@ -1,13 +1,5 @@
 using Cobra.Common;
-using Cobra.Common.AccessControl;
 using Cobra.Common.Database.Schema;
-using EvroTra.XRechnung.Common.Contracts;
-using EvroTra.XRechnung.Common.Entity;
-using EvroTra.XRechnung.Common.Schema;
-using EvroTra.XRechnung.Contracts;
-using EvroTra.XRechnung.Entity;
-using EvroTra.XRechnung.Schema;
-using EvroTra.XRechnung.Viewer;
 using s2industries.ZUGFeRD;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ namespace EvroTra.XRechnung.Common.Handler
     /// Holds only the static builder below and keeps no state, so calls do not affect one another.
     /// Without an access modifier the class is internal to its assembly.
     /// </summary>
-    class ViewTable
+    partial class ViewTable
     {
         /// <summary>
         /// Returns the Component markup for a grid over the table Faktura, captioned caption1, with

@@ -3,7 +3,7 @@ namespace EvroTra.XRechnung.Common.Handler
     /// <summary>
     /// Without an access modifier this class is internal, visible only within its assembly.
     /// </summary>
-    class ViewTable
+    partial class ViewTable
     {
         public ViewTable()
         {

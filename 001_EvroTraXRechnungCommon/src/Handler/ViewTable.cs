@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cobra.Common;
-using Cobra.Common.JobProcessing;
-using Cobra.Common.LayoutDesign;
 using Contracts;
 using DevExpress.Xpo;
 using Cobra.Common.Database;
@@ -10,7 +8,7 @@ using Cobra.Common.Database.Schema;
 
 namespace EvroTra.XRechnung.Common.Handler
 {
-    internal class ViewTable
+    internal partial class ViewTable
     {
       
     #region Header

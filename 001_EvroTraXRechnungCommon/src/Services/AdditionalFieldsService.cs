@@ -19,6 +19,7 @@ using EvroTra.XRechnung.Common.Model;
 using DevExpress.Xpo;
 using Newtonsoft.Json;
 using s2industries.ZUGFeRD;
+using Contact = Cobra.Common.Database.Data.Contact;
 using DbType = Cobra.Common.Database.BusinessObjects.Schema.DbType;
 using Type = EvroTra.XRechnung.Common.Model.Type;
 

@@ -53,7 +53,7 @@ public class CreateService
 	{
 		try
 		{
-			var iniPath = Path.Combine(CobraMain.UserPath, CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.UserShortName, INIHandler.File);
+			var iniPath = Path.Combine(CobraMain.UserPath, CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.UserShortName, INIHandler.file);
 			if (!File.Exists(iniPath))
 			{
 				File.Create(iniPath).Dispose();
@@ -73,7 +73,7 @@ public class CreateService
 		var result = "";
 		try
 		{
-			var iniPath = Path.Combine(CobraMain.UserPath, CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.UserShortName, INIHandler.File);
+			var iniPath = Path.Combine(CobraMain.UserPath, CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.UserShortName, INIHandler.file);
 			if (!File.Exists(iniPath))
 			{
 				File.Create(iniPath).Dispose();

@@ -358,7 +358,7 @@ namespace EvroTra.XRechnung.Common.Services
 
     public Boolean IsSame(XRechnung_Setting old, XRechnung_Setting item)
     {
-      Type type = item.GetType();
+      System.Type type = item.GetType();
       // Skips bookkeeping and state properties, so a record that differs only in modifier, date,
       // version or lock counter still counts as the same.
       List<string> ignor = new List<string> { "MODIFIEDBY", "DATEMODIFIED", "Version", "OptimisticLockField", "Error", "Item" };

@@ -106,7 +106,7 @@ namespace EvroTra.XRechnung.Common.Services
                     $"ORDER BY [P].[VALUE]";
             }
 
-            SqlDataReader sqlDR = uow.ExecuteReader(sqlCMD);
+            var sqlDR = uow.ExecuteReader(sqlCMD);
 
             while (sqlDR.Read())
             {
@@ -128,7 +128,7 @@ namespace EvroTra.XRechnung.Common.Services
 
             if (obj.ID == 0) return null;
 
-            Type objType = obj.GetType();
+            System.Type objType = obj.GetType();
             PropertyInfo[] properties = objType.GetProperties();
 
             string sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [ID] = @ID";
@@ -679,7 +679,7 @@ namespace EvroTra.XRechnung.Common.Services
             obj.DATEMODIFIED = DateTime.Now.ToString("dd.MM.yyyy HH:mm");
             obj.MODIFIEDBY = uow.CurrentUser.Shortname;
 
-            Type objType = obj.GetType();
+            System.Type objType = obj.GetType();
             // 'Item' is how an indexer shows up in reflection. Reading it with GetValue and no
             // index arguments would throw. 'Error' is excluded as well, so it is never stored.
             var ignor = new List<string> { "Error", "Item" };
