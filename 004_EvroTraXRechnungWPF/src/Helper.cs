@@ -49,7 +49,7 @@ namespace EvroTra.XRechnung.WPF {
         /// text to the info box.
         /// </summary>
         internal static void ShowToolTip(object sender) {
-            var source = (Button)sender;
+            var source = (FrameworkElement)sender;
             var text = source.ToolTip?.ToString();
             MessageBoxHandler.Info(text, "Info");
         }

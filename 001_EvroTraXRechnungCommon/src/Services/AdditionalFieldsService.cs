@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Cobra.Common;
 using Cobra.Common.Database;
-using Cobra.Common.Database.Attributes;
 using Cobra.Common.Database.BusinessObjects.Schema;
 using Cobra.Common.Database.Data;
 using Cobra.Common.Database.Interfaces;

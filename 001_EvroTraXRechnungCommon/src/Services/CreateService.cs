@@ -1,5 +1,4 @@
 using Cobra.Common;
-using Cobra.Common.Commands.Commands;
 using Cobra.Common.Commands.Interfaces;
 using Cobra.Common.Database;
 using Cobra.Common.Database.BusinessObjects.Schema;
@@ -8,9 +7,6 @@ using Cobra.Common.Database.Interfaces;
 using Cobra.Common.Database.Schema;
 using Cobra.Common.DocumentManagement;
 using Cobra.Common.DocumentManagement.Interfaces;
-using Cobra.Common.Export;
-using Cobra.Common.GridControlGlobal;
-using Cobra.Common.GridViewGlobal;
 using Cobra.Common.UnitOfWorkManagement;
 using Cobra.Common.Zip.Classes;
 using Cobra.Common.Zip.Interfaces;

@@ -1,5 +1,4 @@
 using Cobra.Common;
-using Cobra.Common.Database.Base;
 using Cobra.Common.Database.Data;
 using Cobra.Common.DocumentManagement.Interfaces;
 using EvroTra.XRechnung.Common.Handler;

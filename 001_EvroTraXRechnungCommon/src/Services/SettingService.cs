@@ -4,7 +4,6 @@ using Cobra.Common.Database.Interfaces;
 using Cobra.Common.SelectionListManager.Classes;
 using Cobra.Common.SelectionListManager.Interfaces;
 using Cobra.Common.UnitOfWorkManagement;
-using Cobra.Common.UserControlLib.Classes;
 using Cobra.Common.UserManagement;
 using EvroTra.XRechnung.Common.Editor.XRechnung;
 using EvroTra.XRechnung.Common.Handler;
@@ -701,6 +700,85 @@ namespace EvroTra.XRechnung.Common.Services
       SetCurrency(währung);
       // IBAN candidates always come from ADDRESSES, whatever invoice table is configured.
       iban.ItemsSource = GetFieldSource("ADDRESSES", new DataType[] { DataType.BankAccountIdentifier }, false);
+    }
+
+    /// <summary>
+    /// The buyer's fields are fields of ADDRESSES, whatever invoice table is configured.
+    /// </summary>
+    public void SetEmpfänger(ComboBoxEdit name2, ComboBoxEdit straße2, ComboBoxEdit plz2, ComboBoxEdit ort2, ComboBoxEdit land2, ComboBoxEdit e_Mail2, ComboBoxEdit telefonnummer2, ComboBoxEdit xRechnung, ComboBoxEdit leitweg_ID, ComboBoxEdit ustIdNr2, ComboBoxEdit handelsregisternummer, ComboBoxEdit debitorennummer)
+    {
+      foreach (ComboBoxEdit text in new[] { name2, straße2, plz2, ort2, land2, e_Mail2, telefonnummer2, leitweg_ID, ustIdNr2, handelsregisternummer })
+      {
+        text.ItemsSource = GetFieldSource("ADDRESSES", new DataType[] { DataType.String }, false);
+      }
+      // The flag for an XML-only invoice is a yes/no field.
+      xRechnung.ItemsSource = GetFieldSource("ADDRESSES", new DataType[] { DataType.Boolean }, false);
+      debitorennummer.ItemsSource = GetFieldSource("ADDRESSES", new DataType[] { DataType.String, DataType.Integer }, false);
+    }
+
+    /// <summary>
+    /// Buyer and invoicee are the relations of the invoice table to ADDRESSES; the other boxes
+    /// take fields of the invoice table by the type the invoice needs.
+    /// </summary>
+    public void SetAllgemein(String table, ComboBoxEdit buyer, ComboBoxEdit rechnungsnummer, ComboBoxEdit rechnungsdatum, ComboBoxEdit fälligkeitsdatum, ComboBoxEdit lieferdatum, ComboBoxEdit projektkennung, ComboBoxEdit vertragsnummer, ComboBoxEdit bestellnummer, ComboBoxEdit bemerkung, ComboBoxEdit invoicee, ComboBoxEdit von, ComboBoxEdit bis, ComboBoxEdit e_Mail)
+    {
+      buyer.ItemsSource = GetPositionFieldSource(table, "ADDRESSES", new DataType[] { DataType.Lookup, DataType.Connection }, false);
+      invoicee.ItemsSource = GetPositionFieldSource(table, "ADDRESSES", new DataType[] { DataType.Lookup, DataType.Connection }, false);
+      rechnungsnummer.ItemsSource = GetFieldSource(table, new DataType[] { DataType.String, DataType.Integer }, false);
+      foreach (ComboBoxEdit date in new[] { rechnungsdatum, fälligkeitsdatum, lieferdatum, von, bis })
+      {
+        date.ItemsSource = GetFieldSource(table, new DataType[] { DataType.Date, DataType.DataTime }, false);
+      }
+      foreach (ComboBoxEdit text in new[] { projektkennung, vertragsnummer, bestellnummer, e_Mail })
+      {
+        text.ItemsSource = GetFieldSource(table, new DataType[] { DataType.String }, false);
+      }
+      bemerkung.ItemsSource = GetFieldSource(table, new DataType[] { DataType.String, DataType.Memo }, false);
+    }
+
+    public void SetZahlungsdaten2(String table, ComboBoxEdit verwendungszweck, ComboBoxEdit zahlungsbedingungen, ComboBoxEdit vorauszahlung)
+    {
+      verwendungszweck.ItemsSource = GetFieldSource(table, new DataType[] { DataType.String }, false);
+      zahlungsbedingungen.ItemsSource = GetFieldSource(table, new DataType[] { DataType.String, DataType.Memo }, false);
+      // The prepaid amount is read as a number.
+      vorauszahlung.ItemsSource = GetFieldSource(table, new DataType[] { DataType.Integer, DataType.Decimal, DataType.Double }, false);
+    }
+
+    /// <summary>
+    /// The link box offers only the fields of the line table that point to the invoice table.
+    /// </summary>
+    public void SetPosition(String table, String invoiceTable, ComboBoxEdit fk, ComboBoxEdit artikel_Nr, ComboBoxEdit bezeichnung, ComboBoxEdit detailbeschreibung, ComboBoxEdit menge, ComboBoxEdit einzelpreis, ComboBoxEdit ust, ComboBoxEdit betrag, ComboBoxEdit nachlassgrund, ComboBoxEdit nachlassprozent, ComboBoxEdit orderBy, ComboBoxEdit sorting, ComboBoxEdit lineRC, ComboBoxEdit lineBuchungsreferenz)
+    {
+      fk.ItemsSource = GetPositionFieldSource(table, invoiceTable, new DataType[] { DataType.Lookup, DataType.Connection }, false);
+      artikel_Nr.ItemsSource = GetFieldSource(table, new DataType[] { DataType.String, DataType.Integer }, false);
+      bezeichnung.ItemsSource = GetFieldSource(table, new DataType[] { DataType.String }, false);
+      detailbeschreibung.ItemsSource = GetFieldSource(table, new DataType[] { DataType.String, DataType.Memo }, false);
+      foreach (ComboBoxEdit number in new[] { menge, einzelpreis, ust, betrag, nachlassprozent })
+      {
+        number.ItemsSource = GetFieldSource(table, new DataType[] { DataType.Integer, DataType.Decimal, DataType.Double }, false);
+      }
+      nachlassgrund.ItemsSource = GetFieldSource(table, new DataType[] { DataType.String, DataType.Memo }, false);
+      orderBy.ItemsSource = GetFieldSource(table, AllFieldType, false);
+      sorting.ItemsSource = GetSorting();
+      lineRC.ItemsSource = GetFieldSource(table, new DataType[] { DataType.Boolean }, false);
+      lineBuchungsreferenz.ItemsSource = GetFieldSource(table, new DataType[] { DataType.String }, false);
+    }
+
+    /// <summary>
+    /// Same pattern as SetPosition, for the table of charges and allowances.
+    /// </summary>
+    public void SetAbschlag(String table, String invoiceTable, ComboBoxEdit orderBy, ComboBoxEdit sorting, ComboBoxEdit fk, ComboBoxEdit grund, ComboBoxEdit prozent, ComboBoxEdit basisbetrag, ComboBoxEdit ust, ComboBoxEdit betrag, ComboBoxEdit chargeIsDiscount, ComboBoxEdit rc)
+    {
+      orderBy.ItemsSource = GetFieldSource(table, AllFieldType, false);
+      sorting.ItemsSource = GetSorting();
+      fk.ItemsSource = GetPositionFieldSource(table, invoiceTable, new DataType[] { DataType.Lookup, DataType.Connection }, false);
+      grund.ItemsSource = GetFieldSource(table, new DataType[] { DataType.String, DataType.Memo }, false);
+      foreach (ComboBoxEdit number in new[] { prozent, basisbetrag, ust, betrag })
+      {
+        number.ItemsSource = GetFieldSource(table, new DataType[] { DataType.Integer, DataType.Decimal, DataType.Double }, false);
+      }
+      chargeIsDiscount.ItemsSource = GetFieldSource(table, new DataType[] { DataType.Boolean }, false);
+      rc.ItemsSource = GetFieldSource(table, new DataType[] { DataType.Boolean }, false);
     }
 
 

@@ -84,7 +84,7 @@ namespace EvroTra.XRechnung.WPF.Views {
         /// </summary>
         private void ComboBoxEdit_EditValueChanged(object sender, EditValueChangedEventArgs e) {
             var value = DataContext as ViewModelCreate;
-            var items = createService.GetViewFormat(value.Format, CreateService.Type.Charge);
+            var items = createService.GetViewFormat(e.NewValue?.ToString(), CreateService.Type.Multiple);
             value.DatensatzSource = items;
 
         }

@@ -20,7 +20,7 @@ namespace EvroTra.XRechnung.WPF.Views {
             var svc = new ExportService();
             // The stored format and period are applied only when they are non-empty, so the view
             // model defaults are kept otherwise.
-            var format = svc.GetLastUserFormat(ExportService.Type.Setting);
+            var format = svc.GetLastUserFormat(ExportService.Type.Format);
             if (!string.IsNullOrEmpty(format))
                 vm.Format = format;
             var period = svc.GetLastUserFormat(ExportService.Type.Period);

@@ -26,20 +26,21 @@ namespace EvroTra.XRechnung.WPF.Views
             ok,
             error,
             earth2,
-            arrow_circle2
+            arrow_circle2,
+            info
         }
         public enum Button
         {
-            ok,
-            yesno
+            Ok,
+            YesNo
         }
-        public Update(string caption, string top,string message,string bottom,string subText, bool isChecked, Image image =Image.ok, Button button= Button.ok)
+        public Update(string header, string message1,string patch,string message2,string checkBoxText, bool isChecked, Image image =Image.ok, Button button= Button.Ok)
         {
             InitializeComponent();
             Helper.SetTheme(this);
             vm = DataContext as ViewModelUpdate;
-            vm.SetCaption(caption);
-            vm.SetViewModel(top, message, bottom,subText, isChecked, image, button);
+            vm.SetCaption(header);
+            vm.SetViewModel(message1, patch, message2,checkBoxText, isChecked, image, button);
             // The rich edit area is sized to 30% of the primary screen height, e.g. 1080 pixels
             // gives 324.
             richEditControl.Height = (int)((System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height) * 0.3);

@@ -259,7 +259,7 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
                 // A new items source raises ItemsSourceChanged on the invoice table box, which
                 // runs Rechnung_EditValueChanged and refills every list that depends on the
                 // invoice table.
-                Allgemein.Rechnung.ItemsSource = settingService.GetTableItemSource(SettingService.Table.Short, null);
+                Allgemein.Rechnung.ItemsSource = settingService.GetTableItemSource(SettingService.Table.Rechnung, null);
             }
         }
 
@@ -405,7 +405,7 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
         {
             // Every list that depends on the invoice table is rebuilt from the chosen table; a
             // null value is passed on when none is chosen.
-            Position.Tabelle.ItemsSource = settingService.GetTableItemSource(SettingService.Table.Long, Allgemein.Rechnung.EditValue?.ToString());
+            Position.Tabelle.ItemsSource = settingService.GetTableItemSource(SettingService.Table.Position, Allgemein.Rechnung.EditValue?.ToString());
             settingService.SetAllgemein(Allgemein.Rechnung.EditValue?.ToString(),
                 Käufer.XRechnung_FK, Allgemein.Rechnungsnummer, Allgemein.Rechnungsdatum, Allgemein.Fälligkeitsdatum, Allgemein.Lieferdatum,
                 Allgemein.Projektkennung, Allgemein.Vertragsnummer, Allgemein.Bestellnummer, Allgemein.Bemerkung, Käufer.Rechnungsempfänger, Allgemein.Von, Allgemein.Bis, Allgemein.E_Mail);
@@ -424,7 +424,7 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
             }
             Kontakteintrag.TreeView.ItemsSource = settingService.ContactsEntrySource(Allgemein.Rechnung.EditValue?.ToString());
             settingService.SetFilterRechnung(Allgemein.Rechnung.EditValue?.ToString(), Filter.FilterRechnung);
-            Abschlag.Tabelle.ItemsSource = settingService.GetTableItemSource(SettingService.Table.Long, Allgemein.Rechnung.EditValue?.ToString());
+            Abschlag.Tabelle.ItemsSource = settingService.GetTableItemSource(SettingService.Table.Position, Allgemein.Rechnung.EditValue?.ToString());
         }
 
         private void XRechnung_FK_EditValueChanged(
