@@ -22,6 +22,17 @@ namespace Cobra.Common.Commands.Interfaces
         string Caption { get; }
     }
 
+    /// <summary>
+    /// A host command an add-on offers (exported through MEF); the host reads its static CommandCaption and
+    /// IsConfigurationSupported by name.
+    /// </summary>
+    public interface IExternalCommand
+    {
+        Core.ReturnValue Execute(Classes.CobraCommandContext context, List<InputMask.Classes.CobraCommandSetting> settings);
+        List<InputMask.Classes.CobraCommandSetting> ShowConfiguration(List<InputMask.Classes.CobraCommandSetting> settings, System.Windows.Forms.IWin32Window callerWindow, Classes.CobraCommandContext context);
+        bool ValidateConfiguration(List<InputMask.Classes.CobraCommandSetting> settings);
+    }
+
     public interface ICommandViewModel
     {
         /// <summary>The host command of that name, or null.</summary>

@@ -2,7 +2,10 @@
 // folders, current user, edition and services of a host kept in memory, plus the setup class CobraHost.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
 using System.IO;
+using System.Linq;
 using Cobra.Common.Commands.Classes;
 using Cobra.Common.Commands.Interfaces;
 using Cobra.Common.Database.BusinessObjects.Schema;
@@ -83,7 +86,7 @@ namespace Cobra.Common
 
         /// <summary>
         /// A fresh host: an empty database with the host tables (ADDRESSES, CONTACTS, ...), folders System/, User/,
-        /// Group/ under root (default: the temp folder "CobraHost", emptied first), user ADMIN.
+        /// Group/ under root (default: the temp folder "CobraHost", emptied first), user ADMIN, the view "System:Standard".
         /// </summary>
         public static void Reset(string root = null)
         {
@@ -109,6 +112,7 @@ namespace Cobra.Common
             Store?.Dispose();
             Store = new HostStore();
             SetUser("ADMIN", "Administrator");
+            OpenView("System", "Standard");
             RegisterServices();
         }
 
@@ -149,9 +153,31 @@ namespace Cobra.Common
 
         public static void AddGroup(string shortName, string longName) => Store.Groups.Add(new UserGroup(shortName, longName));
 
-        /// <summary>A user attribute (table UserAttrib) with its value.</summary>
+        /// <summary>A user attribute (table UserAttrib), defined once, and the current user's value of it.</summary>
+        /// <summary>
+        /// Composes an add-on's MEF parts, as the host does when it loads the add-on. Mono has no WPF, so the types
+        /// that hold WPF members don't load here; the parts are taken from the exported types that do.
+        /// </summary>
+        public static CompositionContainer LoadAddOn(System.Reflection.Assembly assembly)
+        {
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            return new CompositionContainer(new TypeCatalog(types.Where(t => t.IsDefined(typeof(ExportAttribute), false))));
+        }
+
         public static void AddUserAttribute(string caption, string value)
-            => Store.Sql.ExecuteNonQuery("INSERT INTO [UserAttrib] ([Userlevel], [Value]) VALUES (@L, @V)", new[] { "@L", "@V" }, new object[] { caption, value });
+        {
+            Store.Sql.ExecuteNonQuery("INSERT INTO [UserAttrib] ([Userlevel]) SELECT @L WHERE NOT EXISTS (SELECT 1 FROM [UserAttrib] WHERE [Userlevel] = @L)",
+                new[] { "@L" }, new object[] { caption });
+            Store.UserValues[(Store.CurrentUser.Shortname, caption)] = value;
+        }
 
         private static void RegisterServices()
         {

@@ -120,6 +120,12 @@ namespace Cobra.Common.Database.Interfaces
 
         /// <summary>Tables with a Lookup or Connection field to the parent.</summary>
         IEnumerable<TableInfo> GetAllChildTables(TableInfo parent);
+
+        /// <summary>Creates a table with its ID field.</summary>
+        TableInfo AddTable(string logicalName, string displayName, TableType type);
+
+        /// <summary>Creates a field; a Lookup (SUPERID) or Connection field is the relation to the parent table.</summary>
+        FieldInfo AddField(string table, string logicalName, string displayName, FieldType type, int size, string parentTable);
     }
 }
 

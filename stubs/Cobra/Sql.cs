@@ -20,7 +20,7 @@ namespace Cobra.Common
             ExecuteNonQuery("CREATE TABLE [AP_TABLES] ([ID] int PRIMARY KEY, [LOGICAL_NAME] nvarchar(255), [DISPLAY_NAME] nvarchar(255))");
             ExecuteNonQuery("CREATE TABLE [AP_FIELDINFOS] ([ID] int PRIMARY KEY, [TABLE_ID] int, [LOGICAL_NAME] nvarchar(255), [DISPLAY_NAME] nvarchar(255), [MEMBERSHIP] int, [MEMBERSHIPEXT] int)");
             ExecuteNonQuery("CREATE TABLE [DMS_KEYWORDS_DEF] ([ID] INTEGER PRIMARY KEY AUTOINCREMENT, [DocumentFieldInfo] int, [Keyword] nvarchar(255))");
-            ExecuteNonQuery("CREATE TABLE [UserAttrib] ([ID] INTEGER PRIMARY KEY AUTOINCREMENT, [Userlevel] nvarchar(255), [Value] nvarchar(255))");
+            ExecuteNonQuery("CREATE TABLE [UserAttrib] ([ID] INTEGER PRIMARY KEY AUTOINCREMENT, [Userlevel] nvarchar(255))");
             ExecuteNonQuery("CREATE TABLE [IMAGES] ([ID] INTEGER PRIMARY KEY AUTOINCREMENT, [TABLE_NAME] nvarchar(255), [RECORD_ID] int, [IMAGEDATA] image)");
             ExecuteNonQuery("CREATE TABLE [ContactTypes] ([ID] INTEGER PRIMARY KEY AUTOINCREMENT, [DisplayName] nvarchar(255), [ShortName] nvarchar(50), [IconImage] image, [IsSystem] bit, [IsEnable] bit)");
         }
@@ -37,8 +37,9 @@ namespace Cobra.Common
             sql = Regex.Replace(sql, @",\s*\)", ")");
             sql = Regex.Replace(sql, @"\b0x([0-9A-Fa-f]+)\b", "X'$1'");
             sql = Regex.Replace(sql, @"\bsys\.tables\b", "(SELECT [name] FROM sqlite_master WHERE [type] = 'table')", RegexOptions.IgnoreCase);
+            // DATA_TYPE as SQL Server names it: the type without its length, an INTEGER (ID) column as int.
             sql = Regex.Replace(sql, @"\bINFORMATION_SCHEMA\.COLUMNS\b",
-                "(SELECT m.[name] AS TABLE_NAME, p.[name] AS COLUMN_NAME, lower(CASE WHEN instr(p.[type], '(') > 0 THEN substr(p.[type], 1, instr(p.[type], '(') - 1) ELSE p.[type] END) AS DATA_TYPE " +
+                "(SELECT m.[name] AS TABLE_NAME, p.[name] AS COLUMN_NAME, replace(lower(CASE WHEN instr(p.[type], '(') > 0 THEN substr(p.[type], 1, instr(p.[type], '(') - 1) ELSE p.[type] END), 'integer', 'int') AS DATA_TYPE " +
                 "FROM sqlite_master m JOIN pragma_table_info(m.[name]) p WHERE m.[type] = 'table')", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"SERVERPROPERTY\('Edition'\)", "'SQLite'", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"SERVERPROPERTY\('ProductVersion'\)", "sqlite_version()", RegexOptions.IgnoreCase);

@@ -57,9 +57,10 @@ namespace Cobra.Common.UserManagement
     {
         IEnumerable<UserGroup> Groups { get; }
 
-        /// <summary>The attribute definitions (table UserAttrib) with their values.</summary>
+        /// <summary>The attribute definitions (table UserAttrib), without values.</summary>
         IEnumerable<UserAttribute> UserAttributes { get; }
 
+        /// <summary>The attributes with the user's values.</summary>
         IEnumerable<UserAttribute> GetUserAttributes(string userShortName);
     }
 }
@@ -141,21 +142,24 @@ namespace Cobra.Common
     {
         IEnumerable<UserGroup> IUserManagement.Groups => Groups;
 
+        public Dictionary<(string User, string Caption), string> UserValues { get; } = new Dictionary<(string User, string Caption), string>();
+
         public IEnumerable<UserAttribute> UserAttributes
         {
             get
             {
                 var list = new List<UserAttribute>();
-                using var reader = Sql.ExecuteReader("SELECT [Userlevel], [Value] FROM [UserAttrib]");
+                using var reader = Sql.ExecuteReader("SELECT [Userlevel] FROM [UserAttrib]");
                 while (reader.Read())
                 {
-                    list.Add(new UserAttribute { Caption = reader[0] as string, Value = reader[1] as string });
+                    list.Add(new UserAttribute { Caption = reader[0] as string });
                 }
                 return list;
             }
         }
 
-        public IEnumerable<UserAttribute> GetUserAttributes(string userShortName) => UserAttributes;
+        public IEnumerable<UserAttribute> GetUserAttributes(string userShortName) =>
+            UserAttributes.Select(a => new UserAttribute { Caption = a.Caption, Value = UserValues.TryGetValue((userShortName, a.Caption), out var v) ? v : null }).ToList();
 
         public IEnumerable<SelectionListEntry> GetSelectionListEntries(string selectionList, object filter, int first, int count, bool includeInactive) =>
             SelectionLists.TryGetValue(selectionList, out var entries) ? entries.Select(e => new SelectionListEntry { LongText = e }) : Enumerable.Empty<SelectionListEntry>();

@@ -91,7 +91,7 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
         if (keyline(lines[i], key, NULL)) {
             if (val) snprintf(lines[i], LINELEN, "%s=%s", key, val);
             else lines[i][0] = 1; /* a null value removes the key */
-            key = NULL; val = NULL; in = 0; found = 2;
+            found = 2; break;
         }
     }
     if (!(f = fopen(path, "w"))) return 0;

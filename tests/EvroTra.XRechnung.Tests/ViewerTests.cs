@@ -111,11 +111,18 @@ namespace EvroTra.XRechnung.Tests
             Assert.Contains("Rechnung Nr. RE-4711", Render(fromEml[0]));
 
             string msg = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.msg");
-            using (CompoundFile cf = new CompoundFile())
+            // Written with OpenMcdf 3.3.0 itself: a subject stream and one attachment storage.
+            using (RootStorage root = RootStorage.Create(msg))
             {
-                cf.RootStorage.AddStream("__substg1.0_0037001F").SetData(Encoding.Unicode.GetBytes("Rechnung RE-4711"));
-                cf.RootStorage.AddStorage("__attach_version1.0_#00000000").AddStream("__substg1.0_37010102").SetData(xml);
-                cf.Save(msg);
+                byte[] subject = Encoding.Unicode.GetBytes("Rechnung RE-4711");
+                using (CfbStream stream = root.CreateStream("__substg1.0_0037001F"))
+                {
+                    stream.Write(subject, 0, subject.Length);
+                }
+                using (CfbStream stream = root.CreateStorage("__attach_version1.0_#00000000").CreateStream("__substg1.0_37010102"))
+                {
+                    stream.Write(xml, 0, xml.Length);
+                }
             }
             var fromMsg = MsgHandler.GetAttachemnts(msg);
             Assert.Single(fromMsg);

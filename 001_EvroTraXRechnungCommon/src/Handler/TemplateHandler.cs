@@ -210,14 +210,12 @@ namespace EvroTra.XRechnung.Common.Handler
 
             Cobra.Common.UserManagement.IUserManagement userManagement = Cobra.Common.CobraMain.Container.ResolveType<Cobra.Common.UserManagement.IUserManagement>();
             var attributes = userManagement.UserAttributes;
-            // The values for the current user are fetched here, but the loop below reads Value
-            // from the attribute definitions, not from this result.
             var userValues = userManagement.GetUserAttributes(Helper.UserShortName);
             foreach (var attribute in GetAttributList())
             {
                 // The lookup matches the attribute's Caption against the database Userlevel name;
                 // if nothing matches, the value is null.
-                var value = attributes.FirstOrDefault(x => x.Caption == attribute.Key)?.Value;
+                var value = userValues.FirstOrDefault(x => x.Caption == attribute.Key)?.Value;
 
                 Placeholder placeholder = new Placeholder
                 {

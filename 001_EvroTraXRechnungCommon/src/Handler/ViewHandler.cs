@@ -37,25 +37,25 @@ namespace EvroTra.XRechnung.Common.Handler
 			{
 				// System views live directly in the system folder, not in an owner subfolder.
 				var filesView = Directory.GetFiles(CobraMain.SystemPath, "*.fma");
-				// Matching on "\" + name + ".fma" only accepts an exact file name, so a view
+				// Matching on separator + name + ".fma" only accepts an exact file name, so a view
 				// "Standard" does not pick up "MyStandard.fma". It also skips the dated backups
 				// written below, such as "05032024-Standard.fma", because there the name follows a
-				// dash rather than a backslash.
-				src = filesView.FirstOrDefault(f => f.EndsWith("\\" + myView[1] + ".fma"));
+				// dash rather than a separator.
+				src = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + myView[1] + ".fma"));
 			}
 			else if (myView[0] == CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.UserShortName)
 			{
 				// An owner equal to the logged-in user's short name means a personal view, kept
 				// under the user folder in a subfolder named after that short name.
 				var filesView = Directory.GetFiles(CobraMain.UserPath + "\\" + myView[0], "*.fma");
-				src = filesView.FirstOrDefault(f => f.EndsWith("\\" + myView[1] + ".fma"));
+				src = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + myView[1] + ".fma"));
 			}
 			else
 			{
 				// Any owner that is neither "System" nor the current user is treated as a group,
 				// with its views in a subfolder of the group folder.
 				var filesView = Directory.GetFiles(CobraMain.GroupPath + "\\" + myView[0], "*.fma");
-				src = filesView.FirstOrDefault(f => f.EndsWith("\\" + myView[1] + ".fma"));
+				src = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + myView[1] + ".fma"));
 			}
 			//Backup anlegen
 			string docPath = Path.GetDirectoryName(src);

@@ -1,5 +1,3 @@
-using System.Windows.Media;
-
 namespace EvroTra.XRechnung.Common.Model
 {
     /// <summary>
@@ -37,8 +35,9 @@ namespace EvroTra.XRechnung.Common.Model
         public string SelectionList { get; set; }
 
         /// <summary>
-        /// Symbol shown in front of the text, e.g. for a contact type.
+        /// Symbol shown in front of the text, e.g. for a contact type (an ImageSource; held as object so
+        /// the class loads where WPF is not installed).
         /// </summary>
-        public ImageSource Image { get; set; }
+        public object Image { get; set; }
     }
 }

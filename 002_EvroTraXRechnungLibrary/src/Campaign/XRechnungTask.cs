@@ -3,12 +3,14 @@ using Cobra.Common.Campaign.Interfaces;
 using DevExpress.Xpf.Core;
 using EvroTra.XRechnung.WPF.Views.ButtonCommand;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.Windows.Forms;
 
 
 
 namespace EvroTra.XRechnung.Library.Campaign
 {
+    [Export(typeof(ITaskItemRuntime))]
     public class XRechnungTask : ITaskItemRuntime
     {
         public string Name

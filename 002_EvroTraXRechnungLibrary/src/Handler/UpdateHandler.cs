@@ -21,7 +21,7 @@ namespace EvroTra.XRechnung.Library.Handler
         internal static async void CheckUpdateAsync(bool showMessage = true)
         {
             if (showMessage)
-                MessageBoxHandler.ShowSplashScreen(message: string.Empty, header: "Update suchen");
+                MessageBoxHandler.ShowSplashScreen(description: string.Empty, caption: "Update suchen");
             // Read once before any dialog, so the checkbox shows the preference as it was at the
             // start.
             bool ask = Helper.GetUserUpdate() == Helper.UserUpdate.Yes;
@@ -163,7 +163,7 @@ namespace EvroTra.XRechnung.Library.Handler
                 {
                     LoggerHandler.Exception(e);
                     if (showMessage)
-                        MessageBoxHandler.Exception(e, header: $"E-Rechnung Update");
+                        MessageBoxHandler.Exception(e, caption: $"E-Rechnung Update");
                 }
             }
             // Closed after both catches, so the splash also goes away on handled errors.
@@ -184,7 +184,7 @@ namespace EvroTra.XRechnung.Library.Handler
         {
             // While the preference is still Ask, only the answer is stored; no check runs on this
             // call.
-            if (Helper.GetUserUpdate() == Helper.UserUpdate.Ask)
+            if (Helper.GetUserUpdate() == Helper.UserUpdate.Null)
             {
                 DialogResult result = MessageBoxHandler.InfoYesNo(
                     "Möchten Sie automatisch nach Updates für die E-Rechnungs-Erweiterung suchen?" + Environment.NewLine +

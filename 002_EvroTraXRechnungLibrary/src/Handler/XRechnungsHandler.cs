@@ -1,20 +1,12 @@
 using Cobra.Common;
 using Cobra.Common.Database.Data;
-using Cobra.Common.Interfaces;
-using Cobra.Common.Progress;
-using EvroTra.XRechnung.Base;
 using EvroTra.XRechnung.Common.Handler;
 using EvroTra.XRechnung.Common.Model;
 using EvroTra.XRechnung.Common.Services;
 using EvroTra.XRechnung.Library.Models;
-using EvroTra.XRechnung.Library.Reports.Report_Cron;
-using EvroTra.XRechnung.Library.Reports.Report_Setting;
-using EvroTra.XRechnung.Library.Reports.Views.Setting;
-using EvroTra.XRechnung.WPF;
 using EvroTra.XRechnung.WPF.Views;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using MWSInclude;
 using s2industries.ZUGFeRD;
 using System;
 using System.Collections.Generic;
@@ -56,19 +48,7 @@ namespace EvroTra.XRechnung.Library.Handler
             // setting and logged for each invoice through InsertDSG.
             if (pbdService.PbdActive && pbdService.PbdExportAskForReasonAskForSingleLetter())
             {
-                var view = new ExportSource(setting, "Angaben zum Grund für Export und Weitergabe");
-                if (view.ShowDialog() == true)
-                {
-                    // Result holds type, reason, target and country in this order.
-                    setting.PbdType = view.Result[0];
-                    setting.PbdExportReason = view.Result[1];
-                    setting.PbdExportTarget = view.Result[2];
-                    setting.PbdCountry = view.Result[3];
-                }
-                else
-                {
-                    start = false;
-                }
+                start = AskExportSource(setting);
             }
 
 
@@ -122,7 +102,7 @@ namespace EvroTra.XRechnung.Library.Handler
 
                         MessageBoxHandler.InfoHtml(msg, "E-Rechnung");
                     }
-                    Helper.RefreshTable(setting.InvoiceTable, "CONTACTS");
+                    Helper.RefreshTable(new[] { setting.InvoiceTable, "CONTACTS" });
 
                     // An empty id list ends here with "0 von 0" and returns true.
                     return c == ids.Count;
@@ -135,6 +115,24 @@ namespace EvroTra.XRechnung.Library.Handler
             else
             {
                 MessageBoxHandler.Show("Der Vorgang wurde abgebrochen.", "E-Rechnung");
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The WPF dialog has a method of its own, so that a run which does not ask needs no WPF.
+        /// </summary>
+        private bool AskExportSource(XRechnung_Setting setting)
+        {
+            var view = new ExportSource(setting, "Angaben zum Grund für Export und Weitergabe");
+            if (view.ShowDialog() == true)
+            {
+                // Result holds type, reason, target and country in this order.
+                setting.PbdType = view.Result[0];
+                setting.PbdExportReason = view.Result[1];
+                setting.PbdExportTarget = view.Result[2];
+                setting.PbdCountry = view.Result[3];
+                return true;
             }
             return false;
         }

@@ -5,12 +5,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Cobra.Common;
-using Cobra.Common.CobraMain;
 using Cobra.Common.Commands.Classes;
 using Cobra.Common.Commands.Extern.Classes;
 using Cobra.Common.Commands.Interfaces;
 using Cobra.Common.Commands.Static;
-using Cobra.Common.Commands.Structs;
 using Cobra.Common.UserManagement;
 using EvroTra.XRechnung.Common.Handler;
 using EvroTra.XRechnung.Common.Services;
@@ -391,7 +389,7 @@ namespace EvroTra.XRechnung.Library.Services
                 MessageBoxHandler.ShowSplashScreen();
 
                 var dataSource = Helper.GetDataSourceInfo();
-                var viewer = new Viewer(dataSource);
+                var viewer = new WPF.Views.Viewer(dataSource);
 
                 MessageBoxHandler.CloseSplashScreen();
                 viewer.ShowDialog();

@@ -2,10 +2,10 @@
 
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Forms;
 using Cobra.Common;
-using Cobra.Common.CobraMain;
 using Cobra.Common.Commands.Classes;
 using Cobra.Common.Commands.Core;
 using Cobra.Common.Commands.Extern.Classes;
@@ -25,7 +25,8 @@ namespace EvroTra.XRechnung.Library.Services
     /// Host command for series invoices. It follows the same flow as the ribbon's ActionCreate but
     /// skips the update check and reports the outcome as a ReturnValue.
     /// </summary>
-    public class Serienrechnung
+    [Export(typeof(IExternalCommand))]
+    public class Serienrechnung : IExternalCommand
     {
         public static string CommandCaption => "XRechnung.Serienrechnung";
 

@@ -16,7 +16,6 @@ using EvroTra.XRechnung.Common.Handler;
 using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
 using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
 using System.ComponentModel.Design;
-using EvroTra.XRechnung.Viewer.Entities.Invoice.Parts;
 using EvroTra.XRechnung.Viewer.Entities.Invoice;
 using Cobra.Common.Database.Data;
 using DevExpress.Xpf.Bars;

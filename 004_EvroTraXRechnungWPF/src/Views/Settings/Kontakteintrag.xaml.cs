@@ -20,7 +20,7 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
         {
             InitializeComponent();
             // The extra-fields button is hidden in TEST mode only.
-            if (CobraMain.CobraSystemInfo.AppType == SystemInfo.AppType.TEST)
+            if (CobraMain.CobraSystemInfo.AppType == Cobra.Common.SystemInfo.AppType.TEST)
                 AdditionalFields.Visibility = Visibility.Collapsed;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for DevExpress.Mvvm.UI's ValidationErrorsHostBehavior, BooleanNegationConverter and OpenFileDialogService (DevExpress WPF); not the real library: counts validation errors, negates a bool, opens the WinForms file dialog.
+// Stand-in for DevExpress.Mvvm.UI's ValidationErrorsHostBehavior, BooleanNegationConverter and OpenFileDialogService (DevExpress WPF); not the real library: finds validation errors, negates a bool, opens the WinForms file dialog.
 using System;
 using System.ComponentModel;
 using System.Globalization;
@@ -10,12 +10,10 @@ using DevExpress.Mvvm.UI.Interactivity;
 
 namespace DevExpress.Mvvm.UI
 {
-    /// <summary>HasErrors is true while a binding inside the element reports a validation error.</summary>
+    /// <summary>HasErrors is true while a binding of the element or of one of its children has a validation error.</summary>
     public class ValidationErrorsHostBehavior : Behavior<FrameworkElement>
     {
         public static readonly DependencyProperty HasErrorsProperty = DependencyProperty.Register(nameof(HasErrors), typeof(bool), typeof(ValidationErrorsHostBehavior));
-
-        private int errorCount;
 
         public bool HasErrors
         {
@@ -25,18 +23,32 @@ namespace DevExpress.Mvvm.UI
 
         protected override void OnAttached()
         {
-            (AssociatedObject as UIElement)?.AddHandler(Validation.ErrorEvent, new EventHandler<ValidationErrorEventArgs>(OnValidationError), true);
+            if (AssociatedObject != null)
+                AssociatedObject.LayoutUpdated += OnLayoutUpdated;
         }
 
         protected override void OnDetaching()
         {
-            (AssociatedObject as UIElement)?.RemoveHandler(Validation.ErrorEvent, new EventHandler<ValidationErrorEventArgs>(OnValidationError));
+            if (AssociatedObject != null)
+                AssociatedObject.LayoutUpdated -= OnLayoutUpdated;
         }
 
-        private void OnValidationError(object sender, ValidationErrorEventArgs e)
+        /// <summary>An error shows as an adorner, so every change of errors passes a layout update.</summary>
+        private void OnLayoutUpdated(object sender, EventArgs e)
         {
-            errorCount += e.Action == ValidationErrorEventAction.Added ? 1 : -1;
-            HasErrors = errorCount > 0;
+            HasErrors = HasError(AssociatedObject);
+        }
+
+        private static bool HasError(DependencyObject element)
+        {
+            if (Validation.GetHasError(element))
+                return true;
+            foreach (object child in LogicalTreeHelper.GetChildren(element))
+            {
+                if (child is DependencyObject dependencyObject && HasError(dependencyObject))
+                    return true;
+            }
+            return false;
         }
     }
 

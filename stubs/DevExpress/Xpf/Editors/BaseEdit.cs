@@ -256,9 +256,6 @@ namespace DevExpress.Xpf.Editors
     public enum MaskType
     {
         None,
-        Simple,
-        Regular,
-        RegEx,
         Numeric,
         DateTime
     }

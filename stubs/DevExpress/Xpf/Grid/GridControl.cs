@@ -13,9 +13,7 @@ namespace DevExpress.Xpf.Grid
     public enum AutoGenerateColumnsMode
     {
         None,
-        AddNew,
-        KeepOld,
-        RemoveOld
+        AddNew
     }
 
     public class CurrentItemChangedEventArgs : RoutedEventArgs

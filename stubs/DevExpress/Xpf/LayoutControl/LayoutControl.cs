@@ -7,8 +7,7 @@ namespace DevExpress.Xpf.LayoutControl
     public enum LayoutGroupView
     {
         Group,
-        GroupBox,
-        Tabs
+        GroupBox
     }
 
     /// <summary>A group of items laid out in a row or column, optionally framed with a header.</summary>

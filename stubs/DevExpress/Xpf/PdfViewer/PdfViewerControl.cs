@@ -8,10 +8,7 @@ namespace DevExpress.Xpf.DocumentViewer
     public enum ZoomMode
     {
         Custom,
-        ActualSize,
-        FitToWidth,
-        FitToVisible,
-        PageLevel
+        FitToVisible
     }
 }
 

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Cobra.Common;
+using Cobra.Common.Database.Data;
+using Cobra.Common.DocumentManagement.Interfaces;
+using EvroTra.XRechnung.Common.Handler;
+using EvroTra.XRechnung.Common.Services;
+using EvroTra.XRechnung.Library.Handler;
+using s2industries.ZUGFeRD;
+using UglyToad.PdfPig;
+using Xunit;
+
+namespace EvroTra.XRechnung.Tests
+{
+    /// <summary>
+    /// J3 Einzelrechnung: the checks of the CreateSingle window, then XRechnungsHandler, for one invoice record.
+    /// </summary>
+    public class InvoiceTests : HostTest
+    {
+        // What CreateSingle checks on OK, then what RibbonService.ActionSingle runs after the window.
+        private static bool Create(InvoiceSetup setup)
+        {
+            var setting = new SqlService().GetSetting(setup.FormatId);
+            var checks = new CreateService();
+            if (!(checks.IsSettingValid(setting) && checks.CheckAdditionalFields(setting) && checks.TemplateExits(setting) &&
+                  checks.IsDmsActiv(setting) && checks.CheckIsoFormat() && checks.CheckFilter(setting, setup.InvoiceId) &&
+                  checks.HaveDocument(setting, setup.InvoiceId)))
+            {
+                return false;
+            }
+            return new XRechnungsHandler().XRechnungsHandlerX(setting, new List<int> { setup.InvoiceId });
+        }
+
+        private static DynamicClass Record(string table, int id) => Helper.GetRecord(table, id);
+
+        private static string DmsFile(DynamicClass invoice) =>
+            CobraMain.Container.ResolveType<IDmsController>().GetDocumentFileName((string)invoice.GetMemberValue("DOKUMENT"));
+
+        private static string[] DmsFiles()
+        {
+            string dms = Path.Combine(CobraMain.SystemPath, "DMS");
+            return Directory.Exists(dms) ? Directory.GetFiles(dms, "*", SearchOption.AllDirectories) : new string[0];
+        }
+
+        private static List<DynamicClass> Contacts()
+        {
+            var uow = CobraMain.UnitOfWorkProvider.DefaultUnitOfWork;
+            return uow.GetObjects(uow.GetClassInfo("", "CONTACTS"), null, null, 0, false, false).Cast<DynamicClass>().ToList();
+        }
+
+        [Fact]
+        public void XRechnung_OneXmlInTheDms_LinkedToTheRecord()
+        {
+            var setup = new InvoiceSetup(xRechnung: true);
+            CobraHost.AddUserAttribute("Durchwahl", "-42");
+            var sql = new SqlService();
+            var format = sql.GetSetting(setup.FormatId);
+            format.Notes = "{Rechnungen.Nummer} für {Adressen.Firma}, Durchwahl {$Durchwahl}";
+            sql.UpdateSetting(format);
+
+            Assert.True(Create(setup));
+
+            Assert.Equal("E-Rechnung wurde erstellt.", Messages.Single().Text);
+            var invoice = Record(InvoiceSetup.InvoiceTable, setup.InvoiceId);
+            Assert.Equal(DateTime.Today, ((DateTime)invoice.GetMemberValue("DOKDATUM")).Date);
+            Assert.Equal("rechnung@beispiel.example", invoice.GetMemberValue("EMAIL"));
+            string file = DmsFile(invoice);
+            Assert.Equal(Path.GetFullPath(file), Path.GetFullPath(DmsFiles().Single()));
+
+            InvoiceDescriptor xml = InvoiceDescriptor.Load(file);
+            Assert.Equal(("RE-1001", DateTime.Today), (xml.InvoiceNo, xml.InvoiceDate.Value));
+            Assert.Equal(("Beispiel AG", "Hauptstraße 5", "10115", "Berlin", CountryCodes.DE), (xml.Buyer.Name, xml.Buyer.Street, xml.Buyer.Postcode, xml.Buyer.City, xml.Buyer.Country.Value));
+            Assert.Equal(new[] { ("Beratung", 3m, 100m, 300m, 19m), ("Lizenz", 2m, 50m, 100m, 7m) },
+                xml.TradeLineItems.Select(l => (l.Name, l.BilledQuantity, l.NetUnitPrice.Value, l.LineTotalAmount.Value, l.TaxPercent)));
+            Assert.Equal(("Treuerabatt", 40m, false), xml.GetTradeAllowances().Select(a => (a.Reason, a.ActualAmount, a.ChargeIndicator)).Single());
+            Assert.Equal(new[] { (19m, 260m, 49.40m), (7m, 100m, 7m) }, xml.Taxes.Select(t => (t.Percent, t.BasisAmount, t.TaxAmount)));
+            Assert.Equal(new decimal?[] { 400m, 0m, 40m, 360m, 56.40m, 416.40m, 0m, 416.40m },
+                new[] { xml.LineTotalAmount, xml.ChargeTotalAmount, xml.AllowanceTotalAmount, xml.TaxBasisAmount, xml.TaxTotalAmount, xml.GrandTotalAmount, xml.TotalPrepaidAmount, xml.DuePayableAmount });
+
+            // The format asks for a contact entry (default): at the buyer, with the document and the notes filled.
+            var contact = Contacts().Single();
+            Assert.Equal((setup.AddressId, "ER", invoice.GetMemberValue("DOKUMENT")), (contact.GetMemberValue("SUPERID"), contact.GetMemberValue("ART"), contact.GetMemberValue("DOCUMENTREF1")));
+            Assert.Equal("RE-1001 für Beispiel AG, Durchwahl -42", contact.GetMemberValue("NOTES0"));
+        }
+
+        [Fact]
+        public void Zugferd_PdfFromTheTemplates_WithTheInvoiceXmlAttached()
+        {
+            var setup = new InvoiceSetup(xRechnung: false);
+
+            Assert.True(Create(setup));
+
+            Assert.Equal("E-Rechnung wurde erstellt.", Messages.Single().Text);
+            string file = DmsFile(Record(InvoiceSetup.InvoiceTable, setup.InvoiceId));
+            Assert.Equal(".pdf", Path.GetExtension(file));
+            using (PdfDocument pdf = PdfDocument.Open(file))
+            {
+                string text = string.Join(" ", pdf.GetPages().SelectMany(p => p.GetWords()).Select(w => w.Text));
+                Assert.Contains("Muster Software GmbH · Marktplatz 1 · 80331 München", text);
+                Assert.Contains($"1 3 C62 B-01 Beratung {100m:N2} 19 % {300m:N2}", text);
+                Assert.Contains($"2 2 C62 L-02 Lizenz {50m:N2} 7 % {100m:N2}", text);
+                Assert.Contains($"Treuerabatt 19 % {-40m:N2}", text);
+                Assert.Contains($"19 % {260m:N2} {49.40m:N2}", text);
+                Assert.Contains($"7 % {100m:N2} {7m:N2}", text);
+                Assert.Contains($"Brutto (EUR) {416.40m:N2}", text);
+                Assert.DoesNotContain("{", text);
+
+                Assert.True(pdf.Advanced.TryGetEmbeddedFiles(out var files));
+                InvoiceDescriptor xml = InvoiceDescriptor.Load(new MemoryStream(files.Single().Bytes.ToArray()));
+                Assert.Equal(("RE-1001", 416.40m), (xml.InvoiceNo, xml.GrandTotalAmount.Value));
+            }
+        }
+
+        [Fact]
+        public void Refused_MessageAndNothingWritten()
+        {
+            // A record that already has a document: the user is asked and says no.
+            var setup = new InvoiceSetup();
+            var invoice = Record(InvoiceSetup.InvoiceTable, setup.InvoiceId);
+            invoice.SetMemberValue("DOKDATUM", DateTime.Today.AddDays(-1));
+            CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.CommitChanges();
+            Answer = DialogResult.No;
+            Assert.False(Create(setup));
+            Assert.Equal("Für diesen Datensatz wurde bereits eine E-Rechnung generiert." + Environment.NewLine +
+                "Möchten Sie eine neue E-Rechnung generieren?", Messages.Single().Text);
+
+            // A buyer without a city: the run names the field.
+            invoice.SetMemberValue("DOKDATUM", null);
+            var address = Record("ADDRESSES", setup.AddressId);
+            address.SetMemberValue("ORT", null);
+            CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.CommitChanges();
+            Assert.False(Create(setup));
+            Assert.Equal("Es wurden 0 von 1 E-Rechnungen erstellt." + Environment.NewLine + Environment.NewLine +
+                "Die folgenden Datensätze sind unvollständig oder fehlerhaft:" + Environment.NewLine + Environment.NewLine +
+                $"ID:{setup.InvoiceId}, Käufer Ort", Messages.Last().Text);
+
+            Assert.Empty(DmsFiles());
+            Assert.Empty(Contacts());
+            Assert.Null(Record(InvoiceSetup.InvoiceTable, setup.InvoiceId).GetMemberValue("DOKDATUM"));
+        }
+    }
+}
