@@ -1,7 +1,8 @@
 // Stand-in for the host program's campaigns (Cobra CRM SDK: ITaskItemRuntime and its data); not the real library:
-// a task step's stored values by name.
+// a task step's stored values by name, and the record an activity runs on.
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Cobra.Common.Database.Interfaces;
 
 namespace Cobra.Common.Campaign
 {
@@ -9,8 +10,17 @@ namespace Cobra.Common.Campaign
     {
     }
 
+    /// <summary>One record a campaign step runs on.</summary>
     public class AdressActivity
     {
+        /// <summary>An activity on the record (table's logical name, ID).</summary>
+        public AdressActivity(string table, int id)
+        {
+            CurrentViewData = new CurrentViewData(new DataSource { TableName = table, RecordId = id });
+        }
+
+        /// <summary>The activity's record, as the view data of a data source on it.</summary>
+        public ICurrentViewData CurrentViewData { get; }
     }
 
     public class VariableLink

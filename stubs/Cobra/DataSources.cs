@@ -119,6 +119,8 @@ namespace Cobra.Common
     {
         private ICobraDataSource source;
 
+        public CurrentViewData(ICobraDataSource source = null) => this.source = source;
+
         public int? CurrentId => source?.RecordId;
         public TableInfo DataSourceTable => source == null ? null : CobraHost.Store.Schema.GetTableByLogicalName(source.TableName);
 

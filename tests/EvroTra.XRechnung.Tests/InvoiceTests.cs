@@ -109,6 +109,7 @@ namespace EvroTra.XRechnung.Tests
                 Assert.DoesNotContain("{", text);
 
                 Assert.True(pdf.Advanced.TryGetEmbeddedFiles(out var files));
+                Assert.Equal("factur-x.xml", files.Single().Name);
                 InvoiceDescriptor xml = InvoiceDescriptor.Load(new MemoryStream(files.Single().Bytes.ToArray()));
                 Assert.Equal(("RE-1001", 416.40m), (xml.InvoiceNo, xml.GrandTotalAmount.Value));
             }

@@ -30,7 +30,7 @@ namespace EvroTra.XRechnung.Tests
         public void IsVersionSame_NoIni_RecordsVersionAndUser()
         {
             Assert.True(Helper.IsVersionSame());
-            Assert.Equal(new[] { "[Settings]", "Version=1.1.3.86", "User=Administrator" }, File.ReadAllLines(SystemIni));
+            Assert.Equal(new[] { "[Settings]", "Version=1.1.3.86", "User=" + Helper.CurrentUser }, File.ReadAllLines(SystemIni));
             Assert.Empty(Messages);
         }
 

@@ -1,9 +1,12 @@
 using Cobra.Common.Campaign;
 using Cobra.Common.Campaign.Interfaces;
 using DevExpress.Xpf.Core;
+using EvroTra.XRechnung.Common.Services;
+using EvroTra.XRechnung.Library.Handler;
 using EvroTra.XRechnung.WPF.Views.ButtonCommand;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.Linq;
 using System.Windows.Forms;
 
 
@@ -46,7 +49,10 @@ namespace EvroTra.XRechnung.Library.Campaign
         public bool Execute(AdressActivity activity, TaskDataItem data)
         {
             var format = data.GetString(PROPERTY);
-            return true;
+            var service = new ButtonCommandService();
+            service.Einzelrechnung(activity.CurrentViewData, format);
+            if (service.Setting == null || !service.Ids.Any()) return false;
+            return new XRechnungsHandler().XRechnungsHandlerX(service.Setting, service.Ids);
         }
 
         public bool ShowConfigDialog(TaskDataItem data, IEnumerable<VariableLink> variables, IWin32Window callerWindow)

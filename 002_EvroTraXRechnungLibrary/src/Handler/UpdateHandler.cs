@@ -182,7 +182,7 @@ namespace EvroTra.XRechnung.Library.Handler
 
         public static void AskForUpdate()
         {
-            // While the preference is still Ask, only the answer is stored; no check runs on this
+            // While the preference is still unset (Null), only the answer is stored; no check runs on this
             // call.
             if (Helper.GetUserUpdate() == Helper.UserUpdate.Null)
             {
