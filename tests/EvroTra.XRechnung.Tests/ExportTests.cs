@@ -6,6 +6,7 @@ using System.IO.Compression;
 using System.Linq;
 using Cobra.Common;
 using Cobra.Common.Database.BusinessObjects.Schema;
+using Cobra.Common.Database.Schema;
 using Cobra.Common.DocumentManagement.Interfaces;
 using EvroTra.XRechnung.Common.Model;
 using EvroTra.XRechnung.Common.Services;
@@ -20,7 +21,7 @@ namespace EvroTra.XRechnung.Tests
     {
         private readonly ExportService service = new ExportService();
         private readonly string format;
-        private readonly string zip = Path.Combine(CobraMain.SystemPath, "Export", "Rechnungen.zip");
+        private string zip => Path.Combine(CobraMain.SystemPath, "Export", "Rechnungen.zip");
 
         // Invoices of 2025 with documents in January, February and April (last day, afternoon), one in January
         // without a document and a credit note in January that the format's filter leaves out.
@@ -49,11 +50,11 @@ namespace EvroTra.XRechnung.Tests
             service.GetSetting(format);
         }
 
-        private static void Invoice(string nr, string art, DateTime date, Cobra.Common.Database.Schema.FieldInfo docField)
+        private static void Invoice(string nr, string art, DateTime date, FieldInfo docField)
         {
             int id = CobraHost.AddRecord("RECHNUNG", new Dictionary<string, object> { ["NR"] = nr, ["ART"] = art, ["DATUM"] = date });
             if (docField == null) return;
-            var file = Path.Combine(Path.GetTempPath(), nr + ".xml");
+            var file = Path.Combine(CobraMain.SystemPath, nr + ".xml");
             File.WriteAllText(file, "<Invoice>" + nr + "</Invoice>");
             CobraMain.Container.ResolveType<IDmsController>().AddFile("", file, docField, ExternalDocumentOption.Copy, id, nr);
         }

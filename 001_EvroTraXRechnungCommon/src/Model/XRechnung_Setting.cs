@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.ComponentModel.DataAnnotations.Schema;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm;
-using DevExpress.Mvvm.Native;
 using EvroTra.XRechnung.Common.DataAnnotations;
 
 namespace EvroTra.XRechnung.Common.Model;

@@ -13,7 +13,6 @@ using Cobra.Common.Zip.Interfaces;
 using EvroTra.XRechnung.Common.Handler;
 using EvroTra.XRechnung.Common.Model;
 using DevExpress.Data.Filtering;
-using DevExpress.Mvvm.Native;
 using DevExpress.Xpf.Core.FilteringUI;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;

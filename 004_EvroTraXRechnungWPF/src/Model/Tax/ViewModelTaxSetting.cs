@@ -1,5 +1,4 @@
 using EvroTra.XRechnung.Common.Model;
-using DevExpress.Mvvm.Native;
 using System.Collections.ObjectModel;
 
 namespace EvroTra.XRechnung.WPF.Model.Tax

@@ -231,7 +231,7 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
                     var query = sqlService.GetSetting(viewModel.EditValue);
                     // Unsaved edits are found by comparing the in-memory setting with a fresh copy
                     // read from the database by the previous key.
-                    if (!settingService.IsSame(query, viewModel.Setting))
+                    if (viewModel.Setting != null && !settingService.IsSame(query, viewModel.Setting))
                     {
                         DialogResult result = MessageBoxHandler.ShowYesNo(saveText, "E-Rechnung");
                         if (result == System.Windows.Forms.DialogResult.Yes)
