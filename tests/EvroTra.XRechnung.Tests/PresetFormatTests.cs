@@ -18,8 +18,10 @@ namespace EvroTra.XRechnung.Tests
     {
         private static object Document(int id) => Helper.GetRecord(InvoiceSetup.InvoiceTable, id).GetMemberValue("DOKUMENT");
 
-        private static bool Execute(string table, int id, string format)
+        private static bool Execute(string table, int id, string format, bool demo = true)
         {
+            // The step stands behind the licence gate: only the demo version, set by the test, passes it.
+            CobraHost.SystemInfo.DemoVersion = demo;
             var data = new TaskDataItem();
             data.SetString("XRECHNUNG_FORMAT", format);
             return new XRechnungTask().Execute(new AdressActivity(table, id), data);
@@ -56,14 +58,15 @@ namespace EvroTra.XRechnung.Tests
         }
 
         [Fact]
-        public void XRechnungTask_OtherTableOrUnknownFormat_WarningAndNothingCreated()
+        public void XRechnungTask_NoLicenceOtherTableOrUnknownFormat_MessageAndNothingCreated()
         {
             var setup = new InvoiceSetup();
 
+            Assert.False(Execute(InvoiceSetup.InvoiceTable, setup.InvoiceId, setup.FormatId, demo: false));
             Assert.False(Execute("ADDRESSES", setup.AddressId, setup.FormatId));
             Assert.False(Execute(InvoiceSetup.InvoiceTable, setup.InvoiceId, "999"));
 
-            Assert.Equal(new[] { "Die Tabelle 'Adressen' passt nicht zu diesem Format 'E-Rechnung'.", "Das gewünschte Format konnte nicht gefunden werden." },
+            Assert.Equal(new[] { "Es wurde keine Lizenzdatei gefunden.", "Die Tabelle 'Adressen' passt nicht zu diesem Format 'E-Rechnung'.", "Das gewünschte Format konnte nicht gefunden werden." },
                 Messages.Select(m => m.Text));
             Assert.Null(Document(setup.InvoiceId));
             Assert.False(Directory.Exists(Path.Combine(CobraMain.SystemPath, "DMS")));

@@ -1,6 +1,7 @@
 using Cobra.Common.Campaign;
 using Cobra.Common.Campaign.Interfaces;
 using DevExpress.Xpf.Core;
+using EvroTra.XRechnung.Common.Handler;
 using EvroTra.XRechnung.Common.Services;
 using EvroTra.XRechnung.Library.Handler;
 using EvroTra.XRechnung.WPF.Views.ButtonCommand;
@@ -49,6 +50,7 @@ namespace EvroTra.XRechnung.Library.Campaign
         public bool Execute(AdressActivity activity, TaskDataItem data)
         {
             var format = data.GetString(PROPERTY);
+            if (!AgvHandler.CheckLic()) return false;
             var service = new ButtonCommandService();
             service.Einzelrechnung(activity.CurrentViewData, format);
             if (service.Setting == null || !service.Ids.Any()) return false;
