@@ -2,7 +2,6 @@ using System.Linq;
 using Cobra.Common;
 using Cobra.Common.Commands.Extern.Interfaces;
 using Cobra.Common.SystemInfo;
-using EvroTra.XRechnung.Common.Handler;
 using EvroTra.XRechnung.Library;
 using Xunit;
 
