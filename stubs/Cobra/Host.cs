@@ -149,11 +149,6 @@ namespace Cobra.Common
         public static void AddCommand(string name, string caption, bool visible, Action execute = null)
             => Store.Commands.Add(new HostCommand(name, caption, visible, execute));
 
-        public static void AddSelectionList(string name, params string[] entries) => Store.SelectionLists[name] = new List<string>(entries);
-
-        public static void AddGroup(string shortName, string longName) => Store.Groups.Add(new UserGroup(shortName, longName));
-
-        /// <summary>A user attribute (table UserAttrib), defined once, and the current user's value of it.</summary>
         /// <summary>
         /// Composes an add-on's MEF parts, as the host does when it loads the add-on. Mono has no WPF, so the types
         /// that hold WPF members don't load here; the parts are taken from the exported types that do.
@@ -172,6 +167,7 @@ namespace Cobra.Common
             return new CompositionContainer(new TypeCatalog(types.Where(t => t.IsDefined(typeof(ExportAttribute), false))));
         }
 
+        /// <summary>A user attribute (table UserAttrib), defined once, and the current user's value of it.</summary>
         public static void AddUserAttribute(string caption, string value)
         {
             Store.Sql.ExecuteNonQuery("INSERT INTO [UserAttrib] ([Userlevel]) SELECT @L WHERE NOT EXISTS (SELECT 1 FROM [UserAttrib] WHERE [Userlevel] = @L)",
@@ -256,9 +252,6 @@ namespace Cobra.Common.SystemInfo
         Grow,
         Max,
         Essential,
-        Employee,
-        Basic,
-        Light,
         TEST
     }
 

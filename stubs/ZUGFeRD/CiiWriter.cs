@@ -75,9 +75,6 @@ namespace s2industries.ZUGFeRD
         {
             switch (profile)
             {
-                case Profile.Basic: return "urn:cen.eu:en16931:2017#compliant#urn:factur-x.eu:1p0:basic";
-                case Profile.Extended: return "urn:cen.eu:en16931:2017#conformant#urn:factur-x.eu:1p0:extended";
-                case Profile.XRechnung: return "urn:cen.eu:en16931:2017#compliant#urn:xeinkauf.de:kosit:xrechnung_3.0";
                 default: return "urn:cen.eu:en16931:2017";
             }
         }

@@ -10,10 +10,7 @@ namespace s2industries.ZUGFeRD
     /// <summary>Profile; each one has its guideline ID in the written XML.</summary>
     public enum Profile
     {
-        Basic,
-        Comfort,
-        Extended,
-        XRechnung
+        Comfort
     }
 
     /// <summary>ISO 4217, numeric code as value.</summary>

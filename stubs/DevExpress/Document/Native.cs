@@ -22,7 +22,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 
     public enum TableCellVerticalAlignment { Center }
 
-    public enum ParagraphAlignment { Left, Center, Right }
+    public enum ParagraphAlignment { Center, Right }
 
     public enum TextWrappingType { InLineWithText }
 

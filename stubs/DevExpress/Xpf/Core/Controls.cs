@@ -24,8 +24,6 @@ namespace DevExpress.Xpf.Core
     {
         public static readonly DependencyProperty BadgeProperty = DependencyProperty.RegisterAttached("Badge", typeof(Badge), typeof(Badge));
 
-        public static Badge GetBadge(DependencyObject element) => (Badge)element.GetValue(BadgeProperty);
-
         public static void SetBadge(DependencyObject element, Badge value) => element.SetValue(BadgeProperty, value);
     }
 
@@ -34,8 +32,6 @@ namespace DevExpress.Xpf.Core
     {
         public static readonly DependencyProperty ThemeNameProperty = DependencyProperty.RegisterAttached("ThemeName", typeof(string), typeof(ThemeManager),
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits));
-
-        public static string GetThemeName(DependencyObject element) => (string)element.GetValue(ThemeNameProperty);
 
         public static void SetThemeName(DependencyObject element, string value) => element.SetValue(ThemeNameProperty, value);
     }

@@ -255,7 +255,6 @@ namespace DevExpress.Xpf.Editors
 
     public enum MaskType
     {
-        None,
         Numeric,
         DateTime
     }

@@ -18,14 +18,9 @@ namespace DevExpress.Xpf.Grid
 
     public class CurrentItemChangedEventArgs : RoutedEventArgs
     {
-        public CurrentItemChangedEventArgs(RoutedEvent routedEvent, object oldItem, object newItem) : base(routedEvent)
+        public CurrentItemChangedEventArgs(RoutedEvent routedEvent) : base(routedEvent)
         {
-            OldItem = oldItem;
-            NewItem = newItem;
         }
-
-        public object OldItem { get; }
-        public object NewItem { get; }
     }
 
     public delegate void CurrentItemChangedEventHandler(object sender, CurrentItemChangedEventArgs e);
@@ -62,7 +57,7 @@ namespace DevExpress.Xpf.Grid
 
         protected virtual void OnCurrentItemChanged(object oldItem, object newItem)
         {
-            RaiseEvent(new CurrentItemChangedEventArgs(CurrentItemChangedEvent, oldItem, newItem));
+            RaiseEvent(new CurrentItemChangedEventArgs(CurrentItemChangedEvent));
         }
 
         protected IList Rows => (ItemsSource as IEnumerable)?.Cast<object>().ToList() ?? new System.Collections.Generic.List<object>();

@@ -13,12 +13,6 @@ namespace DevExpress.Xpf.Grid.TreeList
 
     public class NodeDoubleClickEventArgs : EventArgs
     {
-        public NodeDoubleClickEventArgs(TreeListNode node)
-        {
-            Node = node;
-        }
-
-        public TreeListNode Node { get; }
     }
 
     public delegate void NodeDoubleClickEventHandler(object sender, NodeDoubleClickEventArgs e);

@@ -7,7 +7,6 @@ namespace DevExpress.Xpf.DocumentViewer
 {
     public enum ZoomMode
     {
-        Custom,
         FitToVisible
     }
 }
