@@ -49,19 +49,19 @@ namespace s2industries.ZUGFeRD
                         PartyX("InvoiceeTradeParty", d.Invoicee, null, null),
                         PartyX("PayeeTradeParty", d.Payee, null, null),
                         PaymentMeansX(d),
-                        d.Taxes.Select(t => R("ApplicableTradeTax", R("CalculatedAmount", Dec(t.TaxAmount)), R("TypeCode", t.TypeCode?.ToString()),
-                            R("BasisAmount", Dec(t.BasisAmount)), R("AllowanceChargeBasisAmount", Dec(t.AllowanceChargeBasisAmount)),
+                        d.Taxes.Select(t => R("ApplicableTradeTax", R("CalculatedAmount", Amount(t.TaxAmount)), R("TypeCode", t.TypeCode?.ToString()),
+                            R("BasisAmount", Amount(t.BasisAmount)), R("AllowanceChargeBasisAmount", Amount(t.AllowanceChargeBasisAmount)),
                             R("CategoryCode", t.CategoryCode?.ToString()), R("RateApplicablePercent", Dec(t.Percent)))),
                         PeriodX(d.BillingPeriodStart, d.BillingPeriodEnd),
                         d.GetTradeAllowances().Select(AllowanceChargeX),
-                        d.ServiceCharges.Select(s => R("SpecifiedLogisticsServiceCharge", R("Description", s.Description), R("AppliedAmount", Dec(s.Amount)), TaxX("AppliedTradeTax", s.Tax))),
+                        d.ServiceCharges.Select(s => R("SpecifiedLogisticsServiceCharge", R("Description", s.Description), R("AppliedAmount", Amount(s.Amount)), TaxX("AppliedTradeTax", s.Tax))),
                         PaymentTermsX(d),
                         R("SpecifiedTradeSettlementHeaderMonetarySummation",
-                            R("LineTotalAmount", Dec(d.LineTotalAmount)), R("ChargeTotalAmount", Dec(d.ChargeTotalAmount)),
-                            R("AllowanceTotalAmount", Dec(d.AllowanceTotalAmount)), R("TaxBasisTotalAmount", Dec(d.TaxBasisAmount)),
-                            R("TaxTotalAmount", new XAttribute("currencyID", currency), Dec(d.TaxTotalAmount)),
-                            R("GrandTotalAmount", Dec(d.GrandTotalAmount)), R("TotalPrepaidAmount", Dec(d.TotalPrepaidAmount)),
-                            R("DuePayableAmount", Dec(d.DuePayableAmount))),
+                            R("LineTotalAmount", Amount(d.LineTotalAmount)), R("ChargeTotalAmount", Amount(d.ChargeTotalAmount)),
+                            R("AllowanceTotalAmount", Amount(d.AllowanceTotalAmount)), R("TaxBasisTotalAmount", Amount(d.TaxBasisAmount)),
+                            R("TaxTotalAmount", new XAttribute("currencyID", currency), Amount(d.TaxTotalAmount)),
+                            R("GrandTotalAmount", Amount(d.GrandTotalAmount)), R("TotalPrepaidAmount", Amount(d.TotalPrepaidAmount)),
+                            R("DuePayableAmount", Amount(d.DuePayableAmount))),
                         d.GetInvoiceReferencedDocuments().Select(r => DocX("InvoiceReferencedDocument", r)))));
 
             var settings = new XmlWriterSettings { Indent = true, Encoding = new UTF8Encoding(false), CloseOutput = false };
@@ -99,6 +99,9 @@ namespace s2industries.ZUGFeRD
         }
 
         private static string Dec(decimal? value) => value?.ToString(CultureInfo.InvariantCulture);
+
+        /// <summary>A monetary amount: two decimals, rounded away from zero (EN 16931 allows no more).</summary>
+        private static string Amount(decimal? value) => value.HasValue ? Math.Round(value.Value, 2, MidpointRounding.AwayFromZero).ToString("0.00", CultureInfo.InvariantCulture) : null;
 
         private static XElement Date(DateTime? date)
             => date.HasValue ? new XElement(Udt + "DateTimeString", new XAttribute("format", "102"), date.Value.ToString("yyyyMMdd", CultureInfo.InvariantCulture)) : null;
@@ -138,7 +141,7 @@ namespace s2industries.ZUGFeRD
 
         private static XElement AllowanceChargeX(AbstractTradeAllowanceCharge a)
             => R("SpecifiedTradeAllowanceCharge", R("ChargeIndicator", new XElement(Udt + "Indicator", a.ChargeIndicator ? "true" : "false")),
-                R("CalculationPercent", Dec(a.ChargePercentage)), R("BasisAmount", Dec(a.BasisAmount)), R("ActualAmount", Dec(a.ActualAmount)),
+                R("CalculationPercent", Dec(a.ChargePercentage)), R("BasisAmount", Amount(a.BasisAmount)), R("ActualAmount", Amount(a.ActualAmount)),
                 R("Reason", a.Reason), TaxX("CategoryTradeTax", a.Tax));
 
         private static XElement PeriodX(DateTime? start, DateTime? end)
@@ -179,7 +182,7 @@ namespace s2industries.ZUGFeRD
                     R("ApplicableTradeTax", R("TypeCode", li.TaxType?.ToString()), R("CategoryCode", li.TaxCategoryCode?.ToString()), R("RateApplicablePercent", Dec(li.TaxPercent))),
                     PeriodX(li.BillingPeriodStart, li.BillingPeriodEnd),
                     li.allowanceCharges.Select(AllowanceChargeX),
-                    R("SpecifiedTradeSettlementLineMonetarySummation", R("LineTotalAmount", Dec(li.LineTotalAmount))),
+                    R("SpecifiedTradeSettlementLineMonetarySummation", R("LineTotalAmount", Amount(li.LineTotalAmount))),
                     li.ReceivableSpecifiedTradeAccountingAccounts.Select(a => R("ReceivableSpecifiedTradeAccountingAccount", R("ID", a.TradeAccountID), R("TypeCode", a.TradeAccountTypeCode)))));
     }
 }

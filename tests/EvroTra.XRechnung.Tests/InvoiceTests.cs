@@ -60,6 +60,11 @@ namespace EvroTra.XRechnung.Tests
             var format = sql.GetSetting(setup.FormatId);
             format.Notes = "{Rechnungen.Nummer} für {Adressen.Firma}, Durchwahl {$Durchwahl}";
             sql.UpdateSetting(format);
+            // A line whose VAT falls between cents: 19 % of 12.35 is 2.3465.
+            CobraHost.AddRecord("POSITIONEN", new Dictionary<string, object>
+            {
+                ["SUPERID"] = setup.InvoiceId, ["ARTNR"] = "M-03", ["BEZEICHNUNG"] = "Material", ["MENGE"] = 1m, ["PREIS"] = 12.35m, ["UST"] = 19m
+            });
 
             Assert.True(Create(setup));
 
@@ -73,12 +78,17 @@ namespace EvroTra.XRechnung.Tests
             InvoiceDescriptor xml = InvoiceDescriptor.Load(file);
             Assert.Equal(("RE-1001", DateTime.Today), (xml.InvoiceNo, xml.InvoiceDate.Value));
             Assert.Equal(("Beispiel AG", "Hauptstraße 5", "10115", "Berlin", CountryCodes.DE), (xml.Buyer.Name, xml.Buyer.Street, xml.Buyer.Postcode, xml.Buyer.City, xml.Buyer.Country.Value));
-            Assert.Equal(new[] { ("Beratung", 3m, 100m, 300m, 19m), ("Lizenz", 2m, 50m, 100m, 7m) },
+            Assert.Equal(new[] { ("Beratung", 3m, 100m, 300m, 19m), ("Lizenz", 2m, 50m, 100m, 7m), ("Material", 1m, 12.35m, 12.35m, 19m) },
                 xml.TradeLineItems.Select(l => (l.Name, l.BilledQuantity, l.NetUnitPrice.Value, l.LineTotalAmount.Value, l.TaxPercent)));
             Assert.Equal(("Treuerabatt", 40m, false), xml.GetTradeAllowances().Select(a => (a.Reason, a.ActualAmount, a.ChargeIndicator)).Single());
-            Assert.Equal(new[] { (19m, 260m, 49.40m), (7m, 100m, 7m) }, xml.Taxes.Select(t => (t.Percent, t.BasisAmount, t.TaxAmount)));
-            Assert.Equal(new decimal?[] { 400m, 0m, 40m, 360m, 56.40m, 416.40m, 0m, 416.40m },
-                new[] { xml.LineTotalAmount, xml.ChargeTotalAmount, xml.AllowanceTotalAmount, xml.TaxBasisAmount, xml.TaxTotalAmount, xml.GrandTotalAmount, xml.TotalPrepaidAmount, xml.DuePayableAmount });
+            // The amounts as written: two decimals, the VAT rounded away from zero (51.7465 → 51.75).
+            string text = File.ReadAllText(file);
+            foreach (string amount in new[] { "<ram:CalculatedAmount>51.75<", "<ram:BasisAmount>272.35<", "<ram:CalculatedAmount>7.00<",
+                "<ram:LineTotalAmount>412.35<", "<ram:TaxBasisTotalAmount>372.35<", "<ram:TaxTotalAmount currencyID=\"EUR\">58.75<",
+                "<ram:GrandTotalAmount>431.10<", "<ram:DuePayableAmount>431.10<" })
+            {
+                Assert.Contains(amount, text);
+            }
 
             // The format asks for a contact entry (default): at the buyer, with the document and the notes filled.
             var contact = Contacts().Single();
