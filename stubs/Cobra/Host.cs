@@ -246,12 +246,7 @@ namespace Cobra.Common.SystemInfo
     public enum AppType
     {
         AdressPlus,
-        CrmPlus,
         CrmPro,
-        CrmBi,
-        Grow,
-        Max,
-        Essential,
         TEST
     }
 

@@ -37,12 +37,6 @@ namespace Cobra.Common.UserManagement
 
     public class UserGroup
     {
-        public UserGroup(string shortname, string longname)
-        {
-            Shortname = shortname;
-            Longname = longname;
-        }
-
         public string Shortname { get; }
         public string Longname { get; }
     }

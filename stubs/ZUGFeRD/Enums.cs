@@ -137,7 +137,6 @@ namespace s2industries.ZUGFeRD
     /// <summary>UNTDID 1001 document type of an additional referenced document.</summary>
     public enum AdditionalReferencedDocumentTypeCode
     {
-        InvoiceDataSheet = 130,
         ReferenceDocument = 916
     }
 

@@ -126,8 +126,6 @@ namespace DevExpress.Xpo
 
         public object this[int index] => objects[index];
 
-        public int Count => objects.Count;
-
         /// <summary>Loads the objects again and keeps the sorting.</summary>
         public void Reload()
         {

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using DevExpress.Xpf.Editors;
 
 namespace EvroTra.XRechnung.WPF.Views.Settings
 {
@@ -12,6 +13,11 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
         public Datenschutz()
         {
             InitializeComponent();
+            // The first button empties the field: an empty field means "ask before each run".
+            foreach (ComboBoxEdit edit in new[] { Art, Reason, Target, Country })
+            {
+                edit.Buttons[0].Click += (sender, e) => edit.EditValue = null;
+            }
         }
 
         /// <summary>

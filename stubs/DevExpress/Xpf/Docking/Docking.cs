@@ -10,12 +10,9 @@ namespace DevExpress.Xpf.Docking.Base
     /// <summary>Which dock hints are shown while a panel is dragged.</summary>
     public class ShowingDockHintsEventArgs : RoutedEventArgs
     {
-        public bool HintsHidden { get; private set; }
-
         /// <summary>Show no dock hint at all.</summary>
         public void HideAll()
         {
-            HintsHidden = true;
         }
     }
 

@@ -12,13 +12,11 @@ namespace DevExpress.Xpf.Editors
 
     public class EditValueChangedEventArgs : RoutedEventArgs
     {
-        public EditValueChangedEventArgs(object oldValue, object newValue)
+        public EditValueChangedEventArgs(object newValue)
         {
-            OldValue = oldValue;
             NewValue = newValue;
         }
 
-        public object OldValue { get; }
         public object NewValue { get; }
     }
 
@@ -38,7 +36,7 @@ namespace DevExpress.Xpf.Editors
 
         protected virtual void OnEditValueChanged(object oldValue, object newValue)
         {
-            EditValueChanged?.Invoke(this, new EditValueChangedEventArgs(oldValue, newValue));
+            EditValueChanged?.Invoke(this, new EditValueChangedEventArgs(newValue));
         }
     }
 
@@ -96,6 +94,13 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
+    /// <summary>The picture a button shows.</summary>
+    public enum GlyphKind
+    {
+        DropDown,
+        Cancel
+    }
+
     /// <summary>One button of a ButtonEdit.</summary>
     public class ButtonInfo : FrameworkContentElement
     {
@@ -106,6 +111,13 @@ namespace DevExpress.Xpf.Editors
             get => (Visibility)GetValue(VisibilityProperty);
             set => SetValue(VisibilityProperty, value);
         }
+
+        public GlyphKind GlyphKind { get; set; }
+
+        /// <summary>True: the button does what the editor's own button does (a list editor opens its list).</summary>
+        public bool IsDefaultButton { get; set; }
+
+        public event RoutedEventHandler Click;
     }
 
     public class ButtonEdit : TextEdit
@@ -128,8 +140,6 @@ namespace DevExpress.Xpf.Editors
 
     public class OpenPopupEventArgs : RoutedEventArgs
     {
-        /// <summary>Set true to keep the popup closed.</summary>
-        public bool Cancel { get; set; }
     }
 
     public class PopupBaseEdit : ButtonEdit
@@ -141,7 +151,7 @@ namespace DevExpress.Xpf.Editors
     public class LookUpEditBase : PopupBaseEdit
     {
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(LookUpEditBase),
-            new PropertyMetadata(null, (d, e) => ((LookUpEditBase)d).ItemsSourceChanged?.Invoke(d, new EditValueChangedEventArgs(e.OldValue, e.NewValue))));
+            new PropertyMetadata(null, (d, e) => ((LookUpEditBase)d).ItemsSourceChanged?.Invoke(d, new EditValueChangedEventArgs(e.NewValue))));
         public static readonly DependencyProperty DisplayMemberProperty = DependencyProperty.Register(nameof(DisplayMember), typeof(string), typeof(LookUpEditBase));
         public static readonly DependencyProperty ValueMemberProperty = DependencyProperty.Register(nameof(ValueMember), typeof(string), typeof(LookUpEditBase));
 
@@ -163,7 +173,7 @@ namespace DevExpress.Xpf.Editors
             set => SetValue(ValueMemberProperty, value);
         }
 
-        /// <summary>Raised when a new item list is set; the arguments carry the old and new list.</summary>
+        /// <summary>Raised when a new item list is set; the arguments carry the new list.</summary>
         public event EditValueChangedEventHandler ItemsSourceChanged;
     }
 

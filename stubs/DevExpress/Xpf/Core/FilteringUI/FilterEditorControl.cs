@@ -37,22 +37,11 @@ namespace DevExpress.Xpf.Core.FilteringUI
     {
         public FilterEditorOperatorItem(FilterEditorOperatorType operatorType, params BaseEditSettings[] operandSettings)
         {
-            OperatorType = operatorType;
-            OperandSettings = operandSettings;
         }
-
-        public FilterEditorOperatorType OperatorType { get; }
-
-        public IReadOnlyList<BaseEditSettings> OperandSettings { get; }
     }
 
     public class FilterEditorQueryOperatorsEventArgs : EventArgs
     {
-        public FilterEditorQueryOperatorsEventArgs(string fieldName)
-        {
-            FieldName = fieldName;
-        }
-
         public string FieldName { get; }
 
         public List<FilterEditorOperatorItem> Operators { get; } = new List<FilterEditorOperatorItem>();
