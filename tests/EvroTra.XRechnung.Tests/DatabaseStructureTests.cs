@@ -114,7 +114,23 @@ namespace EvroTra.XRechnung.Tests
             var sources = doc.SelectNodes("//Root/DataSources/DataSource").Cast<XmlElement>().ToDictionary(d => d.GetAttribute("TableName"), d => d.GetAttribute("MasterTableControl"));
             Assert.Equal(sources[",CONTACTS"], sources[",INVOICES"]);
             Assert.Equal(invoiceGrid, sources[",POSITIONS"]);
+            Assert.Equal(invoiceGrid, sources[",CHARGES"]);
             Assert.Empty(Messages);
+        }
+
+        [Fact]
+        public void CreateCobraView_FileNameInOtherCase_Extended_NoFile_Message()
+        {
+            var view = Path.Combine(CobraMain.SystemPath, "Standard.fma");
+            var diss = DatabaseStructureHandler.Create(new Dictionary<string, string>());
+
+            CobraMain.CobraStatusInfo.CurrentViewName = "System:STANDARD";
+            ViewHandler.CreateCobraView(diss);
+            Assert.Contains("Caption=\"Rechnungen\"", File.ReadAllText(view));
+
+            CobraMain.CobraStatusInfo.CurrentViewName = "System:Umbenannt";
+            ViewHandler.CreateCobraView(diss);
+            Assert.Equal("View konnte nicht erweitert werden, da die View-Datei nicht gefunden wurde!", Messages.Single().Text);
         }
 
         [Fact]

@@ -10,6 +10,8 @@ using EvroTra.XRechnung.Common.Handler;
 using EvroTra.XRechnung.Common.Services;
 using EvroTra.XRechnung.Library.Handler;
 using s2industries.ZUGFeRD;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.API.Native;
 using UglyToad.PdfPig;
 using Xunit;
 
@@ -123,6 +125,24 @@ namespace EvroTra.XRechnung.Tests
                 InvoiceDescriptor xml = InvoiceDescriptor.Load(new MemoryStream(files.Single().Bytes.ToArray()));
                 Assert.Equal(("RE-1001", 416.40m), (xml.InvoiceNo, xml.GrandTotalAmount.Value));
             }
+        }
+
+        [Fact]
+        public void TemplateExits_ChargeTableGoneAndNotInTheTemplate_Passes()
+        {
+            var setup = new InvoiceSetup();
+            var setting = new SqlService().GetSetting(setup.FormatId);
+            using (var server = new RichEditDocumentServer())
+            {
+                server.LoadDocument(setting.Template1);
+                server.Document.ReplaceAll("{Zu- und Abschläge}", "", SearchOptions.None);
+                setting.Template1 = Path.Combine(CobraMain.SystemPath, "OhneZuschläge.dotx");
+                server.Document.SaveDocument(setting.Template1, DocumentFormat.OpenXml);
+            }
+            setting.ChargeTable = "ENTFERNT";
+
+            Assert.True(new CreateService().TemplateExits(setting));
+            Assert.Empty(Messages);
         }
 
         [Fact]

@@ -58,6 +58,38 @@ namespace EvroTra.XRechnung.Tests
             Assert.Equal(messages, Messages.Count);
         }
 
+        // A format as an older add-on stored it: the name row and the given child rows.
+        private static int OldSetting(params (string Key, string Value)[] rows)
+        {
+            var uow = CobraMain.UnitOfWorkProvider.DefaultUnitOfWork;
+            string insert = "INSERT INTO [XRechnung_Setting] ([MAINID], [KEY], [VALUE]) VALUES (@MAINID, @KEY, @VALUE)";
+            var names = new[] { "@MAINID", "@KEY", "@VALUE" };
+            int id = Convert.ToInt32(uow.ExecuteScalar(insert + "; SELECT SCOPE_IDENTITY();", names, new object[] { 0, "Name", "Alt" }));
+            foreach (var (key, value) in rows)
+            {
+                uow.ExecuteNonQuery(insert, names, new object[] { id, key, value });
+            }
+            return id;
+        }
+
+        [Fact]
+        public void GetSetting_OldLayouts_ConvertedWithTheirValues()
+        {
+            var service = new SqlService();
+            service.SettingsTable();
+            int v1005 = OldSetting(("Version", "1.0.0.5"), ("Umsatzsteuer_ID", "DE123456789"), ("Rechnung", "RECHNUNG"));
+            int none = OldSetting(("XRechnung", "RECHNUNG"), ("XPosition", "POSITIONEN"));
+
+            // Read twice: the conversion saves what it read from the old keys.
+            service.GetSetting(v1005.ToString());
+            var setting = service.GetSetting(v1005.ToString());
+            Assert.Equal(("DE123456789", "SEPACreditTransfer", "RECHNUNG"), (setting.UstIdNr, setting.PaymentMeans, setting.InvoiceTable));
+            service.GetSetting(none.ToString());
+            setting = service.GetSetting(none.ToString());
+            Assert.Equal(("RECHNUNG", "POSITIONEN", "SEPACreditTransfer"), (setting.InvoiceTable, setting.LineTable, setting.PaymentMeans));
+            Assert.Equal(new Version(1, 1, 3, 86), setting.Version);
+        }
+
         [Fact]
         public void IsVersionSame_NewerVersion_BlocksWithMessage()
         {

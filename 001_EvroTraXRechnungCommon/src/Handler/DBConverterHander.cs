@@ -36,7 +36,7 @@ namespace EvroTra.XRechnung.Common.Handler
                 string sql = $"SELECT [VALUE] FROM [{SqlService.table}] WHERE [KEY] like '%Table'";
 
 
-                var ret = unitOfWork.ExecuteReader(sql);
+                using var ret = unitOfWork.ExecuteReader(sql);
                 while (ret.Read())
                 {
                     if (ret[0] is string table)
@@ -48,9 +48,9 @@ namespace EvroTra.XRechnung.Common.Handler
                     }
                 }
             }
-            catch
+            catch (Exception e)
             {
-
+                LoggerHandler.Exception("Version1110", e);
             }
 
             if (tables.Any())

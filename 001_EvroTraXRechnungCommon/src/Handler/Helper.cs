@@ -201,6 +201,12 @@ namespace EvroTra.XRechnung.Common.Handler
                 INIHandler inIHandler = new INIHandler(path);
 
                 string width = inIHandler.ReadValue(wpf.Title.Trim(), nameof(wpf.Width));
+                // SaveUserWindowSize stores 0 for a maximized window.
+                if (width == "0")
+                {
+                    wpf.WindowState = WindowState.Maximized;
+                    return;
+                }
                 wpf.Width = double.Parse(inIHandler.ReadValue(wpf.Title.Trim(), nameof(wpf.Width)));
                 wpf.Height = double.Parse(inIHandler.ReadValue(wpf.Title.Trim(), nameof(wpf.Height)));
             }

@@ -317,8 +317,7 @@ namespace EvroTra.XRechnung.Common.Handler
 
             string cmdtext = $"SELECT [Userlevel] FROM [UserAttrib]";
             var db = Cobra.Common.CobraMain.UnitOfWorkProvider.UnitOfWorkSystemDB;
-            // The reader is never closed here, so it stays open until it is garbage-collected.
-            var dr = db.ExecuteReader(cmdtext);
+            using var dr = db.ExecuteReader(cmdtext);
 
             while (dr.Read())
             {

@@ -26,7 +26,7 @@ namespace EvroTra.XRechnung.Common.Handler
 		{
 
 			// Holds the full path of the view file. FirstOrDefault below sets it to null when no
-			// file matches, and the path and copy calls that follow need a real path.
+			// file matches; the view is then left as it is.
 			string src = "";
 			//VIEW lesen
 			var myView = CobraMain.CobraStatusInfo.CurrentViewName?.Split(new Char[] { ':' });
@@ -37,25 +37,31 @@ namespace EvroTra.XRechnung.Common.Handler
 			{
 				// System views live directly in the system folder, not in an owner subfolder.
 				var filesView = Directory.GetFiles(CobraMain.SystemPath, "*.fma");
-				// Matching on separator + name + ".fma" only accepts an exact file name, so a view
-				// "Standard" does not pick up "MyStandard.fma". It also skips the dated backups
+				// Matching on separator + name + ".fma" only accepts an exact file name (in any letter
+				// case, as Windows file names), so a view "Standard" does not pick up
+				// "MyStandard.fma". It also skips the dated backups
 				// written below, such as "05032024-Standard.fma", because there the name follows a
 				// dash rather than a separator.
-				src = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + myView[1] + ".fma"));
+				src = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + myView[1] + ".fma", StringComparison.OrdinalIgnoreCase));
 			}
 			else if (myView[0] == CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.UserShortName)
 			{
 				// An owner equal to the logged-in user's short name means a personal view, kept
 				// under the user folder in a subfolder named after that short name.
 				var filesView = Directory.GetFiles(CobraMain.UserPath + "\\" + myView[0], "*.fma");
-				src = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + myView[1] + ".fma"));
+				src = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + myView[1] + ".fma", StringComparison.OrdinalIgnoreCase));
 			}
 			else
 			{
 				// Any owner that is neither "System" nor the current user is treated as a group,
 				// with its views in a subfolder of the group folder.
 				var filesView = Directory.GetFiles(CobraMain.GroupPath + "\\" + myView[0], "*.fma");
-				src = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + myView[1] + ".fma"));
+				src = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + myView[1] + ".fma", StringComparison.OrdinalIgnoreCase));
+			}
+			if (src == null)
+			{
+				MessageBoxHandler.Info("View konnte nicht erweitert werden, da die View-Datei nicht gefunden wurde!", "E-Rechnung");
+				return;
 			}
 			//Backup anlegen
 			string docPath = Path.GetDirectoryName(src);
@@ -99,6 +105,8 @@ namespace EvroTra.XRechnung.Common.Handler
 				// InvoiceGuid later given to the invoice grid, or the link to the lines does not
 				// resolve.
 				DataSources(doc, model.LineTable, string.Format("{0}:{1}", model.InvoiceTable, InvoiceGuid));
+				// The charge table hangs off the invoice grid in the same way.
+				DataSources(doc, model.ChargeTable, string.Format("{0}:{1}", model.InvoiceTable, InvoiceGuid));
 
 				// Each lookup pairs a table with the field that links it to its parent. For
 				// invoices that is model.Buyer; for line items and charges it is their foreign-key
@@ -1339,7 +1347,8 @@ namespace EvroTra.XRechnung.Common.Handler
 		{
 
 			string ts, code;
-			// Both splitters in this tab use the same timestamp in their SettingsKey.
+			// Both splitters in this tab use the same timestamp in their SettingsKey; the inner one
+			// adds "_2", so the keys stay unique.
 			ts = DateTime.Now.ToString("yyyyMMddHHmmssff");
 			// Opens the TabItem and an outer Splitter and leaves both open. Only the invoice Frame
 			// is closed here.
@@ -1353,7 +1362,7 @@ namespace EvroTra.XRechnung.Common.Handler
 			// order, the inner Splitter, this Frame, the outer Splitter and the TabItem opened in
 			// "code", so the two strings must stay together.
 			string code1 = "<Component Type=\"Frame\">" +
-						   "\r\n            <Component Type=\"Splitter\" Orientation=\"Horizontal\" Position=\"0\" SplitterPadding=\"0\" SettingsKey=\"Split" + ts + "\">" +
+						   "\r\n            <Component Type=\"Splitter\" Orientation=\"Horizontal\" Position=\"0\" SplitterPadding=\"0\" SettingsKey=\"Split" + ts + "_2\">" +
 						   ViewTable.PositionSuperid(Caption2, Position, id2, PositionGuid, Caption1, Rechnung, RechnungGuid) +
 						   ViewTable.ChargeSuperid(Caption3, Charge, id3, ChargeGuid, Caption1, Rechnung, RechnungGuid) +
 						   "</Component>" +

@@ -794,6 +794,8 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
         get => this.e_Mail2; 
         set { this.e_Mail2 = value; 
             this.OnPropertyChanged("E_Mail2"); 
+            // The length rule of E_Mail refers to this field.
+            this.OnPropertyChanged("E_Mail");
             this.ChangedBuyer();
         } 
     }

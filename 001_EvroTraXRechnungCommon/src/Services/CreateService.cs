@@ -194,8 +194,8 @@ public class CreateService
 
 	/// <summary>
 	/// The main template must contain the line table's placeholder and, when a charge table is set,
-	/// the charge table's placeholder. Unlike ValidateTemplate, a missing line table is not checked
-	/// for null here.
+	/// the charge table's placeholder. As in ValidateTemplate, a table that does not exist has no
+	/// placeholder to look for.
 	/// </summary>
 	private List<string> CheckSubtable(string main, string lineTable, string chargeTable)
 	{
@@ -205,7 +205,7 @@ public class CreateService
 		var connection = CobraMain.Container.ResolveType<IDatabaseSchema>();
 
 		var table = connection.GetTableByName(lineTable);
-		if (!holder1.Contains($"{{{table.DisplayName}}}"))
+		if (table != null && !holder1.Contains($"{{{table.DisplayName}}}"))
 		{
 			result.Add($"{{{table.DisplayName}}}");
 		}
@@ -213,7 +213,7 @@ public class CreateService
 		if (!string.IsNullOrEmpty(chargeTable))
 		{
 			var table2 = connection.GetTableByName(chargeTable);
-			if (!holder1.Contains($"{{{table2.DisplayName}}}"))
+			if (table2 != null && !holder1.Contains($"{{{table2.DisplayName}}}"))
 			{
 				result.Add($"{{{table2.DisplayName}}}");
 			}

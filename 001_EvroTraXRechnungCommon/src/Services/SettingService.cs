@@ -145,7 +145,7 @@ namespace EvroTra.XRechnung.Common.Services
             {
               // Keeps only fields whose parent field belongs to table2, the table the positions
               // hang off.
-              if (x.ParentField.Table.LogicalName == table2)
+              if (x.ParentField?.Table.LogicalName == table2)
               {
                 ComboBoxItem temp = new ComboBoxItem() { Display = x.DisplayName + " [" + x.Table.LogicalName + "." + (!x.LogicalName.EndsWith("}1") ? x.LogicalName : "Virtuell") + "]", Value = x.LogicalName };
                 Boolean virt = !x.LogicalName.EndsWith("}1");

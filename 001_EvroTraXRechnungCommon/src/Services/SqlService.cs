@@ -106,7 +106,7 @@ namespace EvroTra.XRechnung.Common.Services
                     $"ORDER BY [P].[VALUE]";
             }
 
-            var sqlDR = uow.ExecuteReader(sqlCMD);
+            using var sqlDR = uow.ExecuteReader(sqlCMD);
 
             while (sqlDR.Read())
             {
@@ -155,10 +155,14 @@ namespace EvroTra.XRechnung.Common.Services
                 }
             }
 
+            // The stored version: UpdateSetting below stamps obj.Version with the running
+            // assembly's version, so the checks compare against this one.
+            Version version = obj.Version;
+
             // A null Version counts as lower than any Version, so a setting that has no Version
             // row also goes through this block. It copies values from the old keys into the new
             // properties, deletes the old keys, and then saves the setting.
-            if(obj.Version < new Version(1, 1, 1, 0))
+            if(version == null || version < new Version(1, 1, 1, 0))
             {
                 // Filter
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
@@ -584,29 +588,18 @@ namespace EvroTra.XRechnung.Common.Services
 
 
 
-                // XRechnung_XRechnung
-                sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XRechnung", obj.ID });
-
-                // XRechnung_XPosition
-                sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XPosition", obj.ID });
-
-                // Umsatzsteuer_ID
-                sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Umsatzsteuer_ID", obj.ID });
 
 
 
 
                 // UpdateSetting stamps Version with the running assembly's version. The checks
-                // below compare against that new value, not the version that was stored before.
+                // below compare against the stored one, kept in version.
                 UpdateSetting(obj);
 
                 Helper.CleanUserIni();
             }
 
-            if (obj.Version < new Version("1.0.0.8"))
+            if (version == null || version < new Version("1.0.0.8"))
             {
                 try
                 {
@@ -617,9 +610,8 @@ namespace EvroTra.XRechnung.Common.Services
                 }
                 catch { }
             }
-            // Copies the old 'Umsatzsteuer_ID' value into UstIdNr. Note that the first block
-            // deletes that key for any version below 1.1.1.0.
-            if (obj.Version < new Version("1.0.0.6"))
+            // Copies the old 'Umsatzsteuer_ID' value into UstIdNr, then deletes that key.
+            if (version == null || version < new Version("1.0.0.6"))
             {
                 try
                 {
@@ -628,13 +620,18 @@ namespace EvroTra.XRechnung.Common.Services
                     result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Umsatzsteuer_ID", obj.ID });
                     obj.UstIdNr = result != null ? result.ToString() : null;
 
+                    // Umsatzsteuer_ID
+                    sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
+                    uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Umsatzsteuer_ID", obj.ID });
+
                     UpdateSetting(obj);
                 }
                 catch { }
             }
-            // Reads the old table keys and the creation audit columns of the parent row. Those
-            // columns exist only until AlterTable drops them, and any failure here is swallowed.
-            if (obj.Version == null)
+            // Reads the old table keys, deletes them and saves, then reads the creation audit
+            // columns of the parent row. Those columns exist only until AlterTable drops them, and
+            // any failure here is swallowed.
+            if (version == null)
             {
                 try
                 {
@@ -647,6 +644,16 @@ namespace EvroTra.XRechnung.Common.Services
                     sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
                     result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XPosition", obj.ID });
                     obj.LineTable = result != null ? result.ToString() : null;
+
+                    // XRechnung_XRechnung
+                    sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
+                    uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XRechnung", obj.ID });
+
+                    // XRechnung_XPosition
+                    sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
+                    uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XPosition", obj.ID });
+
+                    UpdateSetting(obj);
 
                     sqlCMD = $"SELECT TOP 1 [DATECREATE] FROM [{table}] WHERE [ID] = @ID";
                     result = uow.ExecuteScalar(sqlCMD, new string[] { "@ID" }, new object[] { obj.ID });
