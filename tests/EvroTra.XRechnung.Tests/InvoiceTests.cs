@@ -4,14 +4,15 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Cobra.Common;
+using Cobra.Common.Database.BusinessObjects.Schema;
 using Cobra.Common.Database.Data;
 using Cobra.Common.DocumentManagement.Interfaces;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.API.Native;
 using EvroTra.XRechnung.Common.Handler;
 using EvroTra.XRechnung.Common.Services;
 using EvroTra.XRechnung.Library.Handler;
 using s2industries.ZUGFeRD;
-using DevExpress.XtraRichEdit;
-using DevExpress.XtraRichEdit.API.Native;
 using UglyToad.PdfPig;
 using Xunit;
 
@@ -146,6 +147,52 @@ namespace EvroTra.XRechnung.Tests
         }
 
         [Fact]
+        public void Charges_AtARateNoLineHas_OneTaxEntry()
+        {
+            var setup = new InvoiceSetup();
+            foreach ((string reason, decimal amount) in new[] { ("Verpackung", 5m), ("Versand", 10m) })
+            {
+                CobraHost.AddRecord("ZUABSCHLAEGE", new Dictionary<string, object>
+                {
+                    ["SUPERID"] = setup.InvoiceId, ["GRUND"] = reason, ["BETRAG"] = amount, ["UST"] = 16m, ["ABSCHLAG"] = false
+                });
+            }
+
+            Assert.True(Create(setup));
+
+            InvoiceDescriptor xml = InvoiceDescriptor.Load(DmsFile(Record(InvoiceSetup.InvoiceTable, setup.InvoiceId)));
+            Assert.Equal((15m, 2.40m), xml.GetApplicableTradeTaxes().Where(t => t.Percent == 16m).Select(t => (t.BasisAmount, t.TaxAmount)).Single());
+        }
+
+        [Fact]
+        public void PercentDiscounts_StoredInCents_Accepted()
+        {
+            var setup = new InvoiceSetup();
+            CobraHost.AddField("POSITIONEN", "RABATTPROZENT", "Rabatt %", FieldType.Decimal);
+            CobraHost.AddField("POSITIONEN", "RABATT", "Rabatt", FieldType.Decimal);
+            CobraHost.AddField("ZUABSCHLAEGE", "PROZENT", "Prozent", FieldType.Decimal);
+            CobraHost.AddField("ZUABSCHLAEGE", "BASIS", "Basis", FieldType.Decimal);
+            var sql = new SqlService();
+            var format = sql.GetSetting(setup.FormatId);
+            (format.LineChargePercentage, format.LineChargeAmount, format.ChargePercentage, format.ChargeBasisAmount) = ("RABATTPROZENT", "RABATT", "PROZENT", "BASIS");
+            sql.UpdateSetting(format);
+            // 15 % of 12.35 is 1.8525 and 3 % of 12.35 is 0.3705: both are stored in cents.
+            CobraHost.AddRecord("POSITIONEN", new Dictionary<string, object>
+            {
+                ["SUPERID"] = setup.InvoiceId, ["ARTNR"] = "M-03", ["BEZEICHNUNG"] = "Material", ["MENGE"] = 1m, ["PREIS"] = 12.35m, ["UST"] = 19m,
+                ["RABATTPROZENT"] = 15m, ["RABATT"] = 1.85m
+            });
+            CobraHost.AddRecord("ZUABSCHLAEGE", new Dictionary<string, object>
+            {
+                ["SUPERID"] = setup.InvoiceId, ["GRUND"] = "Skonto", ["BETRAG"] = 0.37m, ["UST"] = 19m, ["ABSCHLAG"] = true,
+                ["PROZENT"] = 3m, ["BASIS"] = 12.35m
+            });
+
+            Assert.True(Create(setup));
+            Assert.Equal("E-Rechnung wurde erstellt.", Messages.Single().Text);
+        }
+
+        [Fact]
         public void Refused_MessageAndNothingWritten()
         {
             // A record that already has a document: the user is asked and says no.
@@ -167,6 +214,12 @@ namespace EvroTra.XRechnung.Tests
             Assert.Equal("Es wurden 0 von 1 E-Rechnungen erstellt." + Environment.NewLine + Environment.NewLine +
                 "Die folgenden Datensätze sind unvollständig oder fehlerhaft:" + Environment.NewLine + Environment.NewLine +
                 $"ID:{setup.InvoiceId}, Käufer Ort", Messages.Last().Text);
+
+            // An invoice without an address: the run names the buyer's fields.
+            invoice.SetMemberValue("SUPERID", null);
+            CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.CommitChanges();
+            Assert.False(Create(setup));
+            Assert.Contains($"ID:{setup.InvoiceId}, Käufer Unternehmen, Käufer Adresse", Messages.Last().Text);
 
             Assert.Empty(DmsFiles());
             Assert.Empty(Contacts());

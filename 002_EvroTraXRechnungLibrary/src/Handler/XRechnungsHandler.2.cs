@@ -302,12 +302,14 @@ namespace EvroTra.XRechnung.Library.Handler
                     .ToList();
 
                 // Charges whose tax rate and category match no line item would otherwise get no
-                // tax breakdown entry. Each one gets an empty group here so the loop below can add
-                // its amount. Two such charges with the same combination produce two groups.
+                // tax breakdown entry. Each such combination gets one empty group here so the loop
+                // below can add the amounts of its charges.
                 var extraCharges = SettingModel.Charges
                     .Where(charge => !groupedTaxes.Any(tax =>
                         tax.Percent == charge.TaxPercent &&
                         tax.CategoryCodes == charge.TaxCategoryCodes))
+                    .GroupBy(charge => new { charge.TaxPercent, charge.TaxCategoryCodes })
+                    .Select(s => s.First())
                     .ToList();
 
                 if (extraCharges.Any())
@@ -420,7 +422,7 @@ namespace EvroTra.XRechnung.Library.Handler
 
                 // Add discount/bonus notice if applicable
                 if (SettingModel.Position.Sum(s => s.Nachlassbetrag) != 0M
-                    || SettingModel.Charges.Sum(s => s.Amount) != 0M)
+                    || SettingModel.Charges.Where(w => w.IsDiscount).Sum(s => s.Amount) != 0M)
                 {
                     invoice.AddNote(
                         "Es bestehen Rabatt- oder Bonusvereinbarungen.",
@@ -642,8 +644,8 @@ namespace EvroTra.XRechnung.Library.Handler
                         // Berechnung Nachlassbetrag mit Nachlassprozentsatz
                         var discountedAmount = ((position.Einzelpreis_NETTO * position.Nachlassprozent / 100M) * position.Menge);
 
-                        // Check Rabattberechnung
-                        if (discountedAmount != position.Nachlassbetrag)
+                        // Check Rabattberechnung (auf den Cent genau)
+                        if (Math.Round(discountedAmount.Value, 2, MidpointRounding.AwayFromZero) != Math.Round(position.Nachlassbetrag, 2, MidpointRounding.AwayFromZero))
                         {
                             result.Add($"{type} {poscounter}, Die Berechnung des Nachlassbetrag stimmt nicht mit dem Nachlassprozentsatz überein.");
                         }
@@ -685,8 +687,8 @@ namespace EvroTra.XRechnung.Library.Handler
                         // Berechnung Betrag mit Prozentsatz
                         decimal? discountedAmount = (Convert.ToDecimal(charge.BasisAmount) * charge.Percentage / 100M);
 
-                        // Check Berechnung
-                        if (discountedAmount != charge.Amount)
+                        // Check Berechnung (auf den Cent genau)
+                        if (Math.Round(discountedAmount.Value, 2, MidpointRounding.AwayFromZero) != Math.Round(charge.Amount, 2, MidpointRounding.AwayFromZero))
                         {
                             result.Add($"{type} {chargecounter}, Die Berechnung des Betrags entspricht nicht dem Prozentsatz.");
                         }
@@ -918,6 +920,10 @@ namespace EvroTra.XRechnung.Library.Handler
             var buyer = setting.Buyer.ToUpper() == "SUPERID"
                 ? data.GetMemberValue("ADDRESSES") as DynamicClass
                 : data.GetMemberValue(setting.Buyer) as DynamicClass;
+            if (buyer == null)
+            {
+                return new Buyer();
+            }
 
             var model = new Buyer
             {

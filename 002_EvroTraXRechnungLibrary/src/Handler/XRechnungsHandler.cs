@@ -302,11 +302,12 @@ namespace EvroTra.XRechnung.Library.Handler
                     })
                     .ToList();
 
-                // A charge whose rate and category match no line still needs a tax entry. It gets
-                // an empty group with basis 0 and tax 0, which the loop below fills from the
-                // charges alone.
+                // A charge whose rate and category match no line still needs a tax entry. Such
+                // charges get one empty group per rate and category, with basis 0 and tax 0, which
+                // the loop below fills from the charges alone.
                 var missingCharges = rechnung.Charges
                     .Where(charge => !groupedTaxes.Any(tax => tax.Percent == charge.TaxPercent && tax.CategoryCodes == charge.TaxCategoryCodes))
+                    .GroupBy(charge => new { charge.TaxPercent, charge.TaxCategoryCodes }).Select(s => s.First())
                     .ToList();
 
                 if (missingCharges.Any())
@@ -399,9 +400,9 @@ namespace EvroTra.XRechnung.Library.Handler
                     }
                 }
 
-                // The note appears when either the sum of line discounts or the sum of charge
-                // amounts is non-zero.
-                if (rechnung.Position.Sum(s => s.Nachlassbetrag) != decimal.Zero || rechnung.Charges.Sum(s => s.Amount) != decimal.Zero)
+                // The note appears when either the sum of line discounts or the sum of discount
+                // amounts is non-zero. Surcharges alone give no note.
+                if (rechnung.Position.Sum(s => s.Nachlassbetrag) != decimal.Zero || rechnung.Charges.Where(w => w.IsDiscount).Sum(s => s.Amount) != decimal.Zero)
                 {
                     einvoice.AddNote("Es bestehen Rabatt- oder Bonusvereinbarungen.", SubjectCodes.AAK, ContentCodes.REG);
                 }
@@ -659,14 +660,14 @@ namespace EvroTra.XRechnung.Library.Handler
                     if (string.IsNullOrEmpty(pos.Bezeichnung)) invalids.Add($"{posName} {i}, Bezeichnung");
                     // Convert.ToDecimal turns a null percentage into 0, which skips the check.
                     // Percentages are whole numbers: price 20, 10 %, quantity 3 gives 20 * 10 /
-                    // 100 * 3 = 6. The stored amount must match exactly, with no rounding
-                    // tolerance.
+                    // 100 * 3 = 6. The stored amount must match to the cent: price 12.35 at 15 %
+                    // gives 1.8525, so 1.85 is accepted.
                     if (Convert.ToDecimal(pos.Nachlassprozent) != decimal.Zero)
                     {
                         decimal einzelNachlass = pos.Einzelpreis_NETTO * (pos.Nachlassprozent ?? 0);
                         decimal einzelnachlassProPos = einzelNachlass / CalculatePointTotheLeft;
                         decimal gesamtNachlass = einzelnachlassProPos * pos.Menge;
-                        if (gesamtNachlass != pos.Nachlassbetrag)
+                        if (Math.Round(gesamtNachlass, 2, MidpointRounding.AwayFromZero) != Math.Round(pos.Nachlassbetrag, 2, MidpointRounding.AwayFromZero))
                         {
                             invalids.Add($"{posName} {i}, Die Berechnung des Nachlassbetrag stimmt nicht mit dem Nachlassprozentsatz überein.");
                         }
@@ -694,12 +695,12 @@ namespace EvroTra.XRechnung.Library.Handler
                     if (string.IsNullOrEmpty(charge.Reason)) invalids.Add($"{chargeName} {i}, Grund");
                     // A missing basis counts as 0, so a percentage without a basis only passes
                     // with an amount of 0. Example: basis 200 at 5 % must carry an amount of
-                    // exactly 10.
+                    // 10, compared to the cent.
                     if (Convert.ToDecimal(charge.Percentage) != decimal.Zero)
                     {
                         decimal? chargeAmountRaw = Convert.ToDecimal(charge.BasisAmount) * charge.Percentage;
                         var chargeAmountPerPos = chargeAmountRaw / CalculatePointTotheLeft;
-                        if (chargeAmountPerPos != charge.Amount)
+                        if (Math.Round(chargeAmountPerPos.Value, 2, MidpointRounding.AwayFromZero) != Math.Round(charge.Amount, 2, MidpointRounding.AwayFromZero))
                         {
                             invalids.Add($"{chargeName} {i}, Die Berechnung des Betrags entspricht nicht dem Prozentsatz.");
                         }
@@ -970,7 +971,7 @@ namespace EvroTra.XRechnung.Library.Handler
         }
 
         /// <summary>
-        /// The address link must resolve, because adr is dereferenced without a check.
+        /// An empty address link gives an empty buyer, whose missing fields IsValid then reports.
         /// </summary>
         private Buyer GetBuyer(DynamicClass data)
         {
@@ -982,6 +983,10 @@ namespace EvroTra.XRechnung.Library.Handler
             else
             {
                 adr = data.GetMemberValue(setting.Buyer) as DynamicClass;
+            }
+            if (adr == null)
+            {
+                return new Buyer();
             }
 
             var r = new Buyer()
