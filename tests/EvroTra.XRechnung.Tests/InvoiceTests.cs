@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -15,6 +16,7 @@ using EvroTra.XRechnung.Library.Handler;
 using s2industries.ZUGFeRD;
 using UglyToad.PdfPig;
 using Xunit;
+using ZXing;
 
 namespace EvroTra.XRechnung.Tests
 {
@@ -121,6 +123,12 @@ namespace EvroTra.XRechnung.Tests
                 Assert.Contains($"Brutto (EUR) {416.40m:N2}", text);
                 Assert.DoesNotContain("{", text);
 
+                // The payment QR code (EPC): one field a line.
+                Assert.True(pdf.GetPages().SelectMany(p => p.GetImages()).Single().TryGetPng(out byte[] png));
+                string qr = new BarcodeReader().Decode(new Bitmap(new MemoryStream(png))).Text;
+                Assert.Equal(new[] { "BCD", "002", "1", "SCT", "PBNKDEFFXXX", "Muster Software GmbH", "DE02100100109307118603", "EUR416.40" },
+                    qr.Split('\n').Take(8));
+
                 Assert.True(pdf.Advanced.TryGetEmbeddedFiles(out var files));
                 Assert.Equal("factur-x.xml", files.Single().Name);
                 InvoiceDescriptor xml = InvoiceDescriptor.Load(new MemoryStream(files.Single().Bytes.ToArray()));
@@ -190,6 +198,33 @@ namespace EvroTra.XRechnung.Tests
 
             Assert.True(Create(setup));
             Assert.Equal("E-Rechnung wurde erstellt.", Messages.Single().Text);
+        }
+
+        [Fact]
+        public void Zugferd_LineTemplateWithoutChargeTable_PdfWithTheLines()
+        {
+            var setup = new InvoiceSetup(xRechnung: false);
+            var sql = new SqlService();
+            var format = sql.GetSetting(setup.FormatId);
+            // The second template with its first table only (the line layout), no charge layout.
+            string template = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.docx");
+            using (var srv = new RichEditDocumentServer())
+            {
+                srv.LoadDocument(format.Template2);
+                srv.Document.Delete(srv.Document.Tables[1].Range);
+                srv.Document.SaveDocument(template, DocumentFormat.OpenXml);
+            }
+            format.Template2 = template;
+            sql.UpdateSetting(format);
+
+            Assert.True(Create(setup));
+
+            using (PdfDocument pdf = PdfDocument.Open(DmsFile(Record(InvoiceSetup.InvoiceTable, setup.InvoiceId))))
+            {
+                string text = string.Join(" ", pdf.GetPages().SelectMany(p => p.GetWords()).Select(w => w.Text));
+                Assert.Contains($"1 3 C62 B-01 Beratung {100m:N2} 19 % {300m:N2}", text);
+                Assert.Contains($"Brutto (EUR) {416.40m:N2}", text);
+            }
         }
 
         [Fact]

@@ -130,6 +130,34 @@ namespace EvroTra.XRechnung.Tests
         }
 
         [Fact]
+        public void MailAttachments_InvoiceWithByteOrderMarkOrInAnEmbeddedMessage_EachOnce()
+        {
+            byte[] xml = File.ReadAllBytes(MakeInvoiceXml());
+            byte[] bomXml = Encoding.UTF8.GetPreamble().Concat(xml).ToArray();
+
+            string eml = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.eml");
+            File.WriteAllText(eml, "Content-Type: multipart/mixed; boundary=\"b1\"\r\n\r\n--b1\r\nContent-Disposition: attachment; filename=\"RE-4711.xml\"\r\n" +
+                "Content-Transfer-Encoding: base64\r\n\r\n" + Convert.ToBase64String(bomXml) + "\r\n--b1--\r\n");
+            Assert.Equal(bomXml, File.ReadAllBytes(EmlHandler.GetAttachemnts(eml).Single()));
+
+            // A forwarded mail: an attached message that holds the invoice; beside it the invoice with a byte order mark.
+            string msg = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.msg");
+            using (RootStorage root = RootStorage.Create(msg))
+            {
+                Storage embedded = root.CreateStorage("__attach_version1.0_#00000000").CreateStorage("__substg1.0_3701000D");
+                using (CfbStream stream = embedded.CreateStorage("__attach_version1.0_#00000000").CreateStream("__substg1.0_37010102"))
+                {
+                    stream.Write(xml, 0, xml.Length);
+                }
+                using (CfbStream stream = root.CreateStorage("__attach_version1.0_#00000001").CreateStream("__substg1.0_37010102"))
+                {
+                    stream.Write(bomXml, 0, bomXml.Length);
+                }
+            }
+            Assert.Equal(new[] { xml, bomXml }, MsgHandler.GetAttachemnts(msg).Select(File.ReadAllBytes));
+        }
+
+        [Fact]
         public void NoInvoiceThrows()
         {
             string text = Path.GetTempFileName();

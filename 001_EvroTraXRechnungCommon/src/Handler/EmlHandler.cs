@@ -28,13 +28,13 @@ namespace EvroTra.XRechnung.Common.Handler
                 // Throws FormatException on malformed base64, and the exception propagates to the
                 // caller.
                 byte[] fileBytes = Convert.FromBase64String(base64Data);
-                // Creates an empty .tmp file for every match; for non-XML/PDF attachments it is
-                // left unused on disk.
-                string fileName = Path.GetTempFileName();
+                // Only a name in the temp folder; a file is written only for XML or PDF data.
+                string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".tmp");
                 if (fileBytes.Length >= 4) // Mindestlänge prüfen
                 {
-                    string magicXml = Encoding.UTF8.GetString(fileBytes, 0, 4);
-                    if (magicXml == "<?xm")
+                    // A UTF-8 byte order mark before the declaration is skipped.
+                    string magicXml = Encoding.UTF8.GetString(fileBytes, 0, Math.Min(fileBytes.Length, 7)).TrimStart('\uFEFF');
+                    if (magicXml.StartsWith("<?xm"))
                     {
                         fileName = fileName.Replace(".tmp", ".xml");
                         File.WriteAllBytes(fileName, fileBytes);

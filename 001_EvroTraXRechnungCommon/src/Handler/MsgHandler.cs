@@ -39,7 +39,7 @@ namespace EvroTra.XRechnung.Common.Handler
 
         /// <summary>
         /// Returns the temp-file paths of XML and PDF attachments found in an Outlook .msg file.
-        /// Any exception is swallowed, so an unreadable file yields the files written so far, or an
+        /// Any exception is logged, and an unreadable file yields the files written so far, or an
         /// empty list.
         /// </summary>
         public static List<string> GetAttachemnts(string msgFilePath)
@@ -51,9 +51,9 @@ namespace EvroTra.XRechnung.Common.Handler
             {
                 using (var cf = new CompoundFile(msgFilePath))
                 {
-                    // Recursive visit collects every storage at any depth, not only the top-level
-                    // attachment storages.
-                    cf.RootStorage.VisitEntries(HandleEntry, true);
+                    // Only the top-level storages are collected; attachments of an embedded message
+                    // are found once, by the recursive visit of the attachment that holds it.
+                    cf.RootStorage.VisitEntries(HandleEntry, false);
 
                     // Only storages whose names start with "__attach_version" are treated as
                     // attachments.
@@ -66,7 +66,7 @@ namespace EvroTra.XRechnung.Common.Handler
                     }
                 }
             }
-            catch { }
+            catch (Exception ex) { LoggerHandler.Exception("GetAttachemnts", ex); }
             return Files;
 
         }
@@ -103,15 +103,14 @@ namespace EvroTra.XRechnung.Common.Handler
                 // The 37010102 substream holds the attachment's binary data.
                 if (stream.Name.StartsWith("__substg1.0_37010102")) // PDF oder XML
                 {
-                    // GetTempFileName creates an empty .tmp file on disk. It stays behind when the
-                    // data is neither XML nor PDF, and also when the name is renamed to .xml or
-                    // .pdf.
-                    string fileName = Path.GetTempFileName();
+                    // Only a name in the temp folder; a file is written only for XML or PDF data.
+                    string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".tmp");
                     var data = stream.GetData();
                     if (data.Length >= 4)
                     {
-                        string magicXml = Encoding.UTF8.GetString(data, 0, 4);
-                        if (magicXml == "<?xm")
+                        // A UTF-8 byte order mark before the declaration is skipped.
+                        string magicXml = Encoding.UTF8.GetString(data, 0, Math.Min(data.Length, 7)).TrimStart('\uFEFF');
+                        if (magicXml.StartsWith("<?xm"))
                         {
                             fileName = fileName.Replace(".tmp", ".xml");
                             File.WriteAllBytes(fileName, data);

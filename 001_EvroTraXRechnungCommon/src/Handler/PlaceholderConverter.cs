@@ -110,8 +110,8 @@ namespace EvroTra.XRechnung.Common.Handler
                         }
                         pl.Type = Type.Adresses;
                         // addres is null when the buyer member is missing or is not a
-                        // DynamicClass; this call then throws NullReferenceException.
-                        var img = addres.GetImage(null);
+                        // DynamicClass; the placeholder then has no image.
+                        var img = addres?.GetImage(null);
                         if (img != null)
                         {
                             pl.Value = img.IMAGEDATA;

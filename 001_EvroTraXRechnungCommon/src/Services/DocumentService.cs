@@ -101,7 +101,11 @@ public class DocumentService
 		// The placeholder list was built from the template before merging, so placeholders that
 		// only appear in the merged line content are not in it.
 		ReplaceMain(richEditDocumentServer.Document, list);
-		Save(richEditDocumentServer, output, xmlFile, desc.GetAdditionalReferencedDocuments());
+		// A PDF that could not be written completely is neither stored nor linked; Type stays empty.
+		if (!Save(richEditDocumentServer, output, xmlFile, desc.GetAdditionalReferencedDocuments()))
+		{
+			return;
+		}
 		Type = "ZUGFeRD";
 		AttachPdfToCobra(output, Type);
 	}
@@ -162,11 +166,11 @@ public class DocumentService
 		// The amount must use a dot as decimal separator regardless of the current culture, so
 		// 1234.5 becomes "1234.50". A missing grand total leaves the amount empty after "EUR".
 		string value = ((decimal?)desc.GrandTotalAmount)?.ToString("F2").Replace(",", ".");
-		// EPC payment QR payload, one field per CR-separated line: service tag, version, character
+		// EPC payment QR payload, one field per LF-separated line: service tag, version, character
 		// set, transfer type, BIC, name, IBAN, "EUR" plus amount, then purpose and reference
 		// fields before the payment reference. Field order is fixed; moving or dropping a
 		// separator shifts every later field.
-		string plainText = "BCD\r002\r1\rSCT\r" + setting.BIC + "\r" + text + "\r" + setting.IBAN + "\rEUR" + value + "\r\r\r" + desc.PaymentReference + "\r";
+		string plainText = "BCD\n002\n1\nSCT\n" + setting.BIC + "\n" + text + "\n" + setting.IBAN + "\nEUR" + value + "\n\n\n" + desc.PaymentReference + "\n";
 		QRCodeData qRCodeData = qRCodeGenerator.CreateQrCode(plainText, QRCodeGenerator.ECCLevel.M);
 		QRCode qRCode = new QRCode(qRCodeData);
 		Bitmap qrCodeImage = qRCode.GetGraphic(20, Color.Black, Color.White, false);
@@ -203,8 +207,8 @@ public class DocumentService
 		((XPBaseObject)data).SetMemberValue(setting.DocRef, (object)fileName);
 		string text = (string)((XPBaseObject)data).GetMemberValue(setting.E_Mail);
 		// With the "Replace" rule the buyer email always replaces the stored one; otherwise it
-		// only fills an empty field.
-		if (setting.CopyRule == "Replace" || string.IsNullOrEmpty(text))
+		// only fills an empty field. Without a buyer contact the stored email stays.
+		if (desc.BuyerContact != null && (setting.CopyRule == "Replace" || string.IsNullOrEmpty(text)))
 		{
 			((XPBaseObject)data).SetMemberValue(setting.E_Mail, (object)desc.BuyerContact.EmailAddress);
 		}
@@ -296,7 +300,7 @@ public class DocumentService
 		return dynamicClass;
 	}
 
-	private void Save(RichEditDocumentServer srv, string output, string xmlFile, List<AdditionalReferencedDocument> attachments)
+	private bool Save(RichEditDocumentServer srv, string output, string xmlFile, List<AdditionalReferencedDocument> attachments)
 	{
 		try
 		{
@@ -326,6 +330,7 @@ public class DocumentService
 					File.WriteAllBytes(text, attachment.AttachmentBinaryObject);
 					PdfFileAttachment pdfFileAttachment = new PdfFileAttachment();
 					pdfFileAttachment.Data = File.ReadAllBytes(text);
+					File.Delete(text);
 					pdfFileAttachment.Description = attachment.ID;
 					pdfFileAttachment.FileName = attachment.Filename;
 					PdfFileAttachment embeddedFile = pdfFileAttachment;
@@ -336,10 +341,12 @@ public class DocumentService
 			// A Word copy of the filled document is also saved next to the PDF.
 			string fileName = Path.Combine(path, Path.GetFileNameWithoutExtension(xmlFile) + ".docx");
 			srv.Document.SaveDocument(fileName, DocumentFormat.OpenXml);
+			return true;
 		}
 		catch (Exception ex)
 		{
 			MessageBoxHandler.Exception(ex, "E-Rechnung");
+			return false;
 		}
 	}
 
@@ -427,12 +434,12 @@ public class DocumentService
 			using RichEditDocumentServer richEditDocumentServer = new RichEditDocumentServer();
 			DocumentRange documentRange = null;
 			richEditDocumentServer.LoadDocument(setting.Template2);
-			if (richEditDocumentServer.Document.Tables.Count < 1)
+			// Charges use the second table of the second template; a template without a second
+			// table adds no charges.
+			if (richEditDocumentServer.Document.Tables.Count < 2)
 			{
 				continue;
 			}
-			// Charges use the second table of the second template. The guard above only checks for
-			// at least one table, so a template with exactly one table fails here.
 			documentRange = richEditDocumentServer.Document.Tables[1].Range;
 			DocumentRange[] array2 = richEditDocumentServer.Document.FindAll(Helper.Regex, documentRange);
 			List<Placeholder> list = new List<Placeholder>();

@@ -70,9 +70,9 @@ namespace EvroTra.XRechnung.Common.Services
             // (3-1)*3+1 = 7, so 1 July. A quarter outside 1 to 4 gives a month outside 1 to 12 and
             // the DateTime constructor throws.
             DateTime quarterStart = new DateTime((Convert.ToInt32(year)), ((Convert.ToInt32(quartal) - 1) * 3) + 1, 1);
-            // This is the last tick of the quarter. The criteria below compare with "<", so an
-            // invoice stamped exactly at that tick is not matched.
-            DateTime quarterEnd = quarterStart.AddMonths(3).AddTicks(-1);
+            // This is the start of the next quarter. The criteria below compare with "<", so
+            // every time of the quarter's last day is matched.
+            DateTime quarterEnd = quarterStart.AddMonths(3);
             var opFilter = CriteriaOperator.Parse(setting.Filter);
             var opDocRef = CriteriaOperator.Parse(setting.DocRef).IsNotNull();
             var opDate = CriteriaOperator.Parse($"{setting.InvoiceDate} >= ? AND {setting.InvoiceDate} < ?", quarterStart, quarterEnd);
@@ -136,11 +136,11 @@ namespace EvroTra.XRechnung.Common.Services
                     return false;
                 }
             }
+            // Files are staged in a fresh random temp folder, so entries can be renamed without
+            // touching the source documents. The folder is removed when the export ends.
+            string destinationFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             try
             {
-                // Files are staged in a fresh random temp folder, so entries can be renamed
-                // without touching the source documents.
-                string destinationFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
                 Directory.CreateDirectory(destinationFolder);
                 List<string> copiedFiles = new List<string>();
                 foreach (var file in filenames)
@@ -149,9 +149,9 @@ namespace EvroTra.XRechnung.Common.Services
                     string entryPath = Path.Combine(destinationFolder, entryName);
                     int index = 1;
                     string baseEntryName = entryName;
-                    // Renames clashing file names by appending " (1)", " (2)" and so on. For
-                    // example, a second "R1.pdf" becomes "R1 (1).pdf".
-                    while (copiedFiles.Any(item => item.EndsWith(entryName)))
+                    // Renames a name already in the folder by appending " (1)", " (2)" and so on.
+                    // For example, a second "R1.pdf" becomes "R1 (1).pdf".
+                    while (File.Exists(entryPath))
                     {
                         entryName = Path.GetFileNameWithoutExtension(baseEntryName) + string.Format(" ({0})", index) + Path.GetExtension(baseEntryName);
                         entryPath = Path.Combine(destinationFolder, entryName);
@@ -176,6 +176,13 @@ namespace EvroTra.XRechnung.Common.Services
             {
                 MessageBoxHandler.Exception(ex, "ZIP-Export");
                 return false;
+            }
+            finally
+            {
+                if (Directory.Exists(destinationFolder))
+                {
+                    Directory.Delete(destinationFolder, true);
+                }
             }
             // This reports files found against records matched, not entries actually written.
             var message2 = $"Es wurden {filenames.Count} von {collection.Count} Exportiert"; ;

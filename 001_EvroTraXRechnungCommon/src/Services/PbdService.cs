@@ -177,7 +177,7 @@ namespace EvroTra.XRechnung.Common.Services
                 var invoice = Helper.GetRecord(setting.InvoiceTable, id);
                 Cobra.Common.Database.Data.DynamicClass buyer;
                 // The value "SUPERID" means the address linked through the ADDRESSES member, not a
-                // named field. A buyer that resolves to null throws below.
+                // named field. A buyer that resolves to null is left out, as the invoicee is.
                 if (setting.Buyer.ToUpper() == "SUPERID")
                 {
                     buyer = invoice.GetMemberValue("ADDRESSES") as Cobra.Common.Database.Data.DynamicClass;
@@ -186,7 +186,11 @@ namespace EvroTra.XRechnung.Common.Services
                 {
                     buyer = invoice.GetMemberValue(setting.Buyer) as Cobra.Common.Database.Data.DynamicClass;
                 }
-                var buyeridlist = new List<string> { buyer.CurrentId.ToString() };
+                var buyeridlist = new List<string>();
+                if (buyer != null)
+                {
+                    buyeridlist.Add(buyer.CurrentId.ToString());
+                }
 
                 if (!string.IsNullOrEmpty(setting.Invoicee))
                 {
@@ -234,7 +238,7 @@ namespace EvroTra.XRechnung.Common.Services
                 // only the buyer id.
                 if (pbdController.AuditPersonalDataEntrys(idCollections, reason, string.Empty, to, country, AuditOperation.Export, auditArea))
                 {
-                    LoggerHandler.Debug($"INSERT DSG ID {buyer.CurrentId} EXPORT");
+                    LoggerHandler.Debug($"INSERT DSG ID {buyer?.CurrentId} EXPORT");
                 }
             }
         }

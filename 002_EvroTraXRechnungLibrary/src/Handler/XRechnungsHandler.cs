@@ -431,6 +431,9 @@ namespace EvroTra.XRechnung.Library.Handler
                     isXRechnung = rechnung.Invoicee.XRechnung;
                 }
                 var f = new DocumentService(filename, this.setting, data, einvoice, isXRechnung);
+                // DocumentService has shown why the PDF could not be written; the record is then
+                // not counted as created.
+                if (f.Type == null) invalids.Add("ZUGFeRD-PDF");
             }
             return invalids;
         }
