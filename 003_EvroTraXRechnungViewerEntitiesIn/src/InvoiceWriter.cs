@@ -86,8 +86,8 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
                 AppendTax(doc, descriptor.Taxes, descriptor.GetTradeAllowances(), descriptor.ServiceCharges);
                 AppendSum(doc, descriptor);
                 AppendPaymentTerms(doc, descriptor.GetTradePaymentTerms());
-                // PaymentMeans is read without a null check here, unlike in AppendGlobal.
-                AppendZahlungsart(doc, descriptor.CreditorBankAccounts, descriptor.DebitorBankAccounts, descriptor.PaymentMeans.TypeCode);
+                // An invoice without payment means has no payment type, as in AppendGlobal.
+                AppendZahlungsart(doc, descriptor.CreditorBankAccounts, descriptor.DebitorBankAccounts, descriptor.PaymentMeans?.TypeCode);
 
                 PdfExportOptions options = new PdfExportOptions
                 {
@@ -116,6 +116,12 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
                 using (FileStream stream = new FileStream(outputFileName, FileMode.Create))
                 {
                     srv.ExportToPdf(stream, options);
+                }
+
+                // The temp files of the extracted attachments are no longer needed; the invoice file stays.
+                foreach (PdfAttachment attachment in options.Attachments.Where(w => w.FilePath != fileName))
+                {
+                    File.Delete(attachment.FilePath);
                 }
             }
         }
@@ -167,7 +173,7 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
                         if (doc1.AttachmentBinaryObject != null)
                         {
                             // Each binary attachment is written to its own temp file because
-                            // PdfAttachment is given a file path. These files are not deleted
+                            // PdfAttachment is given a file path. Write deletes these files
                             // after the export.
                             string tempFile = System.IO.Path.GetTempFileName();
                             File.WriteAllBytes(tempFile, doc1.AttachmentBinaryObject);
@@ -488,8 +494,9 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
                     case TaxRegistrationSchemeID.Unknown: note = ""; break;
                     default: note = "Unknown"; break;
                 }
-                // Two registrations with the same scheme produce the same key, and Dictionary.Add
-                // then throws ArgumentException, which aborts the whole PDF export.
+                // A key already taken (a second registration of the same scheme, or the empty key
+                // of an address line) gets trailing spaces, like the address lines, to stay distinct.
+                while (dic.ContainsKey(note)) note += " ";
                 dic.Add($"{note}", $"{item.No?.Trim()}");
             }
 
@@ -813,12 +820,12 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
                 var row = table.Rows.Append();
                 doc.InsertSingleLineText(row.Cells[0].Range.Start, $"{item.TypeCode?.ToUnit()} " + $"({item.CategoryCode?.ToUnit()})");
 
-                // Allowances and charges are matched to a tax row only by percentage, so two tax
-                // categories with the same rate both receive the same sum. Allowances count
-                // negative and charges count positive. Example: a 10.00 charge and a 3.00
+                // Allowances and charges are matched to a tax row by percentage and category, so
+                // two tax categories with the same rate each receive only their own sum. Allowances
+                // count negative and charges count positive. Example: a 10.00 charge and a 3.00
                 // allowance at 19 % give 7.00.
-                var Allowance = tradeAllowanceCharges.Where(w => w.Tax.Percent.Equals(item.Percent)).Sum(s => s.Amount * (s.ChargeIndicator ? 1 : -1));
-                var Service = serviceCharges.Where(w => w.Tax.Percent.Equals(item.Percent)).Sum(s => s.Amount);
+                var Allowance = tradeAllowanceCharges.Where(w => w.Tax.Percent.Equals(item.Percent) && w.Tax.CategoryCode == item.CategoryCode).Sum(s => s.Amount * (s.ChargeIndicator ? 1 : -1));
+                var Service = serviceCharges.Where(w => w.Tax.Percent.Equals(item.Percent) && w.Tax.CategoryCode == item.CategoryCode).Sum(s => s.Amount);
                 var acAmount = Allowance + Service;
                 // The goods-value and allowance/charge cells stay empty when nothing applies at
                 // this rate, so the row shows only the basis amount. Example: basis 107.00 with
@@ -910,7 +917,8 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
                     sb.AppendLine($"{charge} {allow.Reason}: {allow.ActualAmount * factor:#,0.00}");
                 }
 
-                foreach (AbstractTradeAllowanceCharge allow in item.GetTradeAllowanceCharges())
+                // The allowances are already listed above, so only the charges follow here.
+                foreach (AbstractTradeAllowanceCharge allow in item.GetTradeAllowanceCharges().Where(w => w.ChargeIndicator))
                 {
                     string charge = allow.ChargeIndicator ? "Zuschlag:" : "Abschlag:";
                     int factor = allow.ChargeIndicator ? 1 : -1;

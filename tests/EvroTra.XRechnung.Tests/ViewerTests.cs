@@ -18,8 +18,8 @@ namespace EvroTra.XRechnung.Tests
     /// </summary>
     public class ViewerTests
     {
-        // The invoice is made through the ZUGFeRD stand-in's Save, as XRechnungsHandler makes it.
-        private static string MakeInvoiceXml()
+        // The invoice is made through the ZUGFeRD stand-in's Save, as XRechnungsHandler makes it; change alters it before.
+        private static string MakeInvoiceXml(Action<InvoiceDescriptor> change = null)
         {
             InvoiceDescriptor einvoice = InvoiceDescriptor.CreateInvoice("RE-4711", new DateTime(2025, 3, 14), CurrencyCodes.EUR, "");
             einvoice.SetSeller("Muster Software GmbH", "80331", "München", "Marktplatz 1", CountryCodes.DE);
@@ -36,6 +36,7 @@ namespace EvroTra.XRechnung.Tests
             einvoice.AddApplicableTradeTax(360m, 19m, 68.40m, TaxTypes.VAT, TaxCategoryCodes.S, -40m);
             einvoice.SetTotals(400m, 0m, 40m, 360m, 68.40m, 428.40m, 0m, 428.40m);
             einvoice.AddTradePaymentTerms("Zahlbar innerhalb 14 Tagen", new DateTime(2025, 3, 28));
+            change?.Invoke(einvoice);
 
             string file = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.xml");
             using (FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write))
@@ -94,6 +95,21 @@ namespace EvroTra.XRechnung.Tests
             Assert.Contains($"Zahlbetrag {428.40m:#,0.00}", text);
 
             Assert.Equal(text, Render(MakeZugferdPdf(xml)));
+        }
+
+        [Fact]
+        public void InvoiceWithoutPaymentMeansAndWithTwoTaxNumbersRenders()
+        {
+            string text = Render(MakeInvoiceXml(einvoice =>
+            {
+                einvoice.PaymentMeans = null;
+                einvoice.CreditorBankAccounts.Clear();
+                einvoice.AddSellerTaxRegistration("DE444555666", TaxRegistrationSchemeID.VA);
+            }));
+
+            Assert.Contains("USt-IdNr. DE111222333 USt-IdNr. DE444555666", text);
+            Assert.DoesNotContain("Zahlungsart", text);
+            Assert.Contains($"Zahlbetrag {428.40m:#,0.00}", text);
         }
 
         [Fact]

@@ -11,8 +11,8 @@ namespace EvroTra.XRechnung.WPF.Views {
 
     public partial class CreateSingle : ThemedWindow {
         /// <summary>
-        /// Set on every OK click, even when a later check fails; only a non-empty Ids confirms the
-        /// dialog.
+        /// Set on every OK click with a chosen format, even when a later check fails; only a
+        /// non-empty Ids confirms the dialog.
         /// </summary>
         public XRechnung_Setting Setting { get; private set; }
         public List<int> Ids { get; private set; } = [];
@@ -36,7 +36,11 @@ namespace EvroTra.XRechnung.WPF.Views {
         /// </summary>
         readonly CreateService createService = new();
         private void Ok_Click(object sender, RoutedEventArgs e) {
-            // Throws if no format is chosen, because Format.Value is read without a null check.
+            // Without a chosen format the dialog stays open with a warning, like after a failed check.
+            if (vm.Format == null) {
+                Common.Handler.MessageBoxHandler.Warning("Bitte wählen Sie ein Format aus.", "E-Rechnung");
+                return;
+            }
             Setting = vm.service.GetSetting(vm.Format.Value);
              if (createService.IsSettingValid(Setting)) {
                  if (createService.CheckAdditionalFields(Setting)) {

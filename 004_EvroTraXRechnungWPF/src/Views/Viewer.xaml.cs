@@ -100,13 +100,14 @@ namespace EvroTra.XRechnung.WPF.Views
                             }
                             var ok = false;
                             // The first attachment that renders wins; failures are swallowed
-                            // because non-invoice attachments are expected to fail.
+                            // because non-invoice attachments are expected to fail. The temp file
+                            // for the PDF is made only once the file has been read as an invoice.
                             foreach (var attachment in attachments)
                             {
                                 try
                                 {
-                                    var filename = System.IO.Path.GetTempFileName();
                                     EvroTra.XRechnung.Viewer.Entities.Invoice.Writer writer = new EvroTra.XRechnung.Viewer.Entities.Invoice.Writer(attachment);
+                                    var filename = System.IO.Path.GetTempFileName();
                                     writer.Write(filename);
                                     DataContext = new PdfViewModel { DocumentSource = filename };
                                     ok = true;
@@ -116,14 +117,16 @@ namespace EvroTra.XRechnung.WPF.Views
                                 {
                                 }
                             }
+                            // The attachments are temp files of their own and are no longer needed.
+                            attachments.ForEach(System.IO.File.Delete);
                             // If no attachment rendered, the stored document is tried directly,
                             // which covers XML or PDF references and mails without invoices.
                             if(!ok)
                             {
                                 try
                                 {
-                                    var filename = System.IO.Path.GetTempFileName();
                                     EvroTra.XRechnung.Viewer.Entities.Invoice.Writer writer = new EvroTra.XRechnung.Viewer.Entities.Invoice.Writer(fullFilename);
+                                    var filename = System.IO.Path.GetTempFileName();
                                     writer.Write(filename);
                                     DataContext = new PdfViewModel { DocumentSource = filename };
                                 }
@@ -163,8 +166,8 @@ namespace EvroTra.XRechnung.WPF.Views
                     {
                         // Each rendering writes to a fresh temp file, which the PDF view model
                         // then shows.
-                        var filename = System.IO.Path.GetTempFileName();
                         EvroTra.XRechnung.Viewer.Entities.Invoice.Writer writer = new EvroTra.XRechnung.Viewer.Entities.Invoice.Writer(File);
+                        var filename = System.IO.Path.GetTempFileName();
                         writer.Write(filename);
                         DataContext = new PdfViewModel { DocumentSource = filename};
                     }

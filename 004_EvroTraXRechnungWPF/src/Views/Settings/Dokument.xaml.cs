@@ -45,7 +45,7 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
                 // Only a path under defaultDir is shortened. It keeps its leading separator, e.g.
                 // "C:\App" plus "C:\App\Vorlagen\a.dotx" gives "\Vorlagen\a.dotx". Any other path
                 // stays absolute.
-                if (template.StartsWith(defaultDir))
+                if (template.StartsWith(defaultDir + Path.DirectorySeparatorChar))
                 {
                     template = template.Replace(defaultDir, string.Empty);
                 }

@@ -334,11 +334,14 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
 
                 if (result == System.Windows.Forms.DialogResult.Yes)
                 {
-                    if (sqlService.UpdateSetting(viewModel.Setting) == System.Windows.Forms.DialogResult.Yes)
+                    // UpdateSetting returns OK when saved, and only then the window closes. After a
+                    // concurrent edit it stays open: Yes discards the changes (reloaded), No keeps them.
+                    DialogResult result2 = sqlService.UpdateSetting(viewModel.Setting);
+                    if (result2 == System.Windows.Forms.DialogResult.Yes)
                     {
                         viewModel.Setting = sqlService.GetSetting(viewModel.EditValue);
                     }
-                    else
+                    else if (result2 == System.Windows.Forms.DialogResult.OK)
                     {
                         Close();
                     }
