@@ -29,6 +29,11 @@ namespace EvroTra.XRechnung.WPF.Views {
         }
 
         private void Ok_Click(object sender, RoutedEventArgs e) {
+            // Without a chosen format the dialog stays open with a warning, as in CreateSingle.
+            if (string.IsNullOrEmpty(vm.Format)) {
+                MessageBoxHandler.Warning("Bitte wählen Sie ein Format aus.", "E-Rechnung");
+                return;
+            }
             var service = new ExportService();
             // Loads the setting into the service, which later calls read without taking it as an
             // argument.
