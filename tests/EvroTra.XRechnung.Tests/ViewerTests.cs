@@ -18,7 +18,7 @@ namespace EvroTra.XRechnung.Tests
     /// </summary>
     public class ViewerTests
     {
-        // The invoice is made through the ZUGFeRD stand-in's Save, as XRechnungsHandler makes it; change alters it before.
+        // The invoice is made through the ZUGFeRD stand-in's Save, as XRechnungsHandler makes it; change, when given, alters it before the save.
         private static string MakeInvoiceXml(Action<InvoiceDescriptor> change = null)
         {
             InvoiceDescriptor einvoice = InvoiceDescriptor.CreateInvoice("RE-4711", new DateTime(2025, 3, 14), CurrencyCodes.EUR, "");
