@@ -168,39 +168,39 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
             {
                 if (tradeLineItem.GetAdditionalReferencedDocuments().Count > 0)
                 {
-                    foreach (AdditionalReferencedDocument doc1 in tradeLineItem.GetAdditionalReferencedDocuments())
+                    foreach (AdditionalReferencedDocument referencedDocument in tradeLineItem.GetAdditionalReferencedDocuments())
                     {
-                        if (doc1.AttachmentBinaryObject != null)
+                        if (referencedDocument.AttachmentBinaryObject != null)
                         {
                             // Each binary attachment is written to its own temp file because
                             // PdfAttachment is given a file path. Write deletes these files
                             // after the export.
                             string tempFile = System.IO.Path.GetTempFileName();
-                            File.WriteAllBytes(tempFile, doc1.AttachmentBinaryObject);
+                            File.WriteAllBytes(tempFile, referencedDocument.AttachmentBinaryObject);
                             options.Attachments.Add(new PdfAttachment
                             {
                                 FilePath = tempFile,
-                                Type = doc1.MimeType,
-                                Description = doc1.ID,
-                                FileName = doc1.Filename
+                                Type = referencedDocument.MimeType,
+                                Description = referencedDocument.ID,
+                                FileName = referencedDocument.Filename
                             });
                         }
                     }
                 }
             }
 
-            foreach (AdditionalReferencedDocument doc2 in additionalReferencedDocuments)
+            foreach (AdditionalReferencedDocument referencedDocument in additionalReferencedDocuments)
             {
-                if (doc2.AttachmentBinaryObject != null)
+                if (referencedDocument.AttachmentBinaryObject != null)
                 {
                     string tempFile = System.IO.Path.GetTempFileName();
-                    File.WriteAllBytes(tempFile, doc2.AttachmentBinaryObject);
+                    File.WriteAllBytes(tempFile, referencedDocument.AttachmentBinaryObject);
                     options.Attachments.Add(new PdfAttachment
                     {
                         FilePath = tempFile,
-                        Type = doc2.MimeType,
-                        Description = doc2.ID,
-                        FileName = doc2.Filename
+                        Type = referencedDocument.MimeType,
+                        Description = referencedDocument.ID,
+                        FileName = referencedDocument.Filename
                     });
                 }
             }
@@ -209,25 +209,25 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
             doc.AppendText(Environment.NewLine);
             DocumentRange attachment = doc.AppendText("Rechnungsbegleitende Unterlagen");
             StyleBold(doc, attachment);
-            Table atttable = doc.Tables.Create(doc.Range.End, 1, 2, AutoFitBehaviorType.AutoFitToWindow);
-            atttable.BeginUpdate();
-            doc.InsertText(atttable.FirstRow.Cells[0].Range.Start, "Name");
-            doc.InsertText(atttable.FirstRow.Cells[1].Range.Start, "Dateiname");
+            Table attachmentTable = doc.Tables.Create(doc.Range.End, 1, 2, AutoFitBehaviorType.AutoFitToWindow);
+            attachmentTable.BeginUpdate();
+            doc.InsertText(attachmentTable.FirstRow.Cells[0].Range.Start, "Name");
+            doc.InsertText(attachmentTable.FirstRow.Cells[1].Range.Start, "Dateiname");
 
             // Lists every PDF attachment, including the embedded invoice XML added in Write, so
             // this table always has at least one data row.
             foreach (var attach in options.Attachments)
             {
-                var row = atttable.Rows.Append();
+                var row = attachmentTable.Rows.Append();
                 doc.InsertSingleLineText(row.Cells[0].Range.Start, $"{attach.Description}");
                 doc.InsertSingleLineText(row.Cells[1].Range.Start, $"{attach.FileName}");
             }
 
-            foreach (TableCell cell in atttable.FirstRow.Cells)
+            foreach (TableCell cell in attachmentTable.FirstRow.Cells)
             {
                 cell.BackgroundColor = Color.LightGray;
             }
-            atttable.EndUpdate();
+            attachmentTable.EndUpdate();
         }
 
         private void AppendTradeCharges(Document doc, IList<TradeAllowance> tradeAllowanceCharges, List<ServiceCharge> serviceCharges)
@@ -315,73 +315,73 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
                     doc.InsertSingleLineText(row.Cells[1].Range.Start, $"{typeCode}");
                 }
 
-                foreach (var bankAccounts in creditorBankAccounts)
+                foreach (var bankAccount in creditorBankAccounts)
                 {
                     string note = "Verkäufer-";
-                    if (!string.IsNullOrEmpty(bankAccounts.ID))
+                    if (!string.IsNullOrEmpty(bankAccount.ID))
                     {
                         var row = table.Rows.Append();
                         doc.InsertSingleLineText(row.Cells[0].Range.Start, note + "??");
-                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccounts.ID ?? "");
+                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccount.ID ?? "");
                     }
-                    if (!string.IsNullOrEmpty(bankAccounts.Name))
+                    if (!string.IsNullOrEmpty(bankAccount.Name))
                     {
                         var row = table.Rows.Append();
                         doc.InsertSingleLineText(row.Cells[0].Range.Start, note + "Kontoname");
-                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccounts.Name ?? "");
+                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccount.Name ?? "");
                     }
-                    if (!string.IsNullOrEmpty(bankAccounts.IBAN))
+                    if (!string.IsNullOrEmpty(bankAccount.IBAN))
                     {
                         var row = table.Rows.Append();
                         doc.InsertSingleLineText(row.Cells[0].Range.Start, note + "IBAN");
-                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccounts.IBAN ?? "");
+                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccount.IBAN ?? "");
                     }
-                    if (!string.IsNullOrEmpty(bankAccounts.BIC))
+                    if (!string.IsNullOrEmpty(bankAccount.BIC))
                     {
                         var row = table.Rows.Append();
                         doc.InsertSingleLineText(row.Cells[0].Range.Start, note + "BIC");
-                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccounts.BIC ?? "");
+                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccount.BIC ?? "");
                     }
-                    if (!string.IsNullOrEmpty(bankAccounts.Bankleitzahl))
+                    if (!string.IsNullOrEmpty(bankAccount.Bankleitzahl))
                     {
                         var row = table.Rows.Append();
                         doc.InsertSingleLineText(row.Cells[0].Range.Start, note + "BLZ");
-                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccounts.Bankleitzahl ?? "");
+                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccount.Bankleitzahl ?? "");
                     }
                 }
 
-                foreach (var bankAccounts in debitorBankAccounts)
+                foreach (var bankAccount in debitorBankAccounts)
                 {
                     string note = "Käufer-";
-                    if (!string.IsNullOrEmpty(bankAccounts.ID))
+                    if (!string.IsNullOrEmpty(bankAccount.ID))
                     {
                         var row = table.Rows.Append();
                         doc.InsertSingleLineText(row.Cells[0].Range.Start, note + "??");
-                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccounts.ID ?? "");
+                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccount.ID ?? "");
                     }
-                    if (!string.IsNullOrEmpty(bankAccounts.Name))
+                    if (!string.IsNullOrEmpty(bankAccount.Name))
                     {
                         var row = table.Rows.Append();
                         doc.InsertSingleLineText(row.Cells[0].Range.Start, note + "Kontoname");
-                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccounts.Name ?? "");
+                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccount.Name ?? "");
                     }
-                    if (!string.IsNullOrEmpty(bankAccounts.IBAN))
+                    if (!string.IsNullOrEmpty(bankAccount.IBAN))
                     {
                         var row = table.Rows.Append();
                         doc.InsertSingleLineText(row.Cells[0].Range.Start, note + "IBAN");
-                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccounts.IBAN ?? "");
+                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccount.IBAN ?? "");
                     }
-                    if (!string.IsNullOrEmpty(bankAccounts.BIC))
+                    if (!string.IsNullOrEmpty(bankAccount.BIC))
                     {
                         var row = table.Rows.Append();
                         doc.InsertSingleLineText(row.Cells[0].Range.Start, note + "BIC");
-                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccounts.BIC ?? "");
+                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccount.BIC ?? "");
                     }
-                    if (!string.IsNullOrEmpty(bankAccounts.Bankleitzahl))
+                    if (!string.IsNullOrEmpty(bankAccount.Bankleitzahl))
                     {
                         var row = table.Rows.Append();
                         doc.InsertSingleLineText(row.Cells[0].Range.Start, note + "BLZ");
-                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccounts.Bankleitzahl ?? "");
+                        doc.InsertSingleLineText(row.Cells[1].Range.Start, bankAccount.Bankleitzahl ?? "");
                     }
                 }
 
@@ -430,7 +430,7 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
             }
         }
 
-        private Dictionary<string, string> GetParty(Party party, Contact sellerContact, List<TaxRegistration> sellerTaxRegistration)
+        private Dictionary<string, string> GetParty(Party party, Contact contact, List<TaxRegistration> taxRegistrations)
         {
             // Initialize dictionary
             Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -439,8 +439,8 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
             // checks below can read SchemeID and ID without null guards. An absent party then
             // yields an empty dictionary and its box is skipped by the caller.
             party = party ?? new Party() { ID = new GlobalID(), GlobalID = new GlobalID() };
-            sellerContact = sellerContact ?? new Contact();
-            sellerTaxRegistration = sellerTaxRegistration ?? new List<TaxRegistration>();
+            contact = contact ?? new Contact();
+            taxRegistrations = taxRegistrations ?? new List<TaxRegistration>();
 
             // Handle party
             if (party.ID.SchemeID.HasValue || !string.IsNullOrEmpty(party.ID.ID))
@@ -457,14 +457,14 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
 
             if (!string.IsNullOrWhiteSpace(party.Name)) { dic.Add($"Name", $"{party.Name}"); }
 
-            // Handle seller contact
-            if (!string.IsNullOrWhiteSpace(sellerContact.Name))
+            // Handle contact
+            if (!string.IsNullOrWhiteSpace(contact.Name))
             {
-                dic.Add($"Ansprechpartner", $"{sellerContact.Name}");
+                dic.Add($"Ansprechpartner", $"{contact.Name}");
             }
-            if (!string.IsNullOrWhiteSpace(sellerContact.OrgUnit))
+            if (!string.IsNullOrWhiteSpace(contact.OrgUnit))
             {
-                dic.Add($"Abteilung", $"{sellerContact.OrgUnit}");
+                dic.Add($"Abteilung", $"{contact.OrgUnit}");
             }
 
             // Each address line needs a distinct dictionary key, so the label is shown only on the
@@ -479,12 +479,12 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
             // are trimmed. Example: Country DE, Postcode 12345, City empty gives "DE 12345".
             if (!string.IsNullOrWhiteSpace(party.Postcode) || !string.IsNullOrWhiteSpace(party.City) || party.Country.HasValue) { dic.Add($"{address}", $"{((party.Country.HasValue) ? party.Country.ToString() : null)} {party.Postcode} {party.City}".Trim()); }
 
-            if (!string.IsNullOrWhiteSpace(sellerContact.PhoneNo)) { dic.Add($"{Resources.phone}", $"{sellerContact.PhoneNo}"); }
-            if (!string.IsNullOrWhiteSpace(sellerContact.FaxNo)) { dic.Add($"{Resources.fax}", $"{sellerContact.FaxNo}"); }
-            if (!string.IsNullOrWhiteSpace(sellerContact.EmailAddress)) { dic.Add($"E-Mail", $"{sellerContact.EmailAddress}"); }
+            if (!string.IsNullOrWhiteSpace(contact.PhoneNo)) { dic.Add($"{Resources.phone}", $"{contact.PhoneNo}"); }
+            if (!string.IsNullOrWhiteSpace(contact.FaxNo)) { dic.Add($"{Resources.fax}", $"{contact.FaxNo}"); }
+            if (!string.IsNullOrWhiteSpace(contact.EmailAddress)) { dic.Add($"E-Mail", $"{contact.EmailAddress}"); }
 
-            // Handle seller registration
-            foreach (TaxRegistration item in sellerTaxRegistration)
+            // Handle tax registration
+            foreach (TaxRegistration item in taxRegistrations)
             {
                 string note;
                 switch (item.SchemeID)
@@ -551,9 +551,9 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
 
         private void StyleCenter(SubDocument doc, DocumentRange range)
         {
-            ParagraphProperties charProp = doc.BeginUpdateParagraphs(range);
-            charProp.Alignment = DevExpress.XtraRichEdit.API.Native.ParagraphAlignment.Center;
-            doc.EndUpdateParagraphs(charProp);
+            ParagraphProperties paragraphProp = doc.BeginUpdateParagraphs(range);
+            paragraphProp.Alignment = DevExpress.XtraRichEdit.API.Native.ParagraphAlignment.Center;
+            doc.EndUpdateParagraphs(paragraphProp);
             doc.EndUpdate();
         }
 
@@ -787,9 +787,9 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
             // the loop.
             for (int i = 0; i < table.Rows.Count(); i++)
             {
-                ParagraphProperties charProp = doc.BeginUpdateParagraphs(table.Rows[i].Cells[1].Range);
-                charProp.Alignment = DevExpress.XtraRichEdit.API.Native.ParagraphAlignment.Right;
-                doc.EndUpdateParagraphs(charProp);
+                ParagraphProperties paragraphProp = doc.BeginUpdateParagraphs(table.Rows[i].Cells[1].Range);
+                paragraphProp.Alignment = DevExpress.XtraRichEdit.API.Native.ParagraphAlignment.Right;
+                doc.EndUpdateParagraphs(paragraphProp);
             }
             table.EndUpdate();
         }
@@ -894,9 +894,9 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
                 }
                 if (item.ActualDeliveryDate.HasValue) sb.AppendLine($"{Resources.deliveryDate}: {item.ActualDeliveryDate:d}");
                 if (item.BillingPeriodStart.HasValue && item.BillingPeriodEnd.HasValue) sb.AppendLine($"Berechnungszeitraum: {item.BillingPeriodStart:d} bis {item.BillingPeriodEnd:d}");
-                foreach (ApplicableProductCharacteristic charakteristic in item.ApplicableProductCharacteristics)
+                foreach (ApplicableProductCharacteristic characteristic in item.ApplicableProductCharacteristics)
                 {
-                    sb.AppendLine($"{charakteristic.Description}: {charakteristic.Value}");
+                    sb.AppendLine($"{characteristic.Description}: {characteristic.Value}");
                 }
 
                 foreach (Note note in item.AssociatedDocument.Notes)
@@ -978,9 +978,9 @@ namespace EvroTra.XRechnung.Viewer.Entities.Invoice
 
         private void SetCellRight(Document doc, DocumentRange range)
         {
-            ParagraphProperties charProp = doc.BeginUpdateParagraphs(range);
-            charProp.Alignment = DevExpress.XtraRichEdit.API.Native.ParagraphAlignment.Right;
-            doc.EndUpdateParagraphs(charProp);
+            ParagraphProperties paragraphProp = doc.BeginUpdateParagraphs(range);
+            paragraphProp.Alignment = DevExpress.XtraRichEdit.API.Native.ParagraphAlignment.Right;
+            doc.EndUpdateParagraphs(paragraphProp);
         }
     }
 }
