@@ -28,9 +28,9 @@ namespace EvroTra.XRechnung.WPF.Views
     {
         /// <summary>
         /// Taken from the XAML DataContext; the constructor fails if it is not a
-        /// ViewModelChoosViewer.
+        /// ViewModelChooseViewer.
         /// </summary>
-        private readonly ViewModelChoosViewer vm;
+        private readonly ViewModelChooseViewer vm;
         /// <summary>
         /// Stays null when the window is closed by its title bar, which the caller treats as abort
         /// rather than cancel.
@@ -40,7 +40,7 @@ namespace EvroTra.XRechnung.WPF.Views
         {
             InitializeComponent();
             Helper.SetTheme(this);
-            vm = DataContext as ViewModelChoosViewer;
+            vm = DataContext as ViewModelChooseViewer;
             vm.SetCaption(caption);
             // Shows the contact entry's display name so the user knows which stored document is
             // meant.

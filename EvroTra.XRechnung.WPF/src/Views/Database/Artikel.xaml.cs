@@ -42,7 +42,7 @@ namespace EvroTra.XRechnung.WPF.Views.Database
             DataControlBase.AllowInfiniteGridSize = true;
             // The combo box binds its list to ItemsSource and writes the chosen table into Table,
             // which the selection handler reads.
-            DataContext = new ViewModelArtike { ItemsSource = tables };
+            DataContext = new ViewModelArtikel { ItemsSource = tables };
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace EvroTra.XRechnung.WPF.Views.Database
         /// <param name="e">das Ereignis</param>
         private void ComboBoxEdit_EditValueChanged(object sender, EditValueChangedEventArgs e)
         {
-            if (DataContext is ViewModelArtike vm)
+            if (DataContext is ViewModelArtikel vm)
             {
                 // Clearing the table selection also empties the field grid.
                 if (!string.IsNullOrEmpty(vm.Table))
@@ -90,7 +90,7 @@ namespace EvroTra.XRechnung.WPF.Views.Database
         /// <param name="e">das Ereignis</param>
         private void Ok_Click(object sender, RoutedEventArgs e)
         {
-            var vm = DataContext as ViewModelArtike;
+            var vm = DataContext as ViewModelArtikel;
 
             // The table entry is always added, so result holds at least one key even when no row
             // has a field assigned.

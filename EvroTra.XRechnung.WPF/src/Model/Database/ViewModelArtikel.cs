@@ -3,7 +3,7 @@ namespace EvroTra.XRechnung.WPF.Model.Database
     /// <summary>
     /// Article table link: the tables offered and the chosen table's logical name.
     /// </summary>
-    internal class ViewModelArtike : WPFViewModel
+    internal class ViewModelArtikel : WPFViewModel
     {
         public object ItemsSource
         {

@@ -3,7 +3,7 @@ namespace EvroTra.XRechnung.WPF.Model
     /// <summary>
     /// Asks whether the document of a contact entry is shown in the viewer.
     /// </summary>
-    internal class ViewModelChoosViewer : WPFViewModel
+    internal class ViewModelChooseViewer : WPFViewModel
     {
         public string Text
         {
