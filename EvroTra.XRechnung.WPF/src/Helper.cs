@@ -57,10 +57,10 @@ namespace EvroTra.XRechnung.WPF {
         /// <summary>
         /// A non-empty short name is shown in parentheses after "Info" in the caption.
         /// </summary>
-        internal static void ShowToolTip(string desciption, string shortname="") {
+        internal static void ShowToolTip(string description, string shortname="") {
             if (!string.IsNullOrEmpty(shortname))
                 shortname = "(" + shortname + ")";
-            MessageBoxHandler.Info(desciption, "Info " + shortname);
+            MessageBoxHandler.Info(description, "Info " + shortname);
         }
 
         /// <summary>

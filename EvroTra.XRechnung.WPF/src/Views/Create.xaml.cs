@@ -83,9 +83,8 @@ namespace EvroTra.XRechnung.WPF.Views {
         /// old format are no longer offered.
         /// </summary>
         private void ComboBoxEdit_EditValueChanged(object sender, EditValueChangedEventArgs e) {
-            var value = DataContext as ViewModelCreate;
-            var items = createService.GetViewFormat(e.NewValue?.ToString(), CreateService.Type.Multiple);
-            value.DatensatzSource = items;
+            var vm = DataContext as ViewModelCreate;
+            vm.DatensatzSource = createService.GetViewFormat(e.NewValue?.ToString(), CreateService.Type.Multiple);
 
         }
 

@@ -19,14 +19,14 @@ namespace EvroTra.XRechnung.WPF.Views {
 
         private readonly ViewModelCreateSingle vm;
 
-        public CreateSingle(ICobraDataSource dataSource, string capion = "Einzelrechnung") {
+        public CreateSingle(ICobraDataSource dataSource, string caption = "Einzelrechnung") {
             InitializeComponent();
             Helper.SetTheme(this);
 
             // The view model comes from the XAML DataContext, so it must exist before SetCaption
             // and SetData are called.
             vm = DataContext as ViewModelCreateSingle;
-            vm.SetCaption(capion + " (" + createService.GetCurrentTableCaption() + ")");
+            vm.SetCaption(caption + " (" + createService.GetCurrentTableCaption() + ")");
             vm.SetData(dataSource);
         }
 

@@ -46,8 +46,7 @@ namespace EvroTra.XRechnung.WPF.Views
             richEditControl.Height = (int)((System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height) * 0.3);
             // Parenthesised partner-portal links are stripped from the message before display; a
             // null message becomes empty text.
-            var text = Regex.Replace(vm.Message ?? "",  @"\((https://www\.partner-portal\.example[^\)]*)\)", "");
-            richEditControl.Text = text;
+            richEditControl.Text = Regex.Replace(vm.Message ?? "",  @"\((https://www\.partner-portal\.example[^\)]*)\)", "");
         }
         private void OK_Click(object sender, RoutedEventArgs e)
         {

@@ -29,7 +29,7 @@ namespace EvroTra.XRechnung.WPF.Views
     public partial class Viewer : ThemedWindow
     {
         private readonly ICobraDataSource CobraDataSource;
-        private string File = "";
+        private string selectedFile = "";
         public Viewer(ICobraDataSource dataSourceInfo)
         {
             // Set before InitializeComponent so the grid in the XAML is created with this global
@@ -43,27 +43,27 @@ namespace EvroTra.XRechnung.WPF.Views
         {
             // Only contact records offer the stored e-mail path; every other table goes straight
             // to the file dialog.
-            ChoosFile(CobraDataSource.TableName == "CONTACTS");
+            ChooseFile(CobraDataSource.TableName == "CONTACTS");
         }
         private void OpenFileDialog_FileOk(object sender, CancelEventArgs e)
         {
-            Forms.OpenFileDialog f = sender as Forms.OpenFileDialog;
-            if (f != null)
+            Forms.OpenFileDialog dialog = sender as Forms.OpenFileDialog;
+            if (dialog != null)
             {
                 // The chosen path is kept in a field because the dialog service reports it only
                 // through this event.
-                File = f.FileName;
+                selectedFile = dialog.FileName;
             }
         }
         private void BarButtonItem_ItemClick(object sender, ItemClickEventArgs e)
         {
-            ChoosFile();
+            ChooseFile();
         }
         /// <summary>
         /// Order of attempts: each mail attachment, then the stored document itself, then a file
         /// dialog if the user asked for one.
         /// </summary>
-        private void ChoosFile(bool contacts = false)
+        private void ChooseFile(bool contacts = false)
         {
             bool chooseFile = true;
             if(contacts)
@@ -73,8 +73,7 @@ namespace EvroTra.XRechnung.WPF.Views
                 if (CobraDataSource.RecordId is int id)
                 {
                     var record = EvroTra.XRechnung.Common.Handler.Helper.GetRecord("CONTACTS", id);
-                    object document = record.GetMemberValue("DOCUMENTREF1");
-                    if(document is string documentRef)
+                    if(record.GetMemberValue("DOCUMENTREF1") is string documentRef)
                     {
                         var displayName = record.GetDisplayNameForScope (Cobra.Common.Database.BusinessObjects.Schema.DisplayFormatScope.Form);
                         var viewerChoose = new ViewerChoose(displayName);
@@ -166,7 +165,7 @@ namespace EvroTra.XRechnung.WPF.Views
                     {
                         // Each rendering writes to a fresh temp file, which the PDF view model
                         // then shows.
-                        EvroTra.XRechnung.Viewer.Entities.Invoice.Writer writer = new EvroTra.XRechnung.Viewer.Entities.Invoice.Writer(File);
+                        EvroTra.XRechnung.Viewer.Entities.Invoice.Writer writer = new EvroTra.XRechnung.Viewer.Entities.Invoice.Writer(selectedFile);
                         var filename = System.IO.Path.GetTempFileName();
                         writer.Write(filename);
                         DataContext = new PdfViewModel { DocumentSource = filename};
@@ -180,7 +179,7 @@ namespace EvroTra.XRechnung.WPF.Views
                 }
                 // Closes when no file was ever picked; a failed render of a picked file leaves the
                 // window open.
-                if (string.IsNullOrEmpty(File))
+                if (string.IsNullOrEmpty(selectedFile))
                 {
                     Close();
                 }

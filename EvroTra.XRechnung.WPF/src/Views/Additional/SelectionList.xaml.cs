@@ -13,16 +13,16 @@ using DevExpress.Xpf.Grid.TreeList;
 namespace EvroTra.XRechnung.WPF.Views.Additional
 {
     /// <summary>
-    /// EmployeeTaskImageSelector
+    /// Chooses the image of a node: a table for a node with children, a field for a leaf.
     /// </summary>
-    internal class EmployeeTaskImageSelector : TreeListNodeImageSelector
+    internal class ProjectObjectImageSelector : TreeListNodeImageSelector
     {
         /// <summary>
         /// Index 0 is the image for nodes with children and index 1 the image for leaves. Select
         /// depends on this order. The list is static, so the images load once and are shared by
         /// every tree.
         /// </summary>
-        private static List<ImageSource> TaskImages = new List<ImageSource>()
+        private static List<ImageSource> NodeImages = new List<ImageSource>()
         {
             GetSvgImage("table"),
             GetSvgImage("table_selection_column")
@@ -46,10 +46,10 @@ namespace EvroTra.XRechnung.WPF.Views.Additional
             // Rows that are not ProjectObject get the leaf image.
             if (rowData.Row is ProjectObject project)
             {
-                return project.HasChildNodes ? TaskImages[0] : TaskImages[1];
+                return project.HasChildNodes ? NodeImages[0] : NodeImages[1];
             }
 
-            return TaskImages[1];
+            return NodeImages[1];
         }
     }
 
@@ -150,12 +150,11 @@ namespace EvroTra.XRechnung.WPF.Views.Additional
                 TreeListNode node = view.FocusedNode;
                 if (node != null)
                 {
-                    var data = node.Content;
-                    if (data is ProjectObject os)
+                    if (node.Content is ProjectObject project)
                     {
-                        if (!string.IsNullOrEmpty(os.Value))
+                        if (!string.IsNullOrEmpty(project.Value))
                         {
-                            ContentChanged?.Invoke(os.Value);
+                            ContentChanged?.Invoke(project.Value);
                             Close();
                         }
                     }
@@ -172,12 +171,11 @@ namespace EvroTra.XRechnung.WPF.Views.Additional
         {
             // In tree mode the grid has no EditValue binding, so this handler is the only way a
             // selection reaches Datensatz, which Ok_Click reads.
-            if (sender is GridControl view)
+            if (sender is GridControl grid)
             {
-                var data = view.GetFocusedRow();
-                if (data is ProjectObject os)
+                if (grid.GetFocusedRow() is ProjectObject project)
                 {
-                    vm.Datensatz = os.Value;
+                    vm.Datensatz = project.Value;
                 }
             }
         }

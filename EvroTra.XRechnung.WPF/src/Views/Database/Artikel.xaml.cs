@@ -63,7 +63,7 @@ namespace EvroTra.XRechnung.WPF.Views.Database
 
                     // Bezeichnung and Detailbeschreibung share one field list, and Einzelpreis and
                     // USt share another, so one column may be assigned to two positions.
-                    var datensatz = new ObservableCollection<MyObject>
+                    var rows = new ObservableCollection<FieldRow>
                     {
                         new() {Position = "Artikel-Nr", ComboList = dataSourceArtikelNr},
                         new() {Position = "Bezeichnung", ComboList = dataSourceArtikelText},
@@ -73,7 +73,7 @@ namespace EvroTra.XRechnung.WPF.Views.Database
                     };
                     // Replacing the source on every table change drops any field choices made for
                     // the previous table.
-                    Feldliste.ItemsSource = datensatz;
+                    Feldliste.ItemsSource = rows;
                 }
                 else
                 {
@@ -102,11 +102,11 @@ namespace EvroTra.XRechnung.WPF.Views.Database
             int count = Feldliste.VisibleRowCount;
             for (var index = 0; index < count; index++)
             {
-                if (Feldliste.GetRow(index) is MyObject term)
+                if (Feldliste.GetRow(index) is FieldRow row)
                 {
-                    if (!string.IsNullOrEmpty(term.Artikel))
+                    if (!string.IsNullOrEmpty(row.Artikel))
                     {
-                        result.Add(term.Position, term.Artikel);
+                        result.Add(row.Position, row.Artikel);
                     }
                 }
             }
@@ -129,7 +129,7 @@ namespace EvroTra.XRechnung.WPF.Views.Database
         /// <summary>
         /// Hilfsklasse für das Datengrid
         /// </summary>
-        public class MyObject
+        public class FieldRow
         {
             /// <summary>
             /// Position

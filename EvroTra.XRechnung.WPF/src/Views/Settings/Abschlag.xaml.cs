@@ -28,9 +28,9 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
         private void TaxSetting_Click(object sender, RoutedEventArgs e)
         {
             Common.Model.XRechnung_Setting vm = DataContext as Common.Model.XRechnung_Setting;
-            Tax.Setting tax = new Tax.Setting(vm.CategoryCodes);
-            tax.ShowDialog();
-            vm.CategoryCodes = tax.Json;
+            Tax.Setting dialog = new Tax.Setting(vm.CategoryCodes);
+            dialog.ShowDialog();
+            vm.CategoryCodes = dialog.Json;
         }
 
         /// <summary>

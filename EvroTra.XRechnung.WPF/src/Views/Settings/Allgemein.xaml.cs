@@ -28,9 +28,9 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
         private void CopyRule_Click(object sender, RoutedEventArgs e)
         {
             Common.Model.XRechnung_Setting vm = DataContext as Common.Model.XRechnung_Setting;
-            Additional.CopyRule r = new Additional.CopyRule("E-Mail für Versand Einstellungen", vm.CopyRule);
-            r.ShowDialog();
-            vm.CopyRule = r.Result;
+            Additional.CopyRule dialog = new Additional.CopyRule("E-Mail für Versand Einstellungen", vm.CopyRule);
+            dialog.ShowDialog();
+            vm.CopyRule = dialog.Result;
         }
 
         /// <summary>

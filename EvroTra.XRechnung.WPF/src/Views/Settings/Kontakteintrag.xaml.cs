@@ -64,11 +64,11 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
 
         private void AdditionalFields_Click(object sender, RoutedEventArgs e)
         {
-            var data = DataContext as XRechnung_Setting;
-            Setting p = new Setting(data.ContactFields, data.InvoiceTable);
-            p.ShowDialog();
+            var setting = DataContext as XRechnung_Setting;
+            Setting dialog = new Setting(setting.ContactFields, setting.InvoiceTable);
+            dialog.ShowDialog();
             // Whatever the dialog leaves in result replaces the contact fields after it closes.
-            data.ContactFields = p.result;
+            setting.ContactFields = dialog.result;
         }
     }
 }

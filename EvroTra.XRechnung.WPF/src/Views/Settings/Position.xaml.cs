@@ -15,27 +15,27 @@ namespace EvroTra.XRechnung.WPF.Views.Settings {
 
     private void TaxSetting_Click(object sender, System.Windows.RoutedEventArgs e) {
       // DataContext must be an XRechnung_Setting.
-      var obj = DataContext as XRechnung_Setting;
-      var page = new Tax.Setting(obj.CategoryCodes);
-      page.ShowDialog();
+      var setting = DataContext as XRechnung_Setting;
+      var dialog = new Tax.Setting(setting.CategoryCodes);
+      dialog.ShowDialog();
       // Runs after the modal editor closes; CategoryCodes takes its Json however the dialog was
       // closed.
-      obj.CategoryCodes = page.Json;
+      setting.CategoryCodes = dialog.Json;
     }
 
     private void Table_PopupOpening(object sender, OpenPopupEventArgs e) {
-      var obj = DataContext as XRechnung_Setting;
+      var setting = DataContext as XRechnung_Setting;
       if (sender is ComboBoxEdit comboBoxEdit) {
-        Helper.Table_PopupOpening(obj, comboBoxEdit);
+        Helper.Table_PopupOpening(setting, comboBoxEdit);
       }
     }
     /// <summary>
     /// Shared by all field combo boxes; the sender identifies which one.
     /// </summary>
     private void Line_PopupOpening(object sender, OpenPopupEventArgs e) {
-      var obj = DataContext as XRechnung_Setting;
+      var setting = DataContext as XRechnung_Setting;
       if (sender is ComboBoxEdit comboBoxEdit) {
-        Helper.Line_PopupOpening(obj, comboBoxEdit);
+        Helper.Line_PopupOpening(setting, comboBoxEdit);
       }
     }
   }

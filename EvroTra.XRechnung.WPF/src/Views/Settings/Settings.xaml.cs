@@ -127,11 +127,11 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
         /// LookUpEdit is collected in the list, but the switch has no case for it. It only reaches
         /// a handler through the ComboBoxEdit or ButtonEdit case it matches first.
         /// </summary>
-        private void EventChange(UserControl dokument)
+        private void EventChange(UserControl tab)
         {
-            var cbxs = Helper.FindLogicalChildren<ComboBoxEdit>(dokument);
-            var buttonEdits = Helper.FindLogicalChildren<ButtonEdit>(dokument);
-            var lookUpEdits = Helper.FindLogicalChildren<LookUpEdit>(dokument);
+            var cbxs = Helper.FindLogicalChildren<ComboBoxEdit>(tab);
+            var buttonEdits = Helper.FindLogicalChildren<ButtonEdit>(tab);
+            var lookUpEdits = Helper.FindLogicalChildren<LookUpEdit>(tab);
             var elements = cbxs.Concat(buttonEdits).Concat(lookUpEdits);
             // Distinct keeps a control that turns up in more than one list from getting the
             // handler more than once. A double handler would count that control twice on each
@@ -228,16 +228,16 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
                 var viewModel = DataContext as ViewModelSettings;
                 if (viewModel.EditValue != editValue)
                 {
-                    var query = sqlService.GetSetting(viewModel.EditValue);
+                    var storedSetting = sqlService.GetSetting(viewModel.EditValue);
                     // Unsaved edits are found by comparing the in-memory setting with a fresh copy
                     // read from the database by the previous key.
-                    if (viewModel.Setting != null && !settingService.IsSame(query, viewModel.Setting))
+                    if (viewModel.Setting != null && !settingService.IsSame(storedSetting, viewModel.Setting))
                     {
                         DialogResult result = MessageBoxHandler.ShowYesNo(saveText, "E-Rechnung");
                         if (result == System.Windows.Forms.DialogResult.Yes)
                         {
-                            DialogResult result2 = sqlService.UpdateSetting(viewModel.Setting);
-                            if (result2 == System.Windows.Forms.DialogResult.No)
+                            DialogResult saveResult = sqlService.UpdateSetting(viewModel.Setting);
+                            if (saveResult == System.Windows.Forms.DialogResult.No)
                             {
                                 // When saving the previous format returns No, the selection goes
                                 // back to the previous format and the method returns, so the
@@ -336,12 +336,12 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
                 {
                     // UpdateSetting returns OK when saved, and only then the window closes. After a
                     // concurrent edit it stays open: Yes discards the changes (reloaded), No keeps them.
-                    DialogResult result2 = sqlService.UpdateSetting(viewModel.Setting);
-                    if (result2 == System.Windows.Forms.DialogResult.Yes)
+                    DialogResult saveResult = sqlService.UpdateSetting(viewModel.Setting);
+                    if (saveResult == System.Windows.Forms.DialogResult.Yes)
                     {
                         viewModel.Setting = sqlService.GetSetting(viewModel.EditValue);
                     }
-                    else if (result2 == System.Windows.Forms.DialogResult.OK)
+                    else if (saveResult == System.Windows.Forms.DialogResult.OK)
                     {
                         Close();
                     }
@@ -358,16 +358,16 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
             {
                 // Unsaved edits to the current format are offered for saving, behind the
                 // disclaimer, before a new one is created.
-                var query = sqlService.GetSetting(viewModel.EditValue);
-                if (!settingService.IsSame(query, viewModel.Setting))
+                var storedSetting = sqlService.GetSetting(viewModel.EditValue);
+                if (!settingService.IsSame(storedSetting, viewModel.Setting))
                 {
                     var lsv = viewModel.Setting.PaymentMeans == "SEPADirectDebit";
                     var message = disclaimer + (lsv ? disclaimerLSV : null) + Environment.NewLine + Environment.NewLine + disclaimerEnd;
                     DialogResult result = MessageBoxHandler.ShowYesNo(message, "E-Rechnung");
                     if (result == System.Windows.Forms.DialogResult.Yes)
                     {
-                        DialogResult result2 = sqlService.UpdateSetting(viewModel.Setting);
-                        if (result2 == System.Windows.Forms.DialogResult.No)
+                        DialogResult saveResult = sqlService.UpdateSetting(viewModel.Setting);
+                        if (saveResult == System.Windows.Forms.DialogResult.No)
                         {
                             viewModel.EditValue = viewModel.Setting.ID.ToString();
                             return;
@@ -466,8 +466,7 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
             var viewModel = DataContext as ViewModelSettings;
             if (viewModel.Setting != null)
             {
-                var text = "Möchten Sie dieses Format löschen?";
-                DialogResult result = MessageBoxHandler.ShowYesNo(text, "E-Rechnung");
+                DialogResult result = MessageBoxHandler.ShowYesNo("Möchten Sie dieses Format löschen?", "E-Rechnung");
                 if (result == System.Windows.Forms.DialogResult.Yes)
                 {
                     // After deletion, selection and setting are cleared so no tab stays bound to
@@ -476,8 +475,7 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
                     viewModel.Formate = sqlService.GetFormate("");
                     viewModel.EditValue = null;
                     viewModel.Setting = null;
-                    text = "Das Format wurde gelöscht";
-                    MessageBoxHandler.Show(text, "E-Rechnung");
+                    MessageBoxHandler.Show("Das Format wurde gelöscht", "E-Rechnung");
                 }
             }
         }
@@ -501,16 +499,16 @@ namespace EvroTra.XRechnung.WPF.Views.Settings
             {
                 // Read by the setting's own ID rather than EditValue, so the comparison uses the
                 // format that is actually loaded.
-                var query = sqlService.GetSetting(viewModel.Setting.ID.ToString());
-                if (!settingService.IsSame(query, viewModel.Setting))
+                var storedSetting = sqlService.GetSetting(viewModel.Setting.ID.ToString());
+                if (!settingService.IsSame(storedSetting, viewModel.Setting))
                 {
                     var lsv = viewModel.Setting.PaymentMeans == "SEPADirectDebit";
                     var message = disclaimer + (lsv ? disclaimerLSV : null) + Environment.NewLine + Environment.NewLine + disclaimerEnd;
                     DialogResult result = MessageBoxHandler.WarningShowYesNo(message, "E-Rechnung");
                     if (result == System.Windows.Forms.DialogResult.Yes)
                     {
-                        DialogResult result2 = sqlService.UpdateSetting(viewModel.Setting);
-                        if (result2 == System.Windows.Forms.DialogResult.No)
+                        DialogResult saveResult = sqlService.UpdateSetting(viewModel.Setting);
+                        if (saveResult == System.Windows.Forms.DialogResult.No)
                         {
                             // Closing is cancelled when the save returns No, so the unsaved edits
                             // are kept.

@@ -30,20 +30,18 @@ namespace EvroTra.XRechnung.WPF.Views.Tax
         private void ThemedWindow_Loaded(object sender, RoutedEventArgs e)
         {
             TaxService taxService = new TaxService();
-            var itemsSource = taxService.GetSource();
-            vm.ItemsSource = new ObservableCollection<ComboBoxItem>(itemsSource);
+            vm.ItemsSource = new ObservableCollection<ComboBoxItem>(taxService.GetSource());
             // The first tax type is preselected so Add works without a manual choice.
             vm.SelectedItem = vm.ItemsSource.FirstOrDefault();
-            var data = taxService.ConvertJson(Json);
-            foreach (var item in data)
+            foreach (var item in taxService.ConvertJson(Json))
             {
                 // Stored names missing from the current tax-type list are still shown by raw name
                 // and flagged NotFound.
-                var data2 = vm.ItemsSource.FirstOrDefault(f => f.Value == item.Name);
+                var taxType = vm.ItemsSource.FirstOrDefault(f => f.Value == item.Name);
                 vm.GridData.Add(new TaxRow(vm)
                 {
-                    Display = data2?.Display ?? item.Name,
-                    NotFound = data2 == null,
+                    Display = taxType?.Display ?? item.Name,
+                    NotFound = taxType == null,
                     Steuerart = item.Name,
                     Steuersatz = decimal.Parse(item.Value)
                 });
@@ -51,14 +49,13 @@ namespace EvroTra.XRechnung.WPF.Views.Tax
         }
         public void Add_Click(object sender, object e)
         {
-            var m = vm.SelectedItem;
-            if (m is ComboBoxItem c)
+            if (vm.SelectedItem is ComboBoxItem taxType)
             {
                 // New rows start without a rate; duplicates of a tax type are not prevented.
                 vm.GridData.Add(new TaxRow(vm)
                 {
-                    Display= c.Display,
-                    Steuerart = c.Value
+                    Display= taxType.Display,
+                    Steuerart = taxType.Value
                 });
                 // Selection resets to the first entry and focus moves to the new row for entering
                 // its rate.
@@ -68,10 +65,9 @@ namespace EvroTra.XRechnung.WPF.Views.Tax
         }
         private void Delete_Click(object sender, RoutedEventArgs e)
         {
-            var r = vm.FocusedRow;
-            if (r is TaxRow r2)
+            if (vm.FocusedRow is TaxRow row)
             {
-                vm.GridData.Remove(r2);
+                vm.GridData.Remove(row);
             }
         }
 
