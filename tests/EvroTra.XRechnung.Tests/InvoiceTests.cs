@@ -36,7 +36,7 @@ namespace EvroTra.XRechnung.Tests
             {
                 return false;
             }
-            return new XRechnungsHandler().XRechnungsHandlerX(setting, new List<int> { setup.InvoiceId });
+            return new XRechnungsHandler().CreateInvoices(setting, new List<int> { setup.InvoiceId });
         }
 
         private static DynamicClass Record(string table, int id) => Helper.GetRecord(table, id);

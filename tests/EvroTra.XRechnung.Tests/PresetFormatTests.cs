@@ -40,7 +40,7 @@ namespace EvroTra.XRechnung.Tests
 
             Assert.Equal(setup.FormatId, service.Setting.ID.ToString());
             Assert.Equal(new[] { setup.InvoiceId }, service.Ids);
-            Assert.True(new XRechnungsHandler().XRechnungsHandlerX(service.Setting, service.Ids));
+            Assert.True(new XRechnungsHandler().CreateInvoices(service.Setting, service.Ids));
             Assert.NotNull(Document(setup.InvoiceId));
         }
 

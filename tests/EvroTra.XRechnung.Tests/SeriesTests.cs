@@ -42,7 +42,7 @@ namespace EvroTra.XRechnung.Tests
             Assert.Equal(new[] { setup.InvoiceId, second }, ids);
 
             var handler = new XRechnungsHandler();
-            Assert.True(handler.XRechnungsHandlerX(setting, ids));
+            Assert.True(handler.CreateInvoices(setting, ids));
             SqlService.InsertFilter(handler.filter, setting.InvoiceTable, "Letzte Serienrechnung");
 
             Assert.Equal("Es wurden 2 von 2 E-Rechnungen erstellt.", Messages.Single().Text);

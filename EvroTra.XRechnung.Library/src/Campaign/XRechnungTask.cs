@@ -35,7 +35,7 @@ namespace EvroTra.XRechnung.Library.Campaign
         /// The dialog saves and Execute reads the format under this key, so changing it loses
         /// formats already stored with existing steps.
         /// </summary>
-        private readonly string PROPERTY = "XRECHNUNG_FORMAT";
+        private readonly string FormatKey = "XRECHNUNG_FORMAT";
 
         public override string ToString()
         {
@@ -49,25 +49,25 @@ namespace EvroTra.XRechnung.Library.Campaign
 
         public bool Execute(AdressActivity activity, TaskDataItem data)
         {
-            var format = data.GetString(PROPERTY);
+            var format = data.GetString(FormatKey);
             if (!AgvHandler.CheckLic()) return false;
             var service = new ButtonCommandService();
             service.Einzelrechnung(activity.CurrentViewData, format);
             if (service.Setting == null || !service.Ids.Any()) return false;
-            return new XRechnungsHandler().XRechnungsHandlerX(service.Setting, service.Ids);
+            return new XRechnungsHandler().CreateInvoices(service.Setting, service.Ids);
         }
 
         public bool ShowConfigDialog(TaskDataItem data, IEnumerable<VariableLink> variables, IWin32Window callerWindow)
         {
-            var format = data.GetString(PROPERTY);
-            var arg = new Setting(Name, format, "");
-            arg.ShowDialog();
+            var format = data.GetString(FormatKey);
+            var dialog = new Setting(Name, format, "");
+            dialog.ShowDialog();
 
             // A null or empty result keeps the previously saved format; only a non-empty choice
             // overwrites it.
-            if (!string.IsNullOrEmpty(arg.Result))
+            if (!string.IsNullOrEmpty(dialog.Result))
             {
-                data.SetString(PROPERTY, arg.Result);
+                data.SetString(FormatKey, dialog.Result);
             }
             return true;
         }

@@ -9,7 +9,7 @@ namespace EvroTra.XRechnung.Library.Handler
     {
         public decimal Percent { get; set; }
         public decimal BasisAmount { get; set; }
-        public decimal TaxAmout { get; set; }
+        public decimal TaxAmount { get; set; }
         public TaxCategoryCodes CategoryCodes { get; set; }
     }
 }

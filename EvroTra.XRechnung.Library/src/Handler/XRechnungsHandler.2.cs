@@ -183,7 +183,7 @@ namespace EvroTra.XRechnung.Library.Handler
         private List<string> CreateInvoice(int id, bool? ignoreBillDate)
         {
             DynamicClass data = Helper.GetRecord(setting.InvoiceTable, id);
-            SettingModel SettingModel = GetRechung(data);
+            SettingModel SettingModel = GetRechnung(data);
             List<string> validModelErrors = IsValid(SettingModel, ignoreBillDate);
 
             if (!validModelErrors.Any())
@@ -282,7 +282,7 @@ namespace EvroTra.XRechnung.Library.Handler
                 invoice.SetTotals(SettingModel.Gesamtbetrag_der_Positionen,
                                   SettingModel.Gesamtbetrag_der_Zuschläge,
                                   SettingModel.Gesamtbetrag_der_Abschläge,
-                                  SettingModel.taxBasisAmout,
+                                  SettingModel.taxBasisAmount,
                                   SettingModel.taxTotalAmount,
                                   SettingModel.grandTotalAmount,
                                   SettingModel.Anzahlungsbetrag,
@@ -297,7 +297,7 @@ namespace EvroTra.XRechnung.Library.Handler
                         Percent = s.Key.TaxPercent,
                         CategoryCodes = s.Key.TaxCategoryCodes,
                         BasisAmount = s.Sum(x => x.NETTO),
-                        TaxAmout = s.Sum(x => x.TaxAmout)
+                        TaxAmount = s.Sum(x => x.TaxAmount)
                     })
                     .ToList();
 
@@ -321,7 +321,7 @@ namespace EvroTra.XRechnung.Library.Handler
                             Percent = charge.TaxPercent,
                             CategoryCodes = charge.TaxCategoryCodes,
                             BasisAmount = 0,
-                            TaxAmout = 0
+                            TaxAmount = 0
                         });
                     }
                 }
@@ -340,7 +340,7 @@ namespace EvroTra.XRechnung.Library.Handler
                     invoice.AddApplicableTradeTax(
                         taxGroup.BasisAmount + additionalBasisAmount,
                         taxGroup.Percent,
-                        taxGroup.TaxAmout + SettingModel.Charges
+                        taxGroup.TaxAmount + SettingModel.Charges
                             .Where(s => s.TaxPercent == taxGroup.Percent 
                                      && s.TaxCategoryCodes == taxGroup.CategoryCodes)
                             .Sum(x => x.TaxAmount * (x.IsDiscount ? -1 : 1)),
@@ -628,7 +628,7 @@ namespace EvroTra.XRechnung.Library.Handler
             // Prüfung für Positionen
             if (rechnung.Position.Any())
             {
-                // The counter is 1-based and follows the sort order chosen in GetRechung, so the
+                // The counter is 1-based and follows the sort order chosen in GetRechnung, so the
                 // numbers match the order the user sees.
                 int poscounter = 1;
                 foreach (var position in rechnung.Position)
@@ -715,7 +715,7 @@ namespace EvroTra.XRechnung.Library.Handler
         /// This maps the record and its child tables into the model through the configured field
         /// names. Unset optional field names yield null.
         /// </summary>
-        private SettingModel GetRechung(DynamicClass data)
+        private SettingModel GetRechnung(DynamicClass data)
         {
             var positions = new List<Position>();
             var lineData = GetChildTable(data, setting.LineTable, setting.LineFK);

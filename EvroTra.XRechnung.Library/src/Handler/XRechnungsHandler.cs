@@ -33,7 +33,7 @@ namespace EvroTra.XRechnung.Library.Handler
         /// Returns true only when every id produced an invoice. Cancelling the reason dialog or the
         /// back-date question creates nothing and returns false.
         /// </summary>
-        public bool XRechnungsHandlerX(XRechnung_Setting setting, List<int> ids)
+        public bool CreateInvoices(XRechnung_Setting setting, List<int> ids)
         {
             GC.Collect();
             this.setting = setting;
@@ -54,7 +54,7 @@ namespace EvroTra.XRechnung.Library.Handler
 
             if (start)
             {
-                int c = 0;
+                int created = 0;
                 List<string> invalids = new List<string>();
                 // CheckBillDate returns null only when the back-date question is closed without
                 // Yes or No, and that aborts the whole run. False means no invoice is back-dated
@@ -65,10 +65,10 @@ namespace EvroTra.XRechnung.Library.Handler
                 {
                     foreach (var id in ids)
                     {
-                        // c counts successes only, so the progress text does not advance past
+                        // created counts successes only, so the progress text does not advance past
                         // records that failed validation.
-                        MessageBoxHandler.ShowSplashScreen("", string.Format("{0} von {1}", c, ids.Count));
-                        var invalid = (CreateInvoice(id, ignoreBillDate));
+                        MessageBoxHandler.ShowSplashScreen("", string.Format("{0} von {1}", created, ids.Count));
+                        var invalid = CreateInvoice(id, ignoreBillDate);
 
                         if (!invalid.Any())
                         {
@@ -76,7 +76,7 @@ namespace EvroTra.XRechnung.Library.Handler
                             // invoices that were actually written.
                             pbdService.InsertDSG(this.setting, id);
                             filter.Add(id);
-                            c++;
+                            created++;
                         }
                         else
                         {
@@ -86,13 +86,13 @@ namespace EvroTra.XRechnung.Library.Handler
 
                     // The short message is used only for a single record that succeeded. Every
                     // other case lists the counts and each failed id with its problems.
-                    if (c == 1 && ids.Count == 1)
+                    if (created == 1 && ids.Count == 1)
                     {
                         MessageBoxHandler.Info("E-Rechnung wurde erstellt.", "E-Rechnung");
                     }
                     else
                     {
-                        string msg = string.Format("Es wurden {0} von {1} E-Rechnungen erstellt.", c, ids.Count);
+                        string msg = string.Format("Es wurden {0} von {1} E-Rechnungen erstellt.", created, ids.Count);
                         if (invalids.Any())
                         {
                             msg += Environment.NewLine + Environment.NewLine +
@@ -105,7 +105,7 @@ namespace EvroTra.XRechnung.Library.Handler
                     Helper.RefreshTable(new[] { setting.InvoiceTable, "CONTACTS" });
 
                     // An empty id list ends here with "0 von 0" and returns true.
-                    return c == ids.Count;
+                    return created == ids.Count;
                 }
                 else
                 {
@@ -143,7 +143,7 @@ namespace EvroTra.XRechnung.Library.Handler
         /// </summary>
         private bool? CheckBillDate(List<int> ids)
         {
-            var heuteTageCount = 0;
+            var backDatedCount = 0;
             foreach (var id in ids)
             {
                 var data = Helper.GetRecord(setting.InvoiceTable, id);
@@ -153,21 +153,21 @@ namespace EvroTra.XRechnung.Library.Handler
                 if (rechnungsDatum != null && rechnungsDatum != DateTime.MinValue &&
                     rechnungsDatum < DateTime.Today)
                 {
-                    heuteTageCount++;
+                    backDatedCount++;
                 }
             }
 
-            if (heuteTageCount > 0)
+            if (backDatedCount > 0)
             {
                 //Are you sure you want to continue?
-                var diaRes = MessageBoxHandler.InfoYesNo($"Das Rechnungsdatum von {heuteTageCount} E-Rechnungen liegt nicht in der Zukunft." +
+                var answer = MessageBoxHandler.InfoYesNo($"Das Rechnungsdatum von {backDatedCount} E-Rechnungen liegt nicht in der Zukunft." +
                                 Environment.NewLine + "Möchten Sie diese rückdatieren und erstellen?", "E-Rechnung");
 
-                if (diaRes == System.Windows.Forms.DialogResult.Yes)
+                if (answer == System.Windows.Forms.DialogResult.Yes)
                 {
                     return true;
                 }
-                else if (diaRes == System.Windows.Forms.DialogResult.No)
+                else if (answer == System.Windows.Forms.DialogResult.No)
                 {
                     return false;
                 }
@@ -182,7 +182,7 @@ namespace EvroTra.XRechnung.Library.Handler
         private List<string> CreateInvoice(int id, bool? ignoreBillDate)
         {
             var data = Helper.GetRecord(setting.InvoiceTable, id);
-            var rechnung = GetRechung(data);
+            var rechnung = GetRechnung(data);
 
             var invalids = IsValid(rechnung, ignoreBillDate);
             if (!invalids.Any())
@@ -286,10 +286,10 @@ namespace EvroTra.XRechnung.Library.Handler
                     einvoice.ActualDeliveryDate = rechnung.Lieferdatum;
                 }
 
-                einvoice.SetTotals(rechnung.Gesamtbetrag_der_Positionen, rechnung.Gesamtbetrag_der_Zuschläge, rechnung.Gesamtbetrag_der_Abschläge, rechnung.taxBasisAmout, rechnung.taxTotalAmount, rechnung.grandTotalAmount, rechnung.Anzahlungsbetrag, rechnung.duePayableAmount);
+                einvoice.SetTotals(rechnung.Gesamtbetrag_der_Positionen, rechnung.Gesamtbetrag_der_Zuschläge, rechnung.Gesamtbetrag_der_Abschläge, rechnung.taxBasisAmount, rechnung.taxTotalAmount, rechnung.grandTotalAmount, rechnung.Anzahlungsbetrag, rechnung.duePayableAmount);
 
                 // Lines are grouped by rate and category code. Basis and tax are the sums of the
-                // lines' NETTO and TaxAmout, e.g. two 19 % lines with nets 100 and 50 give a basis
+                // lines' NETTO and TaxAmount, e.g. two 19 % lines with nets 100 and 50 give a basis
                 // of 150.
                 var groupedTaxes = rechnung.Position
                     .GroupBy(p => new { p.TaxPercent, p.TaxCategoryCodes })
@@ -298,7 +298,7 @@ namespace EvroTra.XRechnung.Library.Handler
                         Percent = s.Key.TaxPercent,
                         CategoryCodes = s.Key.TaxCategoryCodes,
                         BasisAmount = s.Sum(x => x.NETTO),
-                        TaxAmout = s.Sum(x => x.TaxAmout)
+                        TaxAmount = s.Sum(x => x.TaxAmount)
                     })
                     .ToList();
 
@@ -314,13 +314,11 @@ namespace EvroTra.XRechnung.Library.Handler
                 {
                     foreach (var charge in missingCharges)
                     {
-                        var newTaxGroup = new TaxGroup
+                        groupedTaxes.Add(new TaxGroup
                         {
                             Percent = charge.TaxPercent,
                             CategoryCodes = charge.TaxCategoryCodes
-                        };
-
-                        groupedTaxes.Add(newTaxGroup);
+                        });
                     }
                 }
 
@@ -330,7 +328,7 @@ namespace EvroTra.XRechnung.Library.Handler
                         taxGroup.BasisAmount
                         + rechnung.Charges.Where(s => s.TaxPercent == taxGroup.Percent && s.TaxCategoryCodes == taxGroup.CategoryCodes).Sum(x => x.Amount * (x.IsDiscount ? -1 : 1)),
                         taxGroup.Percent,
-                        taxGroup.TaxAmout + rechnung.Charges.Where(s => s.TaxPercent == taxGroup.Percent && s.TaxCategoryCodes == taxGroup.CategoryCodes).Sum(x => x.TaxAmount * (x.IsDiscount ? -1 : 1)),
+                        taxGroup.TaxAmount + rechnung.Charges.Where(s => s.TaxPercent == taxGroup.Percent && s.TaxCategoryCodes == taxGroup.CategoryCodes).Sum(x => x.TaxAmount * (x.IsDiscount ? -1 : 1)),
                         TaxTypes.VAT,
                         taxGroup.CategoryCodes,
                         rechnung.Charges.Where(s => (s.TaxPercent == taxGroup.Percent && s.TaxCategoryCodes == taxGroup.CategoryCodes)).Sum(x => x.Amount * (x.IsDiscount ? -1 : 1)));
@@ -420,8 +418,8 @@ namespace EvroTra.XRechnung.Library.Handler
                 using (FileStream fs = new FileStream(filename, FileMode.Create, FileAccess.Write))
                 {
                     // Characters not allowed in XML are removed while saving.
-                    var opt = InvoiceOptionsBuilder.Create().AutomaticallyCleanInvalidCharacters().Build();
-                    einvoice.Save(fs, Helper.ZUGFeRDVersion, Helper.Profile, options: opt);
+                    var options = InvoiceOptionsBuilder.Create().AutomaticallyCleanInvalidCharacters().Build();
+                    einvoice.Save(fs, Helper.ZUGFeRDVersion, Helper.Profile, options: options);
                     fs.Flush();
                 }
                 // The XRechnung flag of the invoicee takes precedence over the buyer's.
@@ -430,10 +428,10 @@ namespace EvroTra.XRechnung.Library.Handler
                 {
                     isXRechnung = rechnung.Invoicee.XRechnung;
                 }
-                var f = new DocumentService(filename, this.setting, data, einvoice, isXRechnung);
+                var documentService = new DocumentService(filename, this.setting, data, einvoice, isXRechnung);
                 // DocumentService has shown why the PDF could not be written; the record is then
                 // not counted as created.
-                if (f.Type == null) invalids.Add("ZUGFeRD-PDF");
+                if (documentService.Type == null) invalids.Add("ZUGFeRD-PDF");
             }
             return invalids;
         }
@@ -445,13 +443,13 @@ namespace EvroTra.XRechnung.Library.Handler
         /// </summary>
         private List<string> IsValid(SettingModel rechnung, bool? ignoreBillDate)
         {
-            int CalculatePointTotheLeft = 100;
+            int percentBase = 100;
 
             List<string> invalids = new List<string>();
 
             // Any reverse-charge line or charge makes the VAT ID of the paying party mandatory
             // below.
-            var counter = rechnung.Position.Count(c => c.IsReverseCharge) + rechnung.Charges.Count(c => c.IsReverseCharge);
+            var reverseChargeCount = rechnung.Position.Count(c => c.IsReverseCharge) + rechnung.Charges.Count(c => c.IsReverseCharge);
             if (!rechnung.Währung.HasValue)
             {
                 invalids.Add(nameof(rechnung.Währung));
@@ -520,16 +518,16 @@ namespace EvroTra.XRechnung.Library.Handler
 
             // Each attachment is checked in order: size over 10 MB, then no content, then
             // extension. The first failure is reported and the rest are skipped.
-            foreach (Attachment attachmant in rechnung.Attachments)
+            foreach (Attachment attachment in rechnung.Attachments)
             {
                 const int MaxFileSize = 10 * 1024 * 1024; // 10 MB
-                if (attachmant.FileBytes.Length > MaxFileSize)
+                if (attachment.FileBytes.Length > MaxFileSize)
                 {
                     invalids.Add("Anhangsdokument zu gross.");
                     continue;
                 }
                 // An empty file yields no bytes here.
-                var magicNumbers = attachmant.FileBytes.Take(4).ToArray(); // Erste vier Bytes
+                var magicNumbers = attachment.FileBytes.Take(4).ToArray(); // Erste vier Bytes
                 if (magicNumbers.Length == 0)
                 {
                     invalids.Add("Anhangsdokument konnte nicht gelesen werden.");
@@ -538,7 +536,7 @@ namespace EvroTra.XRechnung.Library.Handler
                 // Only the file name ending is matched, ignoring case. A name ending in ".jpg"
                 // does not match ".jpeg".
                 var allowedExtensions = new[] { ".pdf", ".png", ".jpeg", ".csv", ".ods", ".xlsx" };
-                var isValidFormat = allowedExtensions.Any(ext => attachmant.FileName.EndsWith(ext, StringComparison.OrdinalIgnoreCase));
+                var isValidFormat = allowedExtensions.Any(ext => attachment.FileName.EndsWith(ext, StringComparison.OrdinalIgnoreCase));
                 if (!isValidFormat)
                 {
                     invalids.Add("Anhangsdokument hat ein ungültiges Format. Erlaubt sind: " + string.Join(", ", allowedExtensions.Select(s => "*" + s)));
@@ -547,8 +545,8 @@ namespace EvroTra.XRechnung.Library.Handler
                 // Accepted attachments get a fixed name that keeps only the original extension,
                 // e.g. Id 3 with "scan.PDF" becomes "Anhang 3.PDF". Rejected ones keep their
                 // names, but their invoice is never written.
-                attachmant.Description = attachmant.Description ?? $"Anhang {attachmant.Id}";
-                attachmant.FileName = $"Anhang {attachmant.Id}" + Path.GetExtension(attachmant.FileName);
+                attachment.Description = attachment.Description ?? $"Anhang {attachment.Id}";
+                attachment.FileName = $"Anhang {attachment.Id}" + Path.GetExtension(attachment.FileName);
             }
 
             if (String.IsNullOrEmpty(rechnung.Buyer.Name))
@@ -579,7 +577,7 @@ namespace EvroTra.XRechnung.Library.Handler
                 invalids.Add("Käufer E-Mail");
             }
 
-            if (String.IsNullOrEmpty(rechnung.Buyer.UstIdNr) && counter > 0 && rechnung.Invoicee == null)
+            if (String.IsNullOrEmpty(rechnung.Buyer.UstIdNr) && reverseChargeCount > 0 && rechnung.Invoicee == null)
             {
                 invalids.Add("Käufer UstIdNr");
             }
@@ -612,7 +610,7 @@ namespace EvroTra.XRechnung.Library.Handler
                 {
                     invalids.Add("Rechnungsempfänger E-Mail");
                 }
-                if (String.IsNullOrEmpty(rechnung.Invoicee.UstIdNr) && counter > 0)
+                if (String.IsNullOrEmpty(rechnung.Invoicee.UstIdNr) && reverseChargeCount > 0)
                 {
                     invalids.Add("Rechnungsempfänger UstIdNr");
                 }
@@ -668,7 +666,7 @@ namespace EvroTra.XRechnung.Library.Handler
                     if (Convert.ToDecimal(pos.Nachlassprozent) != decimal.Zero)
                     {
                         decimal einzelNachlass = pos.Einzelpreis_NETTO * (pos.Nachlassprozent ?? 0);
-                        decimal einzelnachlassProPos = einzelNachlass / CalculatePointTotheLeft;
+                        decimal einzelnachlassProPos = einzelNachlass / percentBase;
                         decimal gesamtNachlass = einzelnachlassProPos * pos.Menge;
                         if (Math.Round(gesamtNachlass, 2, MidpointRounding.AwayFromZero) != Math.Round(pos.Nachlassbetrag, 2, MidpointRounding.AwayFromZero))
                         {
@@ -702,7 +700,7 @@ namespace EvroTra.XRechnung.Library.Handler
                     if (Convert.ToDecimal(charge.Percentage) != decimal.Zero)
                     {
                         decimal? chargeAmountRaw = Convert.ToDecimal(charge.BasisAmount) * charge.Percentage;
-                        var chargeAmountPerPos = chargeAmountRaw / CalculatePointTotheLeft;
+                        var chargeAmountPerPos = chargeAmountRaw / percentBase;
                         if (Math.Round(chargeAmountPerPos.Value, 2, MidpointRounding.AwayFromZero) != Math.Round(charge.Amount, 2, MidpointRounding.AwayFromZero))
                         {
                             invalids.Add($"{chargeName} {i}, Die Berechnung des Betrags entspricht nicht dem Prozentsatz.");
@@ -727,39 +725,39 @@ namespace EvroTra.XRechnung.Library.Handler
         /// Builds the model from the record using the configured field names. A setting left null
         /// leaves its value null. Empty dates read as MinValue, which validation treats as missing.
         /// </summary>
-        private SettingModel GetRechung(DynamicClass data)
+        private SettingModel GetRechnung(DynamicClass data)
         {
             var positions = new List<Position>();
-            var positionen = GetChildTable(data, setting.LineTable, setting.LineFK);
+            var rows = GetChildTable(data, setting.LineTable, setting.LineFK);
 
             // Any value other than "ASC" sorts descending.
             if (setting.LineSorting == "ASC")
             {
-                positionen.Sorting = new SortingCollection(new SortProperty(setting.LineOrderBy, SortingDirection.Ascending));
+                rows.Sorting = new SortingCollection(new SortProperty(setting.LineOrderBy, SortingDirection.Ascending));
             }
             else
             {
-                positionen.Sorting = new SortingCollection(new SortProperty(setting.LineOrderBy, SortingDirection.Descending));
+                rows.Sorting = new SortingCollection(new SortProperty(setting.LineOrderBy, SortingDirection.Descending));
             }
 
-            foreach (DynamicClass po in positionen)
+            foreach (DynamicClass row in rows)
             {
                 // Each row is reloaded so that the current database values are read.
-                po.Reload();
+                row.Reload();
                 positions.Add(new Position(setting.CategoryCodes)
                 {
-                    Artikel_Nr = Helper.GetCobraValue(po, setting.LineItemNo)?.ToString(),
-                    Bezeichnung = Helper.GetCobraValue(po, setting.LineName)?.ToString(),
-                    Detailbeschreibung = Helper.GetCobraValue(po, setting.LineComment)?.ToString(),
-                    Buchungsreferenz = Helper.GetCobraValue(po, setting.LineBuchungsreferenz)?.ToString(),
+                    Artikel_Nr = Helper.GetCobraValue(row, setting.LineItemNo)?.ToString(),
+                    Bezeichnung = Helper.GetCobraValue(row, setting.LineName)?.ToString(),
+                    Detailbeschreibung = Helper.GetCobraValue(row, setting.LineComment)?.ToString(),
+                    Buchungsreferenz = Helper.GetCobraValue(row, setting.LineBuchungsreferenz)?.ToString(),
 
-                    Menge = Convert.ToDecimal(Helper.GetCobraValue(po, setting.LineQuantity)),
-                    Einzelpreis_NETTO = Convert.ToDecimal(Helper.GetCobraValue(po, setting.LineUnitPrice)),
-                    TaxPercent = Convert.ToDecimal(Helper.GetCobraValue(po, setting.LineTaxPercent)),
-                    Nachlassprozent = Helper.ConvertDecimalNull(Helper.GetCobraValue(po, setting.LineChargePercentage)?.ToString()),
-                    Nachlassbetrag = Convert.ToDecimal(Helper.GetCobraValue(po, setting.LineChargeAmount)),
-                    Nachlassgrund = Helper.GetCobraValue(po, setting.LineChargeReason)?.ToString(),
-                    IsReverseCharge = Convert.ToBoolean(Helper.GetCobraValue(po, setting.LineRC)),
+                    Menge = Convert.ToDecimal(Helper.GetCobraValue(row, setting.LineQuantity)),
+                    Einzelpreis_NETTO = Convert.ToDecimal(Helper.GetCobraValue(row, setting.LineUnitPrice)),
+                    TaxPercent = Convert.ToDecimal(Helper.GetCobraValue(row, setting.LineTaxPercent)),
+                    Nachlassprozent = Helper.ConvertDecimalNull(Helper.GetCobraValue(row, setting.LineChargePercentage)?.ToString()),
+                    Nachlassbetrag = Convert.ToDecimal(Helper.GetCobraValue(row, setting.LineChargeAmount)),
+                    Nachlassgrund = Helper.GetCobraValue(row, setting.LineChargeReason)?.ToString(),
+                    IsReverseCharge = Convert.ToBoolean(Helper.GetCobraValue(row, setting.LineRC)),
                 });
             }
 
@@ -767,7 +765,7 @@ namespace EvroTra.XRechnung.Library.Handler
             var seller = GetSeller();
             var invoicee = GetInvoicee(data, buyer);
 
-            var r = new SettingModel()
+            var rechnung = new SettingModel()
             {
                 Rechnungsnummer = setting.InvoiceNo == null ? null : data.GetMemberValue(setting.InvoiceNo)?.ToString(),
                 Rechnungsdatum = setting.InvoiceDate != null ? Convert.ToDateTime(data.GetMemberValue(setting.InvoiceDate)) : null,
@@ -807,7 +805,7 @@ namespace EvroTra.XRechnung.Library.Handler
                 using var s = dms.GetDocumentStream(attachmentId);
                 using MemoryStream ms = new MemoryStream();
                 s.CopyTo(ms);
-                r.Attachments.Add(new Attachment()
+                rechnung.Attachments.Add(new Attachment()
                 {
                     Description = setting.AttachmentDescription == null ? null : data.GetMemberValue(setting.AttachmentDescription)?.ToString(),
                     FileName = dms.GetDocumentFileName(attachmentId),
@@ -821,43 +819,43 @@ namespace EvroTra.XRechnung.Library.Handler
             // stays empty.
             if (!string.IsNullOrEmpty(setting.ChargeTable) && !string.IsNullOrEmpty(setting.ChargeFK))
             {
-                positionen = GetChildTable(data, setting.ChargeTable, setting.ChargeFK);
+                rows = GetChildTable(data, setting.ChargeTable, setting.ChargeFK);
 
                 if (setting.ChargeSorting == "ASC")
                 {
-                    positionen.Sorting = new SortingCollection(new SortProperty(setting.ChargeOrderBy, SortingDirection.Ascending));
+                    rows.Sorting = new SortingCollection(new SortProperty(setting.ChargeOrderBy, SortingDirection.Ascending));
                 }
                 else
                 {
-                    positionen.Sorting = new SortingCollection(new SortProperty(setting.ChargeOrderBy, SortingDirection.Descending));
+                    rows.Sorting = new SortingCollection(new SortProperty(setting.ChargeOrderBy, SortingDirection.Descending));
                 }
-                foreach (DynamicClass po in positionen)
+                foreach (DynamicClass row in rows)
                 {
-                    po.Reload();
+                    row.Reload();
 
                     charges.Add(new Charge(setting.CategoryCodes)
                     {
-                        Reason = Helper.GetCobraValue(po, setting.ChargeReason)?.ToString(),
-                        Percentage = Helper.ConvertDecimalNull(Helper.GetCobraValue(po, setting.ChargePercentage)?.ToString()),
-                        BasisAmount = Helper.ConvertDecimalNull(Helper.GetCobraValue(po, setting.ChargeBasisAmount)?.ToString()),
-                        TaxPercent = Convert.ToDecimal(Helper.GetCobraValue(po, setting.ChargeTaxPercent)),
-                        Amount = Convert.ToDecimal(Helper.GetCobraValue(po, setting.ChargeAmount)),
-                        IsDiscount = Convert.ToBoolean(Helper.GetCobraValue(po, setting.ChargeIsDiscount)),
-                        IsReverseCharge = Convert.ToBoolean(Helper.GetCobraValue(po, setting.ChargeRC))
+                        Reason = Helper.GetCobraValue(row, setting.ChargeReason)?.ToString(),
+                        Percentage = Helper.ConvertDecimalNull(Helper.GetCobraValue(row, setting.ChargePercentage)?.ToString()),
+                        BasisAmount = Helper.ConvertDecimalNull(Helper.GetCobraValue(row, setting.ChargeBasisAmount)?.ToString()),
+                        TaxPercent = Convert.ToDecimal(Helper.GetCobraValue(row, setting.ChargeTaxPercent)),
+                        Amount = Convert.ToDecimal(Helper.GetCobraValue(row, setting.ChargeAmount)),
+                        IsDiscount = Convert.ToBoolean(Helper.GetCobraValue(row, setting.ChargeIsDiscount)),
+                        IsReverseCharge = Convert.ToBoolean(Helper.GetCobraValue(row, setting.ChargeRC))
                     });
                 }
             }
 
-            r.Charges = charges;
+            rechnung.Charges = charges;
             
             // Charges and discounts are summed separately. A discount's Amount is counted as a
             // positive value here.
-            r.Gesamtbetrag_der_Positionen = positions.Sum(p => p.NETTO);
-            r.Gesamtbetrag_der_Zuschläge = charges.Where(w => w.IsDiscount == false).Sum(s => s.Amount);
-            r.Gesamtbetrag_der_Abschläge = charges.Where(w => w.IsDiscount == true).Sum(s => s.Amount);
+            rechnung.Gesamtbetrag_der_Positionen = positions.Sum(p => p.NETTO);
+            rechnung.Gesamtbetrag_der_Zuschläge = charges.Where(w => !w.IsDiscount).Sum(s => s.Amount);
+            rechnung.Gesamtbetrag_der_Abschläge = charges.Where(w => w.IsDiscount).Sum(s => s.Amount);
 
-            r.Anzahlungsbetrag = Convert.ToDecimal(Helper.GetCobraValue(data, setting.PrepaidAmount));
-            return r;
+            rechnung.Anzahlungsbetrag = Convert.ToDecimal(Helper.GetCobraValue(data, setting.PrepaidAmount));
+            return rechnung;
         }
 
         /// <summary>
@@ -992,7 +990,7 @@ namespace EvroTra.XRechnung.Library.Handler
                 return new Buyer();
             }
 
-            var r = new Buyer()
+            return new Buyer()
             {
                 Name = adr.GetMemberValue(setting.Name2)?.ToString(),
                 ZipCode = adr.GetMemberValue(setting.PLZ2)?.ToString(),
@@ -1011,7 +1009,6 @@ namespace EvroTra.XRechnung.Library.Handler
                 Handelsregisternummer = setting.Handelsregisternummer2 == null ? null : adr.GetMemberValue(setting.Handelsregisternummer2)?.ToString(),
                 Id = setting.Debitorennummer2 == null ? null : adr.GetMemberValue(setting.Debitorennummer2)?.ToString()
             };
-            return r;
         }
     }
 }

@@ -14,8 +14,7 @@ namespace EvroTra.XRechnung.Library.Models
     {
         public Charge(string json)
         {
-            var service = new TaxService();
-            CategoryCodes = service.ConvertJson(json);
+            CategoryCodes = new TaxService().ConvertJson(json);
         }
 
         private readonly List<JsonField> CategoryCodes;

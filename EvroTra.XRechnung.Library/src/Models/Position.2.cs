@@ -60,7 +60,7 @@ namespace EvroTra.XRechnung.Library.Models
         /// <summary>
         /// Unrounded, e.g. NETTO 99.50 at 19 gives 18.905.
         /// </summary>
-        public decimal TaxAmout => (NETTO / 100) * TaxPercent;
-        public decimal BRUTTO => TaxAmout + NETTO;
+        public decimal TaxAmount => (NETTO / 100) * TaxPercent;
+        public decimal BRUTTO => TaxAmount + NETTO;
     }
 }

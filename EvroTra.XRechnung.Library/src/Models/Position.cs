@@ -13,8 +13,7 @@ namespace EvroTra.XRechnung.Library.Models
     {
         public Position(string json)
         {
-            var service = new TaxService();
-            CategoryCodes = service.ConvertJson(json);
+            CategoryCodes = new TaxService().ConvertJson(json);
         }
 
         private readonly List<JsonField> CategoryCodes;
@@ -54,7 +53,7 @@ namespace EvroTra.XRechnung.Library.Models
         /// Example: 3 × 10.00 less a 5.00 discount gives NETTO 25.00; at 19% the tax is 4.75 and
         /// BRUTTO is 29.75.
         /// </summary>
-        public decimal TaxAmout { get => NETTO / 100 * TaxPercent; }
-        public decimal BRUTTO { get => TaxAmout + NETTO; }
+        public decimal TaxAmount { get => NETTO / 100 * TaxPercent; }
+        public decimal BRUTTO { get => TaxAmount + NETTO; }
     }
 }

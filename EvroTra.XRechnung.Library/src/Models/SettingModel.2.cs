@@ -36,17 +36,17 @@ namespace EvroTra.XRechnung.Library.Models
         /// Discounts are stored as a positive sum and subtracted here, e.g. 1000 + 50 + (20 * -1) =
         /// 1030.
         /// </summary>
-        public decimal taxBasisAmout => Gesamtbetrag_der_Positionen + Gesamtbetrag_der_Zuschläge + (Gesamtbetrag_der_Abschläge * -1);
+        public decimal taxBasisAmount => Gesamtbetrag_der_Positionen + Gesamtbetrag_der_Zuschläge + (Gesamtbetrag_der_Abschläge * -1);
 
         /// <summary>
         /// Throws if Position or Charges is null, since both are summed without a null check; both
         /// lists must be set before any total is read.
         /// </summary>
-        public decimal taxTotalAmount => Position.Sum(s => s.TaxAmout) + Charges.Sum(s => s.TaxAmount);
+        public decimal taxTotalAmount => Position.Sum(s => s.TaxAmount) + Charges.Sum(s => s.TaxAmount);
         /// <summary>
         /// Net basis plus tax, e.g. 1030 + 195.70 = 1225.70.
         /// </summary>
-        public decimal grandTotalAmount => taxBasisAmout + taxTotalAmount;
+        public decimal grandTotalAmount => taxBasisAmount + taxTotalAmount;
 
         public decimal Anzahlungsbetrag { get; set; }
         /// <summary>

@@ -91,7 +91,7 @@ namespace EvroTra.XRechnung.Library.Models
         /// Multiplication binds first, so only Abschläge is negated, and it is expected as a
         /// positive amount. Example: 1000 + 50 + 20 * -1 = 1030.
         /// </summary>
-        public decimal taxBasisAmout =>
+        public decimal taxBasisAmount =>
             Gesamtbetrag_der_Positionen +
             Gesamtbetrag_der_Zuschläge +
             Gesamtbetrag_der_Abschläge * -1;
@@ -101,13 +101,13 @@ namespace EvroTra.XRechnung.Library.Models
         /// discount tax 3.8 give 190 + 9.5 - 3.8 = 195.7.
         /// </summary>
         public decimal taxTotalAmount =>
-            Position.Sum(s => s.TaxAmout) +
+            Position.Sum(s => s.TaxAmount) +
             Charges.Sum(s => s.TaxAmount * (s.IsDiscount ? -1 : 1));
 
         /// <summary>
         /// Example: 1030 + 195.7 = 1225.7.
         /// </summary>
-        public decimal grandTotalAmount => taxBasisAmout + taxTotalAmount;
+        public decimal grandTotalAmount => taxBasisAmount + taxTotalAmount;
 
         public decimal Anzahlungsbetrag { get; set; }
 

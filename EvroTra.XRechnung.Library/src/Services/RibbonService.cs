@@ -39,7 +39,7 @@ namespace EvroTra.XRechnung.Library.Services
         /// <summary>
         /// Editions listed here show "cobra CRM" in the info text. All others show "cobra One".
         /// </summary>
-        private string[] old => new[] { "AdressPlus", "CrmPlus", "CrmPro", "CrmBi" };
+        private string[] crmEditions => new[] { "AdressPlus", "CrmPlus", "CrmPro", "CrmBi" };
         /// <summary>
         /// These editions are counted as licensed for billing, and only they are asked about
         /// linking an article table during database setup.
@@ -51,18 +51,18 @@ namespace EvroTra.XRechnung.Library.Services
         {
             // Editions in neither full nor basic (for example "AdressPlus") get only the Viewer
             // and Mehr groups.
-            var versions = full.Concat(basic).ToList();
+            var editions = full.Concat(basic).ToList();
             Tabs = new List<RibbonTab>();
             _tab = new RibbonTab("E-Rechnung");
 
             // Groups are appended to _tab.Groups in call order, so reordering these calls reorders
             // the groups.
-            if (versions.Contains(AppType)) SettingRibbonGroup();
+            if (editions.Contains(AppType)) SettingRibbonGroup();
             ViewerRibbonGroup();
-            if (versions.Contains(AppType))
+            if (editions.Contains(AppType))
             {
                 BillRibbonGroup();
-                ExportRibbonGrpup();
+                ExportRibbonGroup();
             }
 
             MoreRibbonGroup();
@@ -71,7 +71,7 @@ namespace EvroTra.XRechnung.Library.Services
             Tabs.Add(_tab);
         }
 
-        private void ExportRibbonGrpup()
+        private void ExportRibbonGroup()
         {
             var group = new RibbonGroup("Export");
             var image = V26 ? Resources.folder_zip : Resources.document_zip;
@@ -167,7 +167,7 @@ namespace EvroTra.XRechnung.Library.Services
                 // so nothing is generated.
                 if (single.Setting == null || !single.Ids.Any()) return;
                 var xRechnungsHandler = new XRechnungsHandler();
-                xRechnungsHandler.XRechnungsHandlerX(single.Setting, single.Ids);
+                xRechnungsHandler.CreateInvoices(single.Setting, single.Ids);
             }
             catch (Exception e)
             {
@@ -191,8 +191,8 @@ namespace EvroTra.XRechnung.Library.Services
                 if (!Helper.IsVersionSame()) return;
                 new SqlService().SettingsTable();
                 UpdateHandler.CheckForUpdate();
-                var single = new Export("ZIP-Export");
-                single.ShowDialog();
+                var export = new Export("ZIP-Export");
+                export.ShowDialog();
             }
             catch (Exception e)
             {
@@ -218,8 +218,8 @@ namespace EvroTra.XRechnung.Library.Services
                 create.ShowDialog();
                 if (create.Setting == null || !create.Ids.Any()) return;
                 var xRechnungsHandler = new XRechnungsHandler();
-                xRechnungsHandler.XRechnungsHandlerX(create.Setting, create.Ids);
-                // The filter is stored as "Letzte Serienrechnung" only after XRechnungsHandlerX
+                xRechnungsHandler.CreateInvoices(create.Setting, create.Ids);
+                // The filter is stored as "Letzte Serienrechnung" only after CreateInvoices
                 // returns without throwing.
                 SqlService.InsertFilter(xRechnungsHandler.filter, create.Setting.InvoiceTable, "Letzte Serienrechnung");
             }
@@ -235,7 +235,7 @@ namespace EvroTra.XRechnung.Library.Services
         /// </summary>
         public void InfoTab()
         {
-            var versionText = "cobra " + (old.Contains(AppType) ? "CRM" : "One") +
+            var versionText = "cobra " + (crmEditions.Contains(AppType) ? "CRM" : "One") +
                               " E-Rechnung-Erweiterung" + (CobraMain.Container.ResolveType<Cobra.Common.SystemInfo.ICobraSystemInfo>().DemoVersion ? " (Demo-Version)" : "") + Environment.NewLine +
                               "*****" + Environment.NewLine +
                               "Benutzer " + Helper.CurrentUser +
@@ -279,10 +279,10 @@ namespace EvroTra.XRechnung.Library.Services
                     if (MessageBoxHandler.ShowYesNo($"Möchten Sie die Datenbankstruktur für E-Rechnung erstellen?", "E-Rechnung") ==
                         System.Windows.Forms.DialogResult.Yes)
                     {
-                        var dict = new Dictionary<string, string>();
+                        var articleFields = new Dictionary<string, string>();
                         // Only full editions are asked about an article table. All other editions
                         // pass an empty dictionary to Create.
-                        if (Enumerable.Contains(full, CobraMain.CobraSystemInfo.AppType.ToString()))
+                        if (full.Contains(AppType))
                         {
                             if (MessageBoxHandler.ShowYesNo($"Haben Sie eine Artikeltabelle, die Sie verbinden möchten?", "E-Rechnung") ==
                                 System.Windows.Forms.DialogResult.Yes)
@@ -295,7 +295,7 @@ namespace EvroTra.XRechnung.Library.Services
                                 article.ShowDialog();
                                 // Cancelling the article dialog aborts setup before any structure
                                 // is created or saved.
-                                if (article.ok) dict = article.result;
+                                if (article.ok) articleFields = article.result;
                                 else
                                 {
                                     MessageBoxHandler.Info("Der Vorgang wurde abgebrochen.", "E-Rechnung");
@@ -307,12 +307,12 @@ namespace EvroTra.XRechnung.Library.Services
                         MessageBoxHandler.ShowSplashScreen();
                         // The order matters. Techlify works on the result of Create, and each
                         // result is saved before the next step. The view is built from the first
-                        // result, diss.
-                        var diss = DatabaseStructureHandler.Create(dict);
-                        sqlService.UpdateSetting(diss);
-                        var diss2 = DatabaseStructureHandler.Techlify(diss);
-                        sqlService.UpdateSetting(diss2);
-                        ViewHandler.CreateCobraView(diss);
+                        // result, standardSetting.
+                        var standardSetting = DatabaseStructureHandler.Create(articleFields);
+                        sqlService.UpdateSetting(standardSetting);
+                        var welveriaSetting = DatabaseStructureHandler.Techlify(standardSetting);
+                        sqlService.UpdateSetting(welveriaSetting);
+                        ViewHandler.CreateCobraView(standardSetting);
                         MessageBoxHandler.CloseSplashScreen();
                         MessageBoxHandler.Info(
                             $"Die Datenbankstruktur wurde erstellt." + Environment.NewLine +
@@ -322,8 +322,8 @@ namespace EvroTra.XRechnung.Library.Services
                         var application = CobraMain.ApplicationExeFullPath; // path to the application you want to start
                         var parameters = $"/N={((IPrincipal)CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.CurrentUser).Shortname}";
 
-                        var obArrCommandViewModel = CobraMain.Container.ResolveType<ICommandViewModel>(); 
-                        var closeApplicationCommand = obArrCommandViewModel.FindCommand(nameof(Cobra.Common.Commands.Static.StatusCommandContext.CloseApplicationCommand));
+                        var commandViewModel = CobraMain.Container.ResolveType<ICommandViewModel>(); 
+                        var closeApplicationCommand = commandViewModel.FindCommand(nameof(Cobra.Common.Commands.Static.StatusCommandContext.CloseApplicationCommand));
                         // If the close command is missing or throws, the message loop of the
                         // current thread is ended instead.
                         if (closeApplicationCommand != null)
@@ -353,7 +353,7 @@ namespace EvroTra.XRechnung.Library.Services
                             RedirectStandardError = false,
                             CreateNoWindow = true
                         };
-                        var process = System.Diagnostics.Process.Start(startInfo);
+                        System.Diagnostics.Process.Start(startInfo);
                         return;
                     }
 
@@ -410,9 +410,9 @@ namespace EvroTra.XRechnung.Library.Services
         {
             var command = sender as CobraCommand;
             var commandViewModel = CobraMain.Container.ResolveType<ICommandViewModel>();
-            var andelCommand = commandViewModel.FindCommand("DatabaseStructureCommand");
-            if (andelCommand != null)
-                if (andelCommand.Visible)
+            var databaseStructureCommand = commandViewModel.FindCommand("DatabaseStructureCommand");
+            if (databaseStructureCommand != null)
+                if (databaseStructureCommand.Visible)
                     command.Enabled = true;
                 else
                     command.Enabled = false;

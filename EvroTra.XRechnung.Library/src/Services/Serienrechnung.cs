@@ -57,7 +57,7 @@ namespace EvroTra.XRechnung.Library.Services
                 if (create.Setting != null && create.Ids.Any())
                 {
                     var xRechnungsHandler = new XRechnungsHandler();
-                    xRechnungsHandler.XRechnungsHandlerX(create.Setting, create.Ids);
+                    xRechnungsHandler.CreateInvoices(create.Setting, create.Ids);
                     SqlService.InsertFilter(xRechnungsHandler.filter, create.Setting.InvoiceTable, "Letzte Serienrechnung");
                     return ReturnValue.Success;
                 }
