@@ -23,8 +23,7 @@ namespace EvroTra.XRechnung.Library
         {
             if (CobraMain.CobraSystemInfo.VersionMajor >= 23)
             {
-                RibbonService ribbon = new RibbonService();
-                Tabs = ribbon.Tabs;
+                Tabs = new RibbonService().Tabs;
             }
             else
                 MessageBoxHandler.Info("E-Rechnung ist erst ab der Version 2023 verfügbar.", "E-Rechnung");

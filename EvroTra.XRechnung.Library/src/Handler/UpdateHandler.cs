@@ -24,7 +24,7 @@ namespace EvroTra.XRechnung.Library.Handler
                 MessageBoxHandler.ShowSplashScreen(description: string.Empty, caption: "Update suchen");
             // Read once before any dialog, so the checkbox shows the preference as it was at the
             // start.
-            bool ask = Helper.GetUserUpdate() == Helper.UserUpdate.Yes;
+            bool autoSearch = Helper.GetUserUpdate() == Helper.UserUpdate.Yes;
             using (HttpClient client = new HttpClient())
             {
                 try
@@ -52,60 +52,60 @@ namespace EvroTra.XRechnung.Library.Handler
                             content = content.Replace("`", "");
 
                             // Skip(1) drops the text before the first ## heading.
-                            var arr = content.Split(new[] { "##" }, StringSplitOptions.None).Skip(1);
+                            var sections = content.Split(new[] { "##" }, StringSplitOptions.None).Skip(1);
                             content = "";
-                            foreach (var patch in arr)
+                            foreach (var patch in sections)
                             {
-                                var ary = patch.Trim().Split('\n');
+                                var lines = patch.Trim().Split('\n');
                                 // Each section starts with its version line. The loop stops at the
                                 // first heading that is not a version and skips versions up to the
                                 // installed one. Example: installed 1.2.0 with sections 1.4.0,
                                 // 1.3.0, 1.2.0 shows 1.4.0 and 1.3.0.
-                                Version.TryParse(ary[0], out Version patchversion);
-                                if (patchversion == null)
+                                Version.TryParse(lines[0], out Version patchVersion);
+                                if (patchVersion == null)
                                     break;
-                                if (patchversion <= Version)
+                                if (patchVersion <= Version)
                                     continue;
-                                content += string.Join(Environment.NewLine, ary.Select(s => s.Trim())) + Environment.NewLine + Environment.NewLine;
+                                content += string.Join(Environment.NewLine, lines.Select(s => s.Trim())) + Environment.NewLine + Environment.NewLine;
                             }
-                            var wpf = new Update(
+                            var dialog = new Update(
                                 header: $"E-Rechnung Update {update}",
                                 message1: $"Ein Update für die Contoso E-Rechnung-Erweiterung ist verfügbar.",
                                 patch: content.Trim(),
                                 message2: "Klicken Sie auf \"Ja\", um auf die E-Rechnung-Webseite weitergeleitet zu werden und die Erweiterung herunterzuladen.",
                                 checkBoxText: "Automatisch nach Updates suchen?",
-                                isChecked: ask,
+                                isChecked: autoSearch,
                                 image: Update.Image.info,
                                 button: Update.Button.YesNo);
 
-                            if (wpf.ShowDialog() == true)
+                            if (dialog.ShowDialog() == true)
                             {
                                 // Nothing is written when the preference was already Yes and stays
                                 // checked. Otherwise the checkbox result is stored, which turns
                                 // Ask into Yes or No.
-                                if (!(ask && wpf.IsChecked))
+                                if (!(autoSearch && dialog.IsChecked))
                                 {
-                                    Helper.UserUpdate user = (wpf.IsChecked) ? Helper.UserUpdate.Yes : Helper.UserUpdate.No;
+                                    Helper.UserUpdate user = (dialog.IsChecked) ? Helper.UserUpdate.Yes : Helper.UserUpdate.No;
                                     Helper.SetUserUpdate(user);
                                 }
                             }
                         }
                         else if (showMessage)//No Update available
                         {
-                            var wpf = new Update(
+                            var dialog = new Update(
                                 header: $"E-Rechnung Update",
                                 message1: $"Ihre Contoso E-Rechnung-Erweiterung ({Version}) ist auf dem neuesten Stand.",
                                 message2: null,
                                 patch: null,
                                 checkBoxText: "Automatisch nach Updates suchen?",
-                                isChecked: ask,
+                                isChecked: autoSearch,
                                 image: Update.Image.ok,
                                 button: Update.Button.Ok);
-                            if (wpf.ShowDialog() == true)
+                            if (dialog.ShowDialog() == true)
                             {
-                                if (!(ask && wpf.IsChecked))
+                                if (!(autoSearch && dialog.IsChecked))
                                 {
-                                    Helper.UserUpdate user = (wpf.IsChecked) ? Helper.UserUpdate.Yes : Helper.UserUpdate.No;
+                                    Helper.UserUpdate user = (dialog.IsChecked) ? Helper.UserUpdate.Yes : Helper.UserUpdate.No;
                                     Helper.SetUserUpdate(user);
                                 }
                             }
@@ -113,20 +113,20 @@ namespace EvroTra.XRechnung.Library.Handler
                     }
                     else if (showMessage)//Keine Daten erhalten.
                     {
-                        var wpf = new Update(
+                        var dialog = new Update(
                             header: $"E-Rechnung Update",
                             message1: $"Die Prüfung auf Updates konnte nicht durchgeführt werden.",
                             message2: null,
                             patch: null,
                             checkBoxText: "Automatisch nach Updates suchen?",
-                            isChecked: ask,
+                            isChecked: autoSearch,
                             image: Update.Image.error,
                             button: Update.Button.Ok);
-                        if (wpf.ShowDialog() == true)
+                        if (dialog.ShowDialog() == true)
                         {
-                            if (!(ask && wpf.IsChecked))
+                            if (!(autoSearch && dialog.IsChecked))
                             {
-                                Helper.UserUpdate user = (wpf.IsChecked) ? Helper.UserUpdate.Yes : Helper.UserUpdate.No;
+                                Helper.UserUpdate user = (dialog.IsChecked) ? Helper.UserUpdate.Yes : Helper.UserUpdate.No;
                                 Helper.SetUserUpdate(user);
                             }
                         }
@@ -140,20 +140,20 @@ namespace EvroTra.XRechnung.Library.Handler
 
                     if (showMessage)//Es konnte keine Internetverbindung hergestellt werden.
                     {
-                        var wpf = new Update(
+                        var dialog = new Update(
                             header: $"E-Rechnung Update",
                             message1: $"Es konnte keine Internetverbindung hergestellt werden.",
                             message2: e?.Message,
                             patch: null,
                             checkBoxText: "Automatisch nach Updates suchen?",
-                            isChecked: ask,
+                            isChecked: autoSearch,
                             image: Update.Image.error,
                             button: Update.Button.Ok);
-                        if (wpf.ShowDialog() == true)
+                        if (dialog.ShowDialog() == true)
                         {
-                            if (!(ask && wpf.IsChecked))
+                            if (!(autoSearch && dialog.IsChecked))
                             {
-                                Helper.UserUpdate user = (wpf.IsChecked) ? Helper.UserUpdate.Yes : Helper.UserUpdate.No;
+                                Helper.UserUpdate user = (dialog.IsChecked) ? Helper.UserUpdate.Yes : Helper.UserUpdate.No;
                                 Helper.SetUserUpdate(user);
                             }
                         }
