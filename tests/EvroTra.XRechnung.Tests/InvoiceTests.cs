@@ -30,8 +30,8 @@ namespace EvroTra.XRechnung.Tests
         {
             var setting = new SqlService().GetSetting(setup.FormatId);
             var checks = new CreateService();
-            if (!(checks.IsSettingValid(setting) && checks.CheckAdditionalFields(setting) && checks.TemplateExits(setting) &&
-                  checks.IsDmsActiv(setting) && checks.CheckIsoFormat() && checks.CheckFilter(setting, setup.InvoiceId) &&
+            if (!(checks.IsSettingValid(setting) && checks.CheckAdditionalFields(setting) && checks.TemplateExists(setting) &&
+                  checks.IsDmsActive(setting) && checks.CheckIsoFormat() && checks.CheckFilter(setting, setup.InvoiceId) &&
                   checks.HaveDocument(setting, setup.InvoiceId)))
             {
                 return false;
@@ -137,7 +137,7 @@ namespace EvroTra.XRechnung.Tests
         }
 
         [Fact]
-        public void TemplateExits_ChargeTableGoneAndNotInTheTemplate_Passes()
+        public void TemplateExists_ChargeTableGoneAndNotInTheTemplate_Passes()
         {
             var setup = new InvoiceSetup();
             var setting = new SqlService().GetSetting(setup.FormatId);
@@ -150,7 +150,7 @@ namespace EvroTra.XRechnung.Tests
             }
             setting.ChargeTable = "ENTFERNT";
 
-            Assert.True(new CreateService().TemplateExits(setting));
+            Assert.True(new CreateService().TemplateExists(setting));
             Assert.Empty(Messages);
         }
 

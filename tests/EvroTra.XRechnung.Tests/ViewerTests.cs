@@ -122,7 +122,7 @@ namespace EvroTra.XRechnung.Tests
                 "Content-Type: multipart/mixed; boundary=\"b1\"\r\n\r\n--b1\r\nContent-Type: text/plain; charset=utf-8\r\n\r\nAnbei die Rechnung.\r\n" +
                 "--b1\r\nContent-Type: application/xml; name=\"RE-4711.xml\"\r\nContent-Disposition: attachment; filename=\"RE-4711.xml\"\r\n" +
                 "Content-Transfer-Encoding: base64\r\n\r\n" + Convert.ToBase64String(xml, Base64FormattingOptions.InsertLineBreaks) + "\r\n--b1--\r\n");
-            var fromEml = EmlHandler.GetAttachemnts(eml);
+            var fromEml = EmlHandler.GetAttachments(eml);
             Assert.Single(fromEml);
             Assert.Contains("Rechnung Nr. RE-4711", Render(fromEml[0]));
 
@@ -140,7 +140,7 @@ namespace EvroTra.XRechnung.Tests
                     stream.Write(xml, 0, xml.Length);
                 }
             }
-            var fromMsg = MsgHandler.GetAttachemnts(msg);
+            var fromMsg = MsgHandler.GetAttachments(msg);
             Assert.Single(fromMsg);
             Assert.Equal(xml, File.ReadAllBytes(fromMsg[0]));
         }
@@ -154,7 +154,7 @@ namespace EvroTra.XRechnung.Tests
             string eml = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.eml");
             File.WriteAllText(eml, "Content-Type: multipart/mixed; boundary=\"b1\"\r\n\r\n--b1\r\nContent-Disposition: attachment; filename=\"RE-4711.xml\"\r\n" +
                 "Content-Transfer-Encoding: base64\r\n\r\n" + Convert.ToBase64String(bomXml) + "\r\n--b1--\r\n");
-            Assert.Equal(bomXml, File.ReadAllBytes(EmlHandler.GetAttachemnts(eml).Single()));
+            Assert.Equal(bomXml, File.ReadAllBytes(EmlHandler.GetAttachments(eml).Single()));
 
             // A forwarded mail: an attached message that holds the invoice; beside it the invoice with a byte order mark.
             string msg = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.msg");
@@ -170,7 +170,7 @@ namespace EvroTra.XRechnung.Tests
                     stream.Write(bomXml, 0, bomXml.Length);
                 }
             }
-            Assert.Equal(new[] { xml, bomXml }, MsgHandler.GetAttachemnts(msg).Select(File.ReadAllBytes));
+            Assert.Equal(new[] { xml, bomXml }, MsgHandler.GetAttachments(msg).Select(File.ReadAllBytes));
         }
 
         [Fact]

@@ -11,7 +11,7 @@ namespace EvroTra.XRechnung.Common.Handler
     /// <summary>
     /// First-time setup: creates the cobra tables for invoices, their line items and their charges
     /// and allowances, and builds the formats that map them. The field names follow the grids that
-    /// ViewTable lays out and the fields that DBConverterHander converts (TEXT, NUMBER, DATE, EMAIL).
+    /// ViewTable lays out and the fields that DBConverterHandler converts (TEXT, NUMBER, DATE, EMAIL).
     /// </summary>
     public static class DatabaseStructureHandler
     {

@@ -11,7 +11,7 @@ namespace EvroTra.XRechnung.Common.Handler
     /// </summary>
     public class EmlHandler
     {
-        public static System.Collections.Generic.List<string> GetAttachemnts(string emlFilePath)
+        public static System.Collections.Generic.List<string> GetAttachments(string emlFilePath)
         {
             System.Collections.Generic.List<string> result = new System.Collections.Generic.List<string>();
 

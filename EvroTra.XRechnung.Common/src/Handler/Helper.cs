@@ -268,15 +268,15 @@ namespace EvroTra.XRechnung.Common.Handler
 
             if(Version.Parse(version) < new Version(1,1,2,0))
             {
-                DBConverterHander.Version1110();
+                DBConverterHandler.Version1110();
             }
             if (Version.Parse(version) < new Version(1, 1, 3, 5))
             {
-                DBConverterHander.Version1135();
+                DBConverterHandler.Version1135();
             }
             if (Version.Parse(version) < new Version(1, 1, 3, 86))
             {
-                DBConverterHander.Version11386();
+                DBConverterHandler.Version11386();
             }
             return true;
         }

@@ -42,7 +42,7 @@ namespace EvroTra.XRechnung.Common.Handler
         /// Any exception is logged, and an unreadable file yields the files written so far, or an
         /// empty list.
         /// </summary>
-        public static List<string> GetAttachemnts(string msgFilePath)
+        public static List<string> GetAttachments(string msgFilePath)
         {
             Files = new List<string>();
             Storages = new List<CFStorage>();
@@ -66,7 +66,7 @@ namespace EvroTra.XRechnung.Common.Handler
                     }
                 }
             }
-            catch (Exception ex) { LoggerHandler.Exception("GetAttachemnts", ex); }
+            catch (Exception ex) { LoggerHandler.Exception("GetAttachments", ex); }
             return Files;
 
         }

@@ -46,9 +46,9 @@ public class ButtonCommandService
                 {
                     if (create.CheckAdditionalFields(setting))
                     {
-                        if (create.TemplateExits(setting))
+                        if (create.TemplateExists(setting))
                         {
-                            if (create.IsDmsActiv(setting))
+                            if (create.IsDmsActive(setting))
                             {
                                 if (create.CheckIsoFormat())
                                 {

@@ -114,7 +114,7 @@ public class CreateService
     /// sub template file, unknown placeholders, then sub-table placeholders in the main template.
     /// An empty template path skips its file check.
     /// </summary>
-    public bool TemplateExits(XRechnung_Setting setting)
+    public bool TemplateExists(XRechnung_Setting setting)
 	{
         var di = new DirectoryInfo(_systemPath);
         var parent = di.Parent.FullName;
@@ -339,7 +339,7 @@ public class CreateService
 	/// Fails when document management is off. For the extended DMS, keywords for the document field
 	/// and a root directory are also required.
 	/// </summary>
-	public bool IsDmsActiv(XRechnung_Setting setting)
+	public bool IsDmsActive(XRechnung_Setting setting)
 	{
 		IDmsController controller = CobraMain.Container.ResolveType<IDmsController>();
 		//  Die Dokumentenverwaltung ist nicht aktiv
@@ -515,7 +515,7 @@ public class CreateService
 			{
 				if (!string.IsNullOrEmpty(setting.InvoiceTable))
 				{
-					if (TableExits(setting.InvoiceTable))
+					if (TableExists(setting.InvoiceTable))
 					{
 						if (!string.IsNullOrEmpty(setting.DocDate))
 						{
@@ -542,7 +542,7 @@ public class CreateService
         return null;
     }
 
-    private bool TableExits(string table)
+    private bool TableExists(string table)
 	{
 		var schema = CobraMain.Container.ResolveType<IDatabaseSchema>();
 		var info = schema.GetTableByLogicalName(table);

@@ -60,7 +60,7 @@ namespace EvroTra.XRechnung.Common.Services
             return values;
         }
 
-        public List<string> PbdCountrynList()
+        public List<string> PbdCountryList()
         {
             var pbdController = Cobra.Common.CobraMain.Container.ResolveType<IPersonalDataController>();
 
@@ -85,7 +85,7 @@ namespace EvroTra.XRechnung.Common.Services
             }
         }
 
-        public DisplayType PbdCountrynDisplayType()
+        public DisplayType PbdCountryDisplayType()
         {
             var pbdController = Cobra.Common.CobraMain.Container.ResolveType<IPersonalDataController>();
             var type = pbdController.GetTypeOfExtendedPbdFunctionField(ExtendedPbdFunctionFieldType.InternationalState);
@@ -113,7 +113,7 @@ namespace EvroTra.XRechnung.Common.Services
         /// </summary>
         public void SetPbd(ComboBoxEdit reason, ComboBoxEdit target, ComboBoxEdit country)
         {
-            country.ItemsSource = PbdCountrynList();
+            country.ItemsSource = PbdCountryList();
 
             switch (PbdExportTargetDisplayType())
             {

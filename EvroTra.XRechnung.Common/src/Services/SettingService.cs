@@ -460,7 +460,7 @@ namespace EvroTra.XRechnung.Common.Services
     public void SetPbd(ComboBoxEdit reason, ComboBoxEdit target, ComboBoxEdit country)
     {
       var service = new PbdService();
-      country.ItemsSource = service.PbdCountrynList();
+      country.ItemsSource = service.PbdCountryList();
       // Display types other than the three handled ones leave the target editor unchanged.
       switch (service.PbdExportTargetDisplayType())
       {

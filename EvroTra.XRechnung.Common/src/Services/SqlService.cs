@@ -31,7 +31,7 @@ namespace EvroTra.XRechnung.Common.Services
         /// </summary>
         public void SettingsTable()
         {
-            if (!SettingExits()) CreateSetting(); else AlterTable();
+            if (!SettingsTableExists()) CreateSetting(); else AlterTable();
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace EvroTra.XRechnung.Common.Services
         /// <summary>
         /// True only if exactly one table with this name is found.
         /// </summary>
-        private bool SettingExits()
+        private bool SettingsTableExists()
         {
             var sqlCmd = "SELECT COUNT(*) FROM sys.tables WHERE name like @TABLE";
             LoggerHandler.Debug(sqlCmd);

@@ -29,7 +29,7 @@ namespace EvroTra.XRechnung.WPF.Model
             var service = new PbdService();
             ReasonSource = service.PbdExportReasonSelectionList();
             TargetSource = service.PbdExportTargetSelectionList();
-            CountrySource = service.PbdCountrynList();
+            CountrySource = service.PbdCountryList();
         }
 
         [Required]

@@ -52,8 +52,8 @@ namespace EvroTra.XRechnung.WPF.Views {
                     var setting = sqlService.GetSetting(vm.Format);
                     if (createService.IsSettingValid(setting)) {
                         if (createService.CheckAdditionalFields(setting)) {
-                            if (createService.TemplateExits(setting)) {
-                                if (createService.IsDmsActiv(setting)) {
+                            if (createService.TemplateExists(setting)) {
+                                if (createService.IsDmsActive(setting)) {
                                     if (createService.CheckIsoFormat()) {
                                         Setting = setting;
                                         // Each selected item's Value must convert to an int,

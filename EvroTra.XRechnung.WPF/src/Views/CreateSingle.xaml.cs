@@ -44,8 +44,8 @@ namespace EvroTra.XRechnung.WPF.Views {
             Setting = vm.service.GetSetting(vm.Format.Value);
              if (createService.IsSettingValid(Setting)) {
                  if (createService.CheckAdditionalFields(Setting)) {
-                    if (createService.TemplateExits(Setting)) {
-                         if (createService.IsDmsActiv(Setting)) {
+                    if (createService.TemplateExists(Setting)) {
+                         if (createService.IsDmsActive(Setting)) {
                               if (createService.CheckIsoFormat()) {
                                   // Unlike the multi-record dialog, this one also checks the
                                   // record against the format's filter and requires a document.

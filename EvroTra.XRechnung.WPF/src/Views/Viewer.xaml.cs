@@ -91,11 +91,11 @@ namespace EvroTra.XRechnung.WPF.Views
                             var attachments = new List<string>();
                             if (ext.Contains(".eml"))
                             {
-                                attachments.AddRange(EmlHandler.GetAttachemnts(fullFilename));
+                                attachments.AddRange(EmlHandler.GetAttachments(fullFilename));
                             }
                             else if (ext.Contains(".msg"))
                             {
-                                attachments.AddRange(MsgHandler.GetAttachemnts(fullFilename));
+                                attachments.AddRange(MsgHandler.GetAttachments(fullFilename));
                             }
                             var ok = false;
                             // The first attachment that renders wins; failures are swallowed

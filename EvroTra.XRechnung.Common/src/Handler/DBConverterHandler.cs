@@ -16,7 +16,7 @@ namespace EvroTra.XRechnung.Common.Handler
     /// Schema and data conversions for older add-in versions. Each method is called from
     /// Helper.IsVersionSame when the stored version is below its threshold.
     /// </summary>
-    internal class DBConverterHander
+    internal class DBConverterHandler
     {
         /// <summary>
         /// Reads table names from the add-in settings table and updates field definitions of those
