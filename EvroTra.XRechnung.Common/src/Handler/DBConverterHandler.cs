@@ -36,10 +36,10 @@ namespace EvroTra.XRechnung.Common.Handler
                 string sql = $"SELECT [VALUE] FROM [{SqlService.table}] WHERE [KEY] like '%Table'";
 
 
-                using var ret = unitOfWork.ExecuteReader(sql);
-                while (ret.Read())
+                using var reader = unitOfWork.ExecuteReader(sql);
+                while (reader.Read())
                 {
-                    if (ret[0] is string table)
+                    if (reader[0] is string table)
                     {
                         if (!string.IsNullOrEmpty(table))
                         {

@@ -104,10 +104,10 @@ namespace EvroTra.XRechnung.Common.Handler
         /// </summary>
         public static CurrencyCodes? GetCurrency(string code)
         {
-            Enum.TryParse(code, out CurrencyCodes pCode);
-            if(Enum.IsDefined(typeof(CurrencyCodes), pCode))
+            Enum.TryParse(code, out CurrencyCodes currency);
+            if(Enum.IsDefined(typeof(CurrencyCodes), currency))
             {
-                return pCode;
+                return currency;
             }
 
             return null;
@@ -119,7 +119,7 @@ namespace EvroTra.XRechnung.Common.Handler
         /// </summary>
         public static (string, string) ExportDefaultTemplate()
         {
-            string dir = Path.Combine(Path.Combine(new string[] { CobraMain.SystemPath + @"Schnittstellen" }), "E-Rechnung");
+            string dir = Path.Combine(CobraMain.SystemPath + @"Schnittstellen", "E-Rechnung");
             if (!Directory.Exists(dir))
             {
                 Directory.CreateDirectory(dir);
@@ -128,15 +128,13 @@ namespace EvroTra.XRechnung.Common.Handler
             string template1 = Path.Combine(dir, "Rechnung.dotx");
             if (!File.Exists(template1))
             {
-                byte[] resource = Properties.Resources.Rechnung;
-                File.WriteAllBytes(template1, resource);
+                File.WriteAllBytes(template1, Properties.Resources.Rechnung);
             }
 
             string template2 = Path.Combine(dir, "Position.dotx");
             if (!File.Exists(template2))
             {
-                byte[] resource = Properties.Resources.Position;
-                File.WriteAllBytes(template2, resource);
+                File.WriteAllBytes(template2, Properties.Resources.Position);
             }
 
             return (template1, template2);
@@ -148,7 +146,7 @@ namespace EvroTra.XRechnung.Common.Handler
         /// Stores a window's size in the user's INI file, in a section named after the trimmed
         /// window title. A maximized window is stored as 0 × 0.
         /// </summary>
-        public static void SaveUserWindowSize(ThemedWindow wpf)
+        public static void SaveUserWindowSize(ThemedWindow window)
         {
             try
             {
@@ -160,22 +158,22 @@ namespace EvroTra.XRechnung.Common.Handler
 
                 // Titles with parentheses or "Datenweitergabe" are not stored, although the INI
                 // file has already been created at this point.
-                if ((wpf.Title.Contains("(") || wpf.Title.Contains(")")) || wpf.Title.Contains("Datenweitergabe"))
+                if ((window.Title.Contains("(") || window.Title.Contains(")")) || window.Title.Contains("Datenweitergabe"))
                 {
                     return;
                 }
 
-                INIHandler inIHandler = new INIHandler(path);
+                INIHandler iniHandler = new INIHandler(path);
 
-                if (wpf.WindowState == WindowState.Maximized)
+                if (window.WindowState == WindowState.Maximized)
                 {
-                    inIHandler.WriteValue(wpf.Title.Trim(), nameof(wpf.Width), 0.ToString());
-                    inIHandler.WriteValue(wpf.Title.Trim(), nameof(wpf.Height), 0.ToString());
+                    iniHandler.WriteValue(window.Title.Trim(), nameof(window.Width), 0.ToString());
+                    iniHandler.WriteValue(window.Title.Trim(), nameof(window.Height), 0.ToString());
                 }
                 else
                 {
-                    inIHandler.WriteValue(wpf.Title.Trim(), nameof(wpf.Width), ((int)wpf.ActualWidth).ToString());
-                    inIHandler.WriteValue(wpf.Title.Trim(), nameof(wpf.Height), ((int)wpf.ActualHeight).ToString());
+                    iniHandler.WriteValue(window.Title.Trim(), nameof(window.Width), ((int)window.ActualWidth).ToString());
+                    iniHandler.WriteValue(window.Title.Trim(), nameof(window.Height), ((int)window.ActualHeight).ToString());
                 }
             }
             catch (Exception e)
@@ -188,7 +186,7 @@ namespace EvroTra.XRechnung.Common.Handler
         /// Any read or parse failure, such as a missing entry, is swallowed, and the window then
         /// keeps its default size.
         /// </summary>
-        public static void SetUserWindowSize(ThemedWindow wpf)
+        public static void SetUserWindowSize(ThemedWindow window)
         {
             try
             {
@@ -198,17 +196,17 @@ namespace EvroTra.XRechnung.Common.Handler
                     File.Create(path).Close();
                 }
 
-                INIHandler inIHandler = new INIHandler(path);
+                INIHandler iniHandler = new INIHandler(path);
 
-                string width = inIHandler.ReadValue(wpf.Title.Trim(), nameof(wpf.Width));
+                string width = iniHandler.ReadValue(window.Title.Trim(), nameof(window.Width));
                 // SaveUserWindowSize stores 0 for a maximized window.
                 if (width == "0")
                 {
-                    wpf.WindowState = WindowState.Maximized;
+                    window.WindowState = WindowState.Maximized;
                     return;
                 }
-                wpf.Width = double.Parse(inIHandler.ReadValue(wpf.Title.Trim(), nameof(wpf.Width)));
-                wpf.Height = double.Parse(inIHandler.ReadValue(wpf.Title.Trim(), nameof(wpf.Height)));
+                window.Width = double.Parse(iniHandler.ReadValue(window.Title.Trim(), nameof(window.Width)));
+                window.Height = double.Parse(iniHandler.ReadValue(window.Title.Trim(), nameof(window.Height)));
             }
             catch (Exception)
             {
@@ -251,9 +249,9 @@ namespace EvroTra.XRechnung.Common.Handler
                 return true;
             }
 
-            INIHandler inIHandler = new INIHandler(path);
-            string version = inIHandler.ReadValue("Settings", "Version");
-            string user = inIHandler.ReadValue("Settings", "User");
+            INIHandler iniHandler = new INIHandler(path);
+            string version = iniHandler.ReadValue("Settings", "Version");
+            string user = iniHandler.ReadValue("Settings", "User");
 
             // Version.Parse throws when the Version entry is missing or malformed.
             if (Version < Version.Parse(version))
@@ -290,13 +288,12 @@ namespace EvroTra.XRechnung.Common.Handler
             string path = Path.Combine(CobraMain.SystemPath, INIHandler.file);
             if (!File.Exists(path))
             {
-                FileStream stream = File.Create(path);
-                stream.Close();
+                File.Create(path).Close();
             }
 
-            INIHandler inIHandler = new INIHandler(path);
-            inIHandler.WriteValue("Settings", "Version", Version.ToString());
-            inIHandler.WriteValue("Settings", "User", CurrentUser);
+            INIHandler iniHandler = new INIHandler(path);
+            iniHandler.WriteValue("Settings", "Version", Version.ToString());
+            iniHandler.WriteValue("Settings", "User", CurrentUser);
         }
 
         /// <summary>
@@ -327,7 +324,7 @@ namespace EvroTra.XRechnung.Common.Handler
 
         internal static (string, string) ExportWelveriaTemplate()
         {
-            string dir = Path.Combine(Path.Combine(new string[] { CobraMain.SystemPath + @"Schnittstellen" }), "E-Rechnung");
+            string dir = Path.Combine(CobraMain.SystemPath + @"Schnittstellen", "E-Rechnung");
             if (!Directory.Exists(dir))
             {
                 Directory.CreateDirectory(dir);
@@ -336,15 +333,13 @@ namespace EvroTra.XRechnung.Common.Handler
             string template1 = Path.Combine(dir, "Welveria Rechnung.dotx");
             if (!File.Exists(template1))
             {
-                byte[] resource = Properties.Resources.Welveria_Rechnung;
-                File.WriteAllBytes(template1, resource);
+                File.WriteAllBytes(template1, Properties.Resources.Welveria_Rechnung);
             }
 
             string template2 = Path.Combine(dir, "Welveria Position.dotx");
             if (!File.Exists(template2))
             {
-                byte[] resource = Properties.Resources.Welveria_Position;
-                File.WriteAllBytes(template2, resource);
+                File.WriteAllBytes(template2, Properties.Resources.Welveria_Position);
             }
 
             return (template1, template2);
@@ -431,9 +426,9 @@ namespace EvroTra.XRechnung.Common.Handler
         /// <summary>
         /// Returns null instead of throwing when the text is not a decimal in the current culture.
         /// </summary>
-        public static decimal? ConvertDecimalNull(string string1)
+        public static decimal? ConvertDecimalNull(string text)
         {
-            if (decimal.TryParse(string1, out decimal wert))
+            if (decimal.TryParse(text, out decimal wert))
             {
                 return wert;
             }
@@ -495,8 +490,8 @@ namespace EvroTra.XRechnung.Common.Handler
             }
             else
             {
-                var cl = uow.GetClassInfo("", table);
-                record = uow.GetObjectByKey(cl, id, true) as DynamicClass;
+                var classInfo = uow.GetClassInfo("", table);
+                record = uow.GetObjectByKey(classInfo, id, true) as DynamicClass;
             }
             return record;
         }
@@ -512,8 +507,8 @@ namespace EvroTra.XRechnung.Common.Handler
             try
             {
                 string path = Path.Combine(CobraMain.UserPath, CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.UserShortName, Handler.INIHandler.file);
-                INIHandler inIHandler = new INIHandler(path);
-                string value = inIHandler.ReadValue("Update", "Search");
+                INIHandler iniHandler = new INIHandler(path);
+                string value = iniHandler.ReadValue("Update", "Search");
                 Enum.TryParse(value, true, out UserUpdate userUpdate);
                 return userUpdate;
             }
@@ -526,17 +521,17 @@ namespace EvroTra.XRechnung.Common.Handler
             try
             {
                 string path = Path.Combine(CobraMain.UserPath, CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.UserShortName, Handler.INIHandler.file);
-                INIHandler inIHandler = new INIHandler(path);
-                inIHandler.WriteValue("Update", "Search", update.ToString());
+                INIHandler iniHandler = new INIHandler(path);
+                iniHandler.WriteValue("Update", "Search", update.ToString());
                 if (update == UserUpdate.Yes)
                 {
                     // The date is written only when searching for updates is switched on, and
                     // cleared otherwise.
-                    inIHandler.WriteValue("Update", "Date", DateTime.Now.ToString("yyyy-MM-dd"));
+                    iniHandler.WriteValue("Update", "Date", DateTime.Now.ToString("yyyy-MM-dd"));
                 }
                 else
                 {
-                    inIHandler.WriteValue("Update", "Date", null);
+                    iniHandler.WriteValue("Update", "Date", null);
                 }
             }
             catch { }
@@ -555,8 +550,8 @@ namespace EvroTra.XRechnung.Common.Handler
             string path = Path.Combine(CobraMain.SystemPath, INIHandler.file);
             if (File.Exists(path))
             {
-                INIHandler inIHandler = new INIHandler(path);
-                string value = inIHandler.ReadValue("Settings", "InvoiceReferencedDocument");
+                INIHandler iniHandler = new INIHandler(path);
+                string value = iniHandler.ReadValue("Settings", "InvoiceReferencedDocument");
                 bool.TryParse(value, out isInvoiceReferencedDocument);
             }
             return isInvoiceReferencedDocument;
@@ -568,8 +563,8 @@ namespace EvroTra.XRechnung.Common.Handler
             string path = Path.Combine(CobraMain.SystemPath, INIHandler.file);
             if (File.Exists(path))
             {
-                INIHandler inIHandler = new INIHandler(path);
-                string value = inIHandler.ReadValue("Settings", "Attachment");
+                INIHandler iniHandler = new INIHandler(path);
+                string value = iniHandler.ReadValue("Settings", "Attachment");
                 bool.TryParse(value, out isAttachment);
             }
             return isAttachment;
@@ -581,8 +576,8 @@ namespace EvroTra.XRechnung.Common.Handler
             string path = Path.Combine(CobraMain.SystemPath, INIHandler.file);
             if (File.Exists(path))
             {
-                INIHandler inIHandler = new INIHandler(path);
-                string value = inIHandler.ReadValue("Settings", "EnableAcrylic");
+                INIHandler iniHandler = new INIHandler(path);
+                string value = iniHandler.ReadValue("Settings", "EnableAcrylic");
                 bool.TryParse(value, out isAcrylic);
             }
             return isAcrylic;

@@ -14,25 +14,25 @@ namespace EvroTra.XRechnung.Common.Handler
     public class MsgHandler
     {
         private static List<CFStorage> Storages;
-        private static List<CFStream> Steams;
+        private static List<CFStream> Streams;
         public static List<string> Files;
         private static List<CFStorage> ChildStorages;
-        private static List<CFStream> ChildSteams;
+        private static List<CFStream> ChildStreams;
 
         private static void HandleEntry(CFItem item)
         {
 
-            CFStorage attach = item as CFStorage;
-            if (attach != null)
+            CFStorage storage = item as CFStorage;
+            if (storage != null)
             {
-                Storages.Add(attach);
+                Storages.Add(storage);
             }
             else
             {
                 CFStream stream = item as CFStream;
                 if (stream != null)
                 {
-                    Steams.Add(stream);
+                    Streams.Add(stream);
                 }
             }
         }
@@ -46,7 +46,7 @@ namespace EvroTra.XRechnung.Common.Handler
         {
             Files = new List<string>();
             Storages = new List<CFStorage>();
-            Steams = new List<CFStream>();
+            Streams = new List<CFStream>();
             try
             {
                 using (var cf = new CompoundFile(msgFilePath))
@@ -74,17 +74,17 @@ namespace EvroTra.XRechnung.Common.Handler
         private static void ChildHandleEntry(CFItem item)
         {
 
-            CFStorage attach = item as CFStorage;
-            if (attach != null)
+            CFStorage storage = item as CFStorage;
+            if (storage != null)
             {
-                ChildStorages.Add(attach);
+                ChildStorages.Add(storage);
             }
             else
             {
                 CFStream stream = item as CFStream;
                 if (stream != null)
                 {
-                    ChildSteams.Add(stream);
+                    ChildStreams.Add(stream);
                 }
             }
         }
@@ -95,10 +95,10 @@ namespace EvroTra.XRechnung.Common.Handler
         private static void ExtractAttachment(CFStorage storage)
         {
             ChildStorages = new List<CFStorage>();
-            ChildSteams = new List<CFStream>();
+            ChildStreams = new List<CFStream>();
             storage.VisitEntries(ChildHandleEntry, true);
 
-            foreach (CFStream stream in ChildSteams)
+            foreach (CFStream stream in ChildStreams)
             {
                 // The 37010102 substream holds the attachment's binary data.
                 if (stream.Name.StartsWith("__substg1.0_37010102")) // PDF oder XML

@@ -46,42 +46,42 @@ namespace EvroTra.XRechnung.Common.Handler
                         if (table.LogicalName == "ADDRESSES")
                         {
                             pl.Type = Type.Adresses;
-                            DynamicClass addres;
+                            DynamicClass address;
                             if (buyer.ToUpper() == "SUPERID")
                             {
-                                addres = data.GetMemberValue("ADDRESSES") as DynamicClass;
+                                address = data.GetMemberValue("ADDRESSES") as DynamicClass;
                             }
                             else
                             {
-                                addres = data.GetMemberValue(buyer) as DynamicClass;
+                                address = data.GetMemberValue(buyer) as DynamicClass;
                             }
                             // Fields are matched by display name, while values are read by logical
                             // name.
                             FieldInfo unterField = table.FieldCollection.FirstOrDefault(f => f.DisplayName == subParts[0]);
                             // unterField may be null here, in which case null is passed on as the
                             // field name.
-                            object obj = Helper.GetCobraValue(addres, unterField?.LogicalName);
-                            var unterData = obj as DynamicClass;
+                            object value = Helper.GetCobraValue(address, unterField?.LogicalName);
+                            var unterData = value as DynamicClass;
                             if (unterData != null)
                             {
                                 // The second name is looked up in the table that the first field
                                 // belongs to.
                                 unterField = unterField.ParentField.Table.FieldCollection.FirstOrDefault(f => f.DisplayName == subParts[1]);
-                                obj = Helper.GetCobraValue(unterData, unterField?.LogicalName);
-                                pl.Value = Helper.ConvertFormat(unterField, obj);
+                                value = Helper.GetCobraValue(unterData, unterField?.LogicalName);
+                                pl.Value = Helper.ConvertFormat(unterField, value);
                             }
                         }
                         else if (table.LogicalName == invoiceTable)
                         {
                             pl.Type = Type.XRechnung;
                             FieldInfo unterField = table.FieldCollection.FirstOrDefault(f => f.DisplayName == subParts[0]);
-                            object obj = Helper.GetCobraValue(data, unterField?.LogicalName);
-                            var unterData = obj as DynamicClass;
+                            object value = Helper.GetCobraValue(data, unterField?.LogicalName);
+                            var unterData = value as DynamicClass;
                             if (unterData != null)
                             {
                                 unterField = unterField.ParentField.Table.FieldCollection.FirstOrDefault(f => f.DisplayName == subParts[1]);
-                                obj = Helper.GetCobraValue(unterData, unterField?.LogicalName);
-                                pl.Value = Helper.ConvertFormat(unterField, obj);
+                                value = Helper.GetCobraValue(unterData, unterField?.LogicalName);
+                                pl.Value = Helper.ConvertFormat(unterField, value);
                             }
                         }
                         else if (table.LogicalName == subtable)
@@ -99,19 +99,19 @@ namespace EvroTra.XRechnung.Common.Handler
                     pl.Feld = userField;
                     if (table.LogicalName == "ADDRESSES")
                     {
-                        DynamicClass addres;
+                        DynamicClass address;
                         if (buyer.ToUpper() == "SUPERID")
                         {
-                            addres = data.GetMemberValue("ADDRESSES") as DynamicClass;
+                            address = data.GetMemberValue("ADDRESSES") as DynamicClass;
                         }
                         else
                         {
-                            addres = data.GetMemberValue(buyer) as DynamicClass;
+                            address = data.GetMemberValue(buyer) as DynamicClass;
                         }
                         pl.Type = Type.Adresses;
-                        // addres is null when the buyer member is missing or is not a
+                        // address is null when the buyer member is missing or is not a
                         // DynamicClass; the placeholder then has no image.
-                        var img = addres?.GetImage(null);
+                        var img = address?.GetImage(null);
                         if (img != null)
                         {
                             pl.Value = img.IMAGEDATA;
@@ -137,26 +137,26 @@ namespace EvroTra.XRechnung.Common.Handler
                 {
                     if (table.LogicalName == "ADDRESSES")
                     {
-                        DynamicClass addres;
+                        DynamicClass address;
                         if (buyer.ToUpper() == "SUPERID")
                         {
-                            addres = data.GetMemberValue("ADDRESSES") as DynamicClass;
+                            address = data.GetMemberValue("ADDRESSES") as DynamicClass;
                         }
                         else
                         {
-                            addres = data.GetMemberValue(buyer) as DynamicClass;
+                            address = data.GetMemberValue(buyer) as DynamicClass;
                         }
                         pl.Type = Type.Adresses;
                         FieldInfo feld = table.FieldCollection.FirstOrDefault(f => f.DisplayName == userField);
-                        object obj = Helper.GetCobraValue(addres, feld?.LogicalName);
-                        pl.Value = Helper.ConvertFormat(feld, obj);
+                        object value = Helper.GetCobraValue(address, feld?.LogicalName);
+                        pl.Value = Helper.ConvertFormat(feld, value);
                     }
                     else if (table.LogicalName == invoiceTable)
                     {
                         pl.Type = Type.XRechnung;
                         FieldInfo feld = table.FieldCollection.FirstOrDefault(f => f.DisplayName == userField);
-                        object obj = Helper.GetCobraValue(data, feld?.LogicalName);
-                        pl.Value = Helper.ConvertFormat(feld, obj);
+                        object value = Helper.GetCobraValue(data, feld?.LogicalName);
+                        pl.Value = Helper.ConvertFormat(feld, value);
                     }
                     else if (table.LogicalName == subtable)
                     {
@@ -171,7 +171,7 @@ namespace EvroTra.XRechnung.Common.Handler
             else
             {
                 // "{+7}" gives today plus 7 days, and "{-3}" gives today minus 3 days, as a
-                // DateTime at midnight. An offset too large for int leaves d at 0, which gives
+                // DateTime at midnight. An offset too large for int leaves days at 0, which gives
                 // today.
                 string pattern = @"\{[+-]\d+\}";
                 if (System.Text.RegularExpressions.Regex.IsMatch(text, pattern))
@@ -180,9 +180,9 @@ namespace EvroTra.XRechnung.Common.Handler
                     System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(text, pattern);
                     if (match.Success)
                     {
-                        int d;
-                        int.TryParse(match.Value, out d);
-                        pl.Value = DateTime.Today.AddDays(d);
+                        int days;
+                        int.TryParse(match.Value, out days);
+                        pl.Value = DateTime.Today.AddDays(days);
                     }
                 }
                 else if (text == "{CurDate}")

@@ -97,7 +97,7 @@ namespace EvroTra.XRechnung.Common.Handler
             // Allowance totals are stored as positive amounts; multiplying by -1 shows them as
             // deductions. For example, charges 10.00 and allowances 25.00 give "{Abschlagwert}"
             // -25.00 and "{Zu- und Abschlagwert}" -15.00.
-            int k = -1;
+            int sign = -1;
 
             var placeholders = MainPlaceHolder.ToList();
             placeholders.AddRange(UStPlaceHolder);
@@ -164,13 +164,12 @@ namespace EvroTra.XRechnung.Common.Handler
                         placeholder.Value = desc.ChargeTotalAmount?.ToString("N2");
                         break;
                     case "{Abschlagwert}":
-                        placeholder.Value = (desc.AllowanceTotalAmount * k)?.ToString("N2");
+                        placeholder.Value = (desc.AllowanceTotalAmount * sign)?.ToString("N2");
                         break;
                     case "{Zu- und Abschlagwert}":
                         // Nullable arithmetic: if either total is null, the sum is null and the
                         // placeholder value stays null.
-                        var temp2 = desc.ChargeTotalAmount + (desc.AllowanceTotalAmount * k);
-                        placeholder.Value = temp2?.ToString("N2");
+                        placeholder.Value = (desc.ChargeTotalAmount + (desc.AllowanceTotalAmount * sign))?.ToString("N2");
                         break;
                     case "{Netto}":
                         placeholder.Value = desc.TaxBasisAmount?.ToString("N2");
@@ -186,7 +185,7 @@ namespace EvroTra.XRechnung.Common.Handler
                     // line figure.
                     case "{USt%}":
                         placeholder.Type = Model.Type.USt;
-                        placeholder.Value = desc.GrandTotalAmount?.ToString("N2"); ;
+                        placeholder.Value = desc.GrandTotalAmount?.ToString("N2");
                         break;
                     case "{Basisbetrag}":
                         placeholder.Type = Model.Type.USt;
@@ -234,7 +233,7 @@ namespace EvroTra.XRechnung.Common.Handler
         /// <returns>List of string</returns>
         internal static List<string> GetPlaceHolder(string path, Part part)
         {
-            List<string> charges = new List<string>();
+            List<string> placeholders = new List<string>();
 
             using (RichEditDocumentServer server = new RichEditDocumentServer())
             {
@@ -245,7 +244,7 @@ namespace EvroTra.XRechnung.Common.Handler
                 foreach (DocumentRange range in ranges)
                 {
                     string text = server.Document.GetText(range);
-                    charges.Add(text);
+                    placeholders.Add(text);
                 }
 
                 if (part == Part.MainDocument)
@@ -263,7 +262,7 @@ namespace EvroTra.XRechnung.Common.Handler
                             foreach (var range in headerranges)
                             {
                                 string text = header.GetText(range);
-                                charges.Add(text);
+                                placeholders.Add(text);
                             }
 
                             section.EndUpdateHeader(header);
@@ -278,7 +277,7 @@ namespace EvroTra.XRechnung.Common.Handler
                             foreach (var range in footerranges)
                             {
                                 string text = footer.GetText(range);
-                                charges.Add(text);
+                                placeholders.Add(text);
                             }
 
                             section.EndUpdateFooter(footer);
@@ -288,7 +287,7 @@ namespace EvroTra.XRechnung.Common.Handler
             }
             // Distinct keeps the order of first appearance, so body tokens come before header and
             // footer tokens.
-            return charges.Distinct().ToList();
+            return placeholders.Distinct().ToList();
         }
 
         /// <summary>
