@@ -27,13 +27,13 @@ namespace EvroTra.XRechnung.Common.Handler
 
 			// Holds the full path of the view file. FirstOrDefault below sets it to null when no
 			// file matches; the view is then left as it is.
-			string src = "";
+			string viewFile = "";
 			//VIEW lesen
-			var myView = CobraMain.CobraStatusInfo.CurrentViewName?.Split(new Char[] { ':' });
+			var viewNameParts = CobraMain.CobraStatusInfo.CurrentViewName?.Split(':');
 			// CurrentViewName is read as "owner:name", for example "System:Standard". The owner
 			// part picks the folder and the name part the file, so the value must contain a colon
 			// with text on both sides.
-			if (myView[0] == "System")
+			if (viewNameParts[0] == "System")
 			{
 				// System views live directly in the system folder, not in an owner subfolder.
 				var filesView = Directory.GetFiles(CobraMain.SystemPath, "*.fma");
@@ -42,32 +42,32 @@ namespace EvroTra.XRechnung.Common.Handler
 				// "MyStandard.fma". It also skips the dated backups
 				// written below, such as "05032024-Standard.fma", because there the name follows a
 				// dash rather than a separator.
-				src = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + myView[1] + ".fma", StringComparison.OrdinalIgnoreCase));
+				viewFile = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + viewNameParts[1] + ".fma", StringComparison.OrdinalIgnoreCase));
 			}
-			else if (myView[0] == CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.UserShortName)
+			else if (viewNameParts[0] == CobraMain.UnitOfWorkProvider.DefaultUnitOfWork.UserShortName)
 			{
 				// An owner equal to the logged-in user's short name means a personal view, kept
 				// under the user folder in a subfolder named after that short name.
-				var filesView = Directory.GetFiles(CobraMain.UserPath + "\\" + myView[0], "*.fma");
-				src = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + myView[1] + ".fma", StringComparison.OrdinalIgnoreCase));
+				var filesView = Directory.GetFiles(CobraMain.UserPath + "\\" + viewNameParts[0], "*.fma");
+				viewFile = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + viewNameParts[1] + ".fma", StringComparison.OrdinalIgnoreCase));
 			}
 			else
 			{
 				// Any owner that is neither "System" nor the current user is treated as a group,
 				// with its views in a subfolder of the group folder.
-				var filesView = Directory.GetFiles(CobraMain.GroupPath + "\\" + myView[0], "*.fma");
-				src = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + myView[1] + ".fma", StringComparison.OrdinalIgnoreCase));
+				var filesView = Directory.GetFiles(CobraMain.GroupPath + "\\" + viewNameParts[0], "*.fma");
+				viewFile = filesView.FirstOrDefault(f => f.EndsWith(Path.DirectorySeparatorChar + viewNameParts[1] + ".fma", StringComparison.OrdinalIgnoreCase));
 			}
-			if (src == null)
+			if (viewFile == null)
 			{
 				MessageBoxHandler.Info("View konnte nicht erweitert werden, da die View-Datei nicht gefunden wurde!", "E-Rechnung");
 				return;
 			}
 			//Backup anlegen
-			string docPath = Path.GetDirectoryName(src);
+			string docPath = Path.GetDirectoryName(viewFile);
 			// The backup goes next to the original and keeps the same extension, so the
 			// application still sees it as a view file.
-			string fileName = Path.GetFileName(src);
+			string fileName = Path.GetFileName(viewFile);
 
 			//mit neuem Datum versehen
 			string destFile = Path.Combine(docPath, DateTime.Now.ToString("ddMMyyyy") + "-" + fileName);
@@ -75,19 +75,18 @@ namespace EvroTra.XRechnung.Common.Handler
 			// backup then holds the state just before the latest run, not the state at the start
 			// of the day. The copy has to stay before doc.Save, otherwise the backup would already
 			// contain the change.
-			File.Copy(src, destFile, true);
+			File.Copy(viewFile, destFile, true);
 
 			//View erweitern um die XRechnung Daten
 			XmlDocument doc = new XmlDocument();
 			//VIEW lesen
-			doc.Load(src);
+			doc.Load(viewFile);
 			//erste Registerkarte lesen
-			XmlNode ViewTab = GetFirstTab(doc);
+			XmlNode tabContainer = GetFirstTab(doc);
 			// GetFirstTab returns the tab container, not a tab item. When the view has no TabItem
 			// at all, nothing is changed or saved and the user only gets a message.
-			if (ViewTab != null) 
+			if (tabContainer != null) 
 			{ 
-				bool Rechnung = true;
 				//Masterdatum erzeugen
 				string masterTable = GetMasterTable(doc);
 				// Registers the invoice table as a data source of the view, tied to the address
@@ -118,13 +117,13 @@ namespace EvroTra.XRechnung.Common.Handler
 				// The arguments come in three groups of four, invoice, line item and charge, each
 				// as caption, logical table name, link field and grid id. The order must follow
 				// the parameter list of RechnungPositionCharge.
-				var FrameTable = RechnungPositionCharge(doc, InvoiceInfos.TableInfo.DisplayName, InvoiceInfos.TableInfo.LogicalName, InvoiceInfos.FieldInfo, InvoiceGuid, LineInfos.TableInfo.DisplayName, LineInfos.TableInfo.LogicalName, LineInfos.FieldInfo, LineOfInvoiceGuid, ChargeInfos.TableInfo.DisplayName, ChargeInfos.TableInfo.LogicalName, ChargeInfos.FieldInfo, ChargeGuid);
+				var tabItem = RechnungPositionCharge(doc, InvoiceInfos.TableInfo.DisplayName, InvoiceInfos.TableInfo.LogicalName, InvoiceInfos.FieldInfo, InvoiceGuid, LineInfos.TableInfo.DisplayName, LineInfos.TableInfo.LogicalName, LineInfos.FieldInfo, LineOfInvoiceGuid, ChargeInfos.TableInfo.DisplayName, ChargeInfos.TableInfo.LogicalName, ChargeInfos.FieldInfo, ChargeGuid);
 				// Appending places the new tab item after all existing tabs of the first tab
 				// container.
-				ViewTab.AppendChild(FrameTable);
+				tabContainer.AppendChild(tabItem);
 				//speichern
 
-				doc.Save(src);
+				doc.Save(viewFile);
 
 			}
 			else
@@ -136,12 +135,12 @@ namespace EvroTra.XRechnung.Common.Handler
 		/// without surcharges and discounts. The returned fragment is one TabItem element ready to
 		/// append to a tab container.
 		/// </summary>
-		private static XmlNode RechnungPosition(XmlDocument xml, string Caption1, string Faktura, FieldInfo id1, Guid FakturaGuid, string Caption2, string Position, FieldInfo id2, Guid PositionGuid)
+		private static XmlNode RechnungPosition(XmlDocument xml, string Caption1, string Faktura, FieldInfo RechnungLinkField, Guid FakturaGuid, string Caption2, string Position, FieldInfo PositionLinkField, Guid PositionGuid)
 		{
 			
 			// This id is the line grid's own data-source id ({4} and {16} in the layout below). It
 			// is separate from PositionGuid, which names the grid itself in GridName.
-			Guid Guid = System.Guid.NewGuid();
+			Guid dataSourceGuid = Guid.NewGuid();
 			string ts, code, viewXml;
 			// A 16-digit timestamp down to hundredths of a second, used to make SettingsKey values
 			// unique within the view. Two tabs built within the same hundredth of a second would
@@ -154,7 +153,7 @@ namespace EvroTra.XRechnung.Common.Handler
 					"\r\n" +
 					
 					"\r\n        <Component Type=\"Frame\">\r\n           " +
-					ViewTable.RechnungSuperid(Caption1, Faktura, id1, FakturaGuid) + " \r\n        </Component>";
+					ViewTable.RechnungSuperid(Caption1, Faktura, RechnungLinkField, FakturaGuid) + " \r\n        </Component>";
 
 			// The timestamp is taken again, so the tab and table keys below may differ from the
 			// splitter key above.
@@ -1324,9 +1323,9 @@ namespace EvroTra.XRechnung.Common.Handler
 					"\r\n          </Component>" +
 					"\r\n        </Component>" +
 					"\r\n      </Component>" +
-					"\r\n    </Component>", ts, Caption2, ts, Position, Guid, Position, Faktura,
-					Faktura, Faktura, id2.LogicalName, id2.LogicalName, id2.LogicalName, Position,
-					Caption1, id2.LogicalName, id2.ID, Guid, Faktura, FakturaGuid, Caption2, Position, PositionGuid);
+					"\r\n    </Component>", ts, Caption2, ts, Position, dataSourceGuid, Position, Faktura,
+					Faktura, Faktura, PositionLinkField.LogicalName, PositionLinkField.LogicalName, PositionLinkField.LogicalName, Position,
+					Caption1, PositionLinkField.LogicalName, PositionLinkField.ID, dataSourceGuid, Faktura, FakturaGuid, Caption2, Position, PositionGuid);
 
 			
 			// The two strings only form well-formed XML together: "code" opens the TabItem and
@@ -1343,7 +1342,7 @@ namespace EvroTra.XRechnung.Common.Handler
 		/// splitter holding the line items and the surcharges and discounts. Both of those are
 		/// linked to the invoice grid through RechnungGuid.
 		/// </summary>
-		private static XmlNode RechnungPositionCharge(XmlDocument xml, string Caption1, string Rechnung, FieldInfo id1, Guid RechnungGuid, string Caption2, string Position, FieldInfo id2, Guid PositionGuid, string Caption3, string Charge, FieldInfo id3, Guid ChargeGuid)
+		private static XmlNode RechnungPositionCharge(XmlDocument xml, string Caption1, string Rechnung, FieldInfo RechnungLinkField, Guid RechnungGuid, string Caption2, string Position, FieldInfo PositionLinkField, Guid PositionGuid, string Caption3, string Charge, FieldInfo ChargeLinkField, Guid ChargeGuid)
 		{
 
 			string ts, code;
@@ -1355,7 +1354,7 @@ namespace EvroTra.XRechnung.Common.Handler
 			code = "<Component Type=\"TabItem\" Caption=\"" + Caption1 + "\">" +
 					"\r\n            <Component Type=\"Splitter\" Position=\"0\" SplitterPadding=\"0\" SettingsKey=\"Split" + ts + "\">" +
 					"\r\n            <Component Type=\"Frame\">" +
-					ViewTable.RechnungSuperid(Caption1, Rechnung, id1, RechnungGuid) +
+					ViewTable.RechnungSuperid(Caption1, Rechnung, RechnungLinkField, RechnungGuid) +
 					"</Component>";
 
 			// Opens a Frame and an inner horizontal Splitter. Its four closing tags close, in
@@ -1363,8 +1362,8 @@ namespace EvroTra.XRechnung.Common.Handler
 			// "code", so the two strings must stay together.
 			string code1 = "<Component Type=\"Frame\">" +
 						   "\r\n            <Component Type=\"Splitter\" Orientation=\"Horizontal\" Position=\"0\" SplitterPadding=\"0\" SettingsKey=\"Split" + ts + "_2\">" +
-						   ViewTable.PositionSuperid(Caption2, Position, id2, PositionGuid, Caption1, Rechnung, RechnungGuid) +
-						   ViewTable.ChargeSuperid(Caption3, Charge, id3, ChargeGuid, Caption1, Rechnung, RechnungGuid) +
+						   ViewTable.PositionSuperid(Caption2, Position, PositionLinkField, PositionGuid, Caption1, Rechnung, RechnungGuid) +
+						   ViewTable.ChargeSuperid(Caption3, Charge, ChargeLinkField, ChargeGuid, Caption1, Rechnung, RechnungGuid) +
 						   "</Component>" +
 						   "\r\n            </Component>" +
 						   "\r\n            </Component>" +

@@ -15,24 +15,24 @@ namespace EvroTra.XRechnung.Common.Handler
         /// invoice line items, linked to a parent record. Caption2 is used twice, as the tab item
         /// caption and as the grid caption. Position is used four times: as the table name, in the
         /// focus target, in the parameter table list and in the grid name. Rechnung names the
-        /// parent in the link-column names and in the master-table reference. id2 supplies the
-        /// field that links the two tables. Null strings come out as empty text. A null id2 throws
+        /// parent in the link-column names and in the master-table reference. PositionLinkField supplies the
+        /// field that links the two tables. Null strings come out as empty text. A null PositionLinkField throws
         /// a NullReferenceException when the arguments are evaluated, before any formatting takes
         /// place.
         /// </summary>
-        internal static string PositionSuperid(string Caption2,  string Position, FieldInfo id2, Guid PositionGuid, string Caption1, string Rechnung, Guid RechnungGuid)
+        internal static string PositionSuperid(string Caption2,  string Position, FieldInfo PositionLinkField, Guid PositionGuid, string Caption1, string Rechnung, Guid RechnungGuid)
         {
             // A fresh Guid is made on every call, so two calls with the same arguments never
             // return the same text. The same value goes into both ActiveDataSourceDefinitionGuid
             // and the DataSource Id, which ties the table to the data source declared further
             // down. It is held in one variable so that these two places cannot drift apart. Both
             // use the default "D" form, 36 characters with hyphens.
-            Guid AddressGuid = System.Guid.NewGuid();
+            Guid dataSourceGuid = System.Guid.NewGuid();
             // The result has 16 digits: a four-digit year, then two digits each for month, day,
             // hour, minute and second, then hundredths of a second. It uses local time. It is the
             // only varying part of the "Tab…_2" and "Table…_2" settings keys, so two calls within
             // the same hundredth of a second produce identical keys.
-            string TabId = DateTime.Now.ToString("yyyyMMddHHmmssff");
+            string timestamp = DateTime.Now.ToString("yyyyMMddHHmmssff");
             return String.Format( @"<Component Type=""Frame""> 
          <Component Type=""Tab"" SettingsKey=""Tab{0}_2"" MultiLine=""False"" SelectionIndex=""0"" TabAppearance=""StateButtons"" OneNoteColors=""False"">
          <Component Type=""TabItem"" Caption=""{1}"">
@@ -1191,7 +1191,7 @@ namespace EvroTra.XRechnung.Common.Handler
               </Component>
             </Component>
           </Component>
-        </Component>", TabId, Caption2, TabId, Position, AddressGuid, Position, Rechnung, Rechnung, Rechnung, id2.LogicalName, id2.LogicalName, id2.LogicalName, Position, Caption1, id2.LogicalName, id2.ID, AddressGuid, Rechnung, RechnungGuid, Caption2, Position, PositionGuid);
+        </Component>", timestamp, Caption2, timestamp, Position, dataSourceGuid, Position, Rechnung, Rechnung, Rechnung, PositionLinkField.LogicalName, PositionLinkField.LogicalName, PositionLinkField.LogicalName, Position, Caption1, PositionLinkField.LogicalName, PositionLinkField.ID, dataSourceGuid, Rechnung, RechnungGuid, Caption2, Position, PositionGuid);
         }
     }
 }

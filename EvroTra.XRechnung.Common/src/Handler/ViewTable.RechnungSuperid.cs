@@ -11,17 +11,17 @@ namespace EvroTra.XRechnung.Common.Handler
     {
         /// <summary>
         /// Returns the Component markup for a grid over the table Faktura, captioned caption1, with
-        /// one extra hidden column for the key field id. Only id.LogicalName is read. Nothing is
+        /// one extra hidden column for the key field LinkField. Only LinkField.LogicalName is read. Nothing is
         /// stored or written, and because of the new Guid and the timestamp, two calls with the
         /// same arguments return different text. Whether the result is well-formed depends on the
         /// arguments, since none of them is escaped.
         /// </summary>
-        internal static string RechnungSuperid(string caption1, string Faktura, FieldInfo id, Guid FakturaGuid)
+        internal static string RechnungSuperid(string caption1, string Faktura, FieldInfo LinkField, Guid FakturaGuid)
         {
             // A new Guid is made on every call and written into both
             // ActiveDataSourceDefinitionGuid and the DataSource Id. It is separate from
             // FakturaGuid, which the caller supplies and which reaches only GridName.
-            Guid NeueGuid = Guid.NewGuid();
+            Guid dataSourceGuid = Guid.NewGuid();
             // The result is sixteen digits: a four-digit year, then two digits each for month,
             // day, hour on the 24-hour clock, minute and second, then two for hundredths of a
             // second. The hundredths are cut off rather than rounded, so a time of 14:05:09.378
@@ -1316,12 +1316,12 @@ namespace EvroTra.XRechnung.Common.Handler
           </Component>";
 
             // The format items map as follows: {0} takes the timestamp; {1}, {3}, {7} and {11}
-            // take Faktura; {2} and {8} take NeueGuid; {4}, {5}, {6} and {9} take id.LogicalName;
+            // take Faktura; {2} and {8} take dataSourceGuid; {4}, {5}, {6} and {9} take LinkField.LogicalName;
             // {10} takes caption1; and {12} takes FakturaGuid. The list is positional, so
             // inserting or reordering an argument shifts every later slot. A placeholder {13}
             // without a fourteenth argument compiles but throws FormatException when this line
             // runs.
-            return string.Format(neueview, eindeutigeid,  Faktura, NeueGuid, Faktura, id.LogicalName, id.LogicalName, id.LogicalName, Faktura,NeueGuid, id.LogicalName,  caption1,Faktura, FakturaGuid);
+            return string.Format(neueview, eindeutigeid,  Faktura, dataSourceGuid, Faktura, LinkField.LogicalName, LinkField.LogicalName, LinkField.LogicalName, Faktura,dataSourceGuid, LinkField.LogicalName,  caption1,Faktura, FakturaGuid);
         }
     }
 }

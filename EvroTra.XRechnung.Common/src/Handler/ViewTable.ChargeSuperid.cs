@@ -12,11 +12,11 @@ namespace EvroTra.XRechnung.Common.Handler
     {
       
     #region Header
-        internal static string ChargeSuperid(string Caption3, string Charge, FieldInfo id3, Guid ChargeGuid, string Caption1, string Rechnung, Guid RechnungGuid)
+        internal static string ChargeSuperid(string Caption3, string Charge, FieldInfo ChargeLinkField, Guid ChargeGuid, string Caption1, string Rechnung, Guid RechnungGuid)
         {
-            Guid ZahlungsGuid = Guid.NewGuid();
-            string key = DateTime.Now.ToString("yyyyMMddHHmmssff");
-            string xml = String.Format(@"<Component Type=""Frame"">
+            Guid dataSourceGuid = Guid.NewGuid();
+            string timestamp = DateTime.Now.ToString("yyyyMMddHHmmssff");
+            return String.Format(@"<Component Type=""Frame"">
               <Component Type=""Tab"" SettingsKey=""Tab{0}_3"" MultiLine=""False"" SelectionIndex=""0"" TabAppearance=""StateButtons"" OneNoteColors=""False"">
                 <Component Type=""TabItem"" Caption=""{1}"">
                   <Component Type=""Table"" Name=""ADDRESSES"" SettingsKey=""Table{2}_3"" HeaderFont=""Tahoma,90,WEIGHT400"" TableName=""{3}"" ActiveDataSourceDefinitionGuid=""{4}"" FocusTarget=""TABLE{5}"">
@@ -1000,8 +1000,7 @@ namespace EvroTra.XRechnung.Common.Handler
                   </Component>
                 </Component>
               </Component>
-            </Component>", key, Caption3, key, Charge, ZahlungsGuid, Charge, Rechnung, Rechnung, Rechnung, id3.LogicalName, id3.LogicalName, id3.LogicalName, Charge, Caption1, id3.LogicalName, id3.ID, ZahlungsGuid, Rechnung, RechnungGuid, Caption3, Charge, ChargeGuid);
-            return xml;
+            </Component>", timestamp, Caption3, timestamp, Charge, dataSourceGuid, Charge, Rechnung, Rechnung, Rechnung, ChargeLinkField.LogicalName, ChargeLinkField.LogicalName, ChargeLinkField.LogicalName, Charge, Caption1, ChargeLinkField.LogicalName, ChargeLinkField.ID, dataSourceGuid, Rechnung, RechnungGuid, Caption3, Charge, ChargeGuid);
 
         }
     #endregion Header
