@@ -14,7 +14,7 @@ using Xunit;
 
 namespace EvroTra.XRechnung.Tests
 {
-    /// <summary>J2: first-time setup (SettingsTab after "Datenbankstruktur erstellen?" and the Artikel window).</summary>
+    /// <summary>First-time setup (SettingsTab after "Datenbankstruktur erstellen?" and the Artikel window).</summary>
     public class DatabaseStructureTests : HostTest
     {
         private static IDatabaseSchema Schema => CobraMain.Container.ResolveType<IDatabaseSchema>();

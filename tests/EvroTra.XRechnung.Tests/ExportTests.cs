@@ -15,7 +15,7 @@ using Xunit;
 namespace EvroTra.XRechnung.Tests
 {
     /// <summary>
-    /// J6: ZIP-Export behind the Export window: format, period, count, ZIP of the records' DMS files, last choice.
+    /// ZIP-Export behind the Export window: format, period, count, ZIP of the records' DMS files, last choice.
     /// </summary>
     public class ExportTests : HostTest
     {

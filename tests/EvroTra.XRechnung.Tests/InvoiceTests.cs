@@ -21,7 +21,7 @@ using ZXing;
 namespace EvroTra.XRechnung.Tests
 {
     /// <summary>
-    /// J3 Einzelrechnung: the checks of the CreateSingle window, then XRechnungsHandler, for one invoice record.
+    /// Einzelrechnung: the checks of the CreateSingle window, then XRechnungsHandler, for one invoice record.
     /// </summary>
     public class InvoiceTests : HostTest
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace EvroTra.XRechnung.Tests
 {
     /// <summary>
-    /// J5 invoice with a preset format: ButtonCommandService on the current record, and the campaign step XRechnungTask.
+    /// Invoice with a preset format: ButtonCommandService on the current record, and the campaign step XRechnungTask.
     /// </summary>
     public class PresetFormatTests : HostTest
     {

@@ -13,7 +13,7 @@ using Xunit;
 namespace EvroTra.XRechnung.Tests
 {
     /// <summary>
-    /// J4 Serienrechnung behind the Create window: the records of the format, XRechnungsHandler for the chosen ids,
+    /// Serienrechnung behind the Create window: the records of the format, XRechnungsHandler for the chosen ids,
     /// then the SYSTEM filter "Letzte Serienrechnung". (Serienrechnung.Execute builds the WPF window in its own body,
     /// so Mono can't run it; its demo refusal is not tried here.)
     /// </summary>

@@ -14,8 +14,8 @@ using Xunit;
 namespace EvroTra.XRechnung.Tests
 {
     /// <summary>
-    /// J12: the version guard against E-Rechnung.ini in SystemPath and the database conversions;
-    /// J8: the update preference in the user's INI.
+    /// The version guard against E-Rechnung.ini in SystemPath and the database conversions;
+    /// the update preference in the user's INI.
     /// </summary>
     public class VersionTests : HostTest
     {

@@ -14,7 +14,7 @@ using Xunit;
 namespace EvroTra.XRechnung.Tests
 {
     /// <summary>
-    /// J7: an XRechnung XML, a ZUGFeRD PDF or a mail carrying one becomes a readable PDF.
+    /// An XRechnung XML, a ZUGFeRD PDF or a mail carrying one becomes a readable PDF.
     /// </summary>
     public class ViewerTests
     {
