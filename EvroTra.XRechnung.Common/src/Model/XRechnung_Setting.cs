@@ -957,7 +957,7 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
         {
             this.lineQuantity = value;
             this.OnPropertyChanged("LineQuantity");
-            this.ChangedLiner();
+            this.ChangedLine();
         }
     }
 
@@ -974,7 +974,7 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
         set {
             this.lineUnitPrice = value;
             this.OnPropertyChanged("LineUnitPrice");
-            this.ChangedLiner();
+            this.ChangedLine();
         }
     }
 
@@ -991,9 +991,9 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
         {
             this.lineTaxPercent = value;
             this.OnPropertyChanged("LineTaxPercent");
-            this.ChangedLiner();
+            this.ChangedLine();
             // The [RequiredWhen] rule of ChargeTaxPercent refers to LineTaxPercent.
-            // ChargeTaxPercent is not in ChangedLiner, so its error is refreshed here.
+            // ChargeTaxPercent is not in ChangedLine, so its error is refreshed here.
             this.OnPropertyChanged("ChargeTaxPercent");
         }
     }
@@ -1010,7 +1010,7 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
         {
             lineChargePercentage = value;
             this.OnPropertyChanged("LineChargePercentage");
-            this.ChangedLiner();
+            this.ChangedLine();
             // The [RequiredNotNull] rule of LineChargeAmount refers to this value.
             this.OnPropertyChanged("LineChargeAmount");
         }
@@ -1032,7 +1032,7 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
         {
             lineChargeAmount = value;
             this.OnPropertyChanged("LineChargeAmount");
-            this.ChangedLiner();
+            this.ChangedLine();
         }
     }
 
@@ -1048,7 +1048,7 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
         {
             lineChargeReason = value;
             this.OnPropertyChanged("LineChargeReason");
-            this.ChangedLiner();
+            this.ChangedLine();
         }
     }
     private string lineRC { get; set; }
@@ -1063,9 +1063,9 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
         {
             this.lineRC = value;
             this.OnPropertyChanged("LineRC");
-            this.ChangedLiner();
+            this.ChangedLine();
             // UstIdNr2 and ChargeRC both have [RequiredWhen] rules that refer to LineRC. Neither
-            // is in the ChangedLiner list, so they are raised here explicitly.
+            // is in the ChangedLine list, so they are raised here explicitly.
             this.OnPropertyChanged("UstIdNr2");
             this.OnPropertyChanged("ChargeRC");
         }
@@ -1082,7 +1082,7 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
         set { 
             this.lineItemNo = value;
             this.OnPropertyChanged("LineItemNo");
-            this.ChangedLiner();
+            this.ChangedLine();
         }
     }
 
@@ -1099,7 +1099,7 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
         {
             this.lineName = value;
             this.OnPropertyChanged("LineName");
-            this.ChangedLiner();
+            this.ChangedLine();
         }
     }
 
@@ -1113,7 +1113,7 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
         set { 
             this.lineComment = value; 
             this.OnPropertyChanged("LineComment"); 
-            this.ChangedLiner();
+            this.ChangedLine();
         } 
     }
 
@@ -1130,7 +1130,7 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
         {
             this.lineBuchungsreferenz = value;
             this.OnPropertyChanged("LineBuchungsreferenz");
-            this.ChangedLiner();
+            this.ChangedLine();
         }
     }
     #endregion
@@ -1667,10 +1667,10 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
     /// </summary>
     public XRechnung_Setting Clone()
     {
-        XRechnung_Setting rsm = (XRechnung_Setting)this.MemberwiseClone();
-        rsm.OptimisticLockField = 0;
-        rsm.ID = 0;
-        return rsm;
+        XRechnung_Setting copy = (XRechnung_Setting)this.MemberwiseClone();
+        copy.OptimisticLockField = 0;
+        copy.ID = 0;
+        return copy;
     }
 
     /// <summary>
@@ -1745,7 +1745,7 @@ public class XRechnung_Setting : INotifyPropertyChanged, IDataErrorInfo
     /// Raises a change for every property marked [MultipleLine]. Keep this list and those
     /// attributes in step, as with ChangedInvoice.
     /// </summary>
-    private void ChangedLiner()
+    private void ChangedLine()
     {
         this.OnPropertyChanged("LineQuantity");
         this.OnPropertyChanged("LineName");
