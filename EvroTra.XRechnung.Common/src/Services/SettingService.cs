@@ -50,25 +50,24 @@ namespace EvroTra.XRechnung.Common.Services
       List<ComboBoxItem> source = new List<ComboBoxItem>{new ComboBoxItem()};
       try
       {
-        List<TableInfo> li = new List<TableInfo>();
+        List<TableInfo> tables = new List<TableInfo>();
         IDatabaseSchema db = CobraMain.Container.ResolveType<IDatabaseSchema>();
         // Only Rechnung and Position fill the list. Any other type, such as Adresse, returns just
         // the blank entry.
         if (type == Table.Rechnung)
-          li = db.GetTables().Where(x=> x.GetTableType == Cobra.Common.Database.BusinessObjects.Schema.TableType.BusinessObject || x.GetTableType == Cobra.Common.Database.BusinessObjects.Schema.TableType.OtherIndependentTable).OrderBy(x=> x.DisplayName).ToList();
+          tables = db.GetTables().Where(x=> x.GetTableType == Cobra.Common.Database.BusinessObjects.Schema.TableType.BusinessObject || x.GetTableType == Cobra.Common.Database.BusinessObjects.Schema.TableType.OtherIndependentTable).OrderBy(x=> x.DisplayName).ToList();
         else if (type == Table.Position)
         {
           TableInfo parent = db.GetTableByLogicalName(table);
           // The children of the given parent table, without logical tables. A null parent is
           // caught below and leaves only the blank entry.
-          li = db.GetAllChildTables(parent).Where(x=> x.GetTableType != Cobra.Common.Database.BusinessObjects.Schema.TableType.LogicalTable).OrderBy(x=> x.DisplayName).ToList();
+          tables = db.GetAllChildTables(parent).Where(x=> x.GetTableType != Cobra.Common.Database.BusinessObjects.Schema.TableType.LogicalTable).OrderBy(x=> x.DisplayName).ToList();
         }
-        foreach (var tableInfo in li)
+        foreach (var tableInfo in tables)
         {
           // The display shows both names, for example "Invoice [INVOICES]". The value holds only
           // the logical name.
-          ComboBoxItem temp = new ComboBoxItem() {Display = tableInfo.DisplayName + " [" + tableInfo.LogicalName + "]", Value = tableInfo.LogicalName};
-          source.Add(temp);
+          source.Add(new ComboBoxItem() {Display = tableInfo.DisplayName + " [" + tableInfo.LogicalName + "]", Value = tableInfo.LogicalName});
         }
       }
       catch (Exception exception)
@@ -89,26 +88,26 @@ namespace EvroTra.XRechnung.Common.Services
           TableInfo tableInfo = db.GetTableByLogicalName(table);
           if (tableInfo != null)
           {
-            List<FieldInfo> li1 = tableInfo.FieldCollection.Where(w => fieldTypes.Any(a => a == w.Type)).OrderBy(x => x.DisplayName).ToList();
+            List<FieldInfo> fields = tableInfo.FieldCollection.Where(w => fieldTypes.Any(a => a == w.Type)).OrderBy(x => x.DisplayName).ToList();
             if (!string.IsNullOrEmpty(filter))
             {
-              List<FieldInfo> li2 = tableInfo.FieldCollection.Where(w => w.DisplayName.Contains(filter)).OrderBy(x=> x.DisplayName).ToList();
+              List<FieldInfo> byName = tableInfo.FieldCollection.Where(w => w.DisplayName.Contains(filter)).OrderBy(x=> x.DisplayName).ToList();
               // Except drops the fields the type filter already picked, so a field that matches
               // both the type and the name filter appears once. The name matches are appended
               // after the type matches, each part in display-name order.
-              li1.AddRange(li2?.Except(li1));
+              fields.AddRange(byName?.Except(fields));
             }
 
-            foreach (FieldInfo x in li1)
+            foreach (FieldInfo x in fields)
             {
               // A field ending in "}1" shows "Virtuell" in place of its logical name. Value still
               // holds the real logical name.
               ComboBoxItem temp = new ComboBoxItem() {Display = x.DisplayName + " [" + x.Table.LogicalName + "." + (!x.LogicalName.EndsWith("}1") ? x.LogicalName : "Virtuell") + "]", Value = x.LogicalName};
-              Boolean virt = !x.LogicalName.EndsWith("}1");
+              Boolean notVirtuell = !x.LogicalName.EndsWith("}1");
               // The bitwise | evaluates both sides. A field is kept when virtual entries are
               // allowed or when its name does not end in "}1". With virtuell false, every "}1"
               // field is left out.
-              if (virtuell | virt)
+              if (virtuell | notVirtuell)
               {
                 source.Add(temp);
               }
@@ -123,33 +122,33 @@ namespace EvroTra.XRechnung.Common.Services
       return source;
     }
 
-    private List<ComboBoxItem> GetPositionFieldSource(string table, string table2, DataType[] fieldTypes, Boolean virtuell, string filter = null)
+    private List<ComboBoxItem> GetPositionFieldSource(string table, string parentTable, DataType[] fieldTypes, Boolean virtuell, string filter = null)
     {
       List<ComboBoxItem> source = new List<ComboBoxItem> { new ComboBoxItem() };
       try
       {
-        if (!string.IsNullOrEmpty(table) && !string.IsNullOrEmpty(table2))
+        if (!string.IsNullOrEmpty(table) && !string.IsNullOrEmpty(parentTable))
         {
           IDatabaseSchema db = CobraMain.Container.ResolveType<IDatabaseSchema>();
           TableInfo tableInfo = db.GetTableByLogicalName(table);
           if (tableInfo != null)
           {
-            List<FieldInfo> li1 = tableInfo.FieldCollection.Where(w => fieldTypes.Any(a => a == w.Type)).OrderBy(x => x.DisplayName).ToList();
+            List<FieldInfo> fields = tableInfo.FieldCollection.Where(w => fieldTypes.Any(a => a == w.Type)).OrderBy(x => x.DisplayName).ToList();
             if (!string.IsNullOrEmpty(filter))
             {
-              List<FieldInfo> li2 = tableInfo.FieldCollection.Where(w => w.DisplayName.Contains(filter)).OrderBy(x => x.DisplayName).ToList();
-              li1.AddRange(li2?.Except(li1));
+              List<FieldInfo> byName = tableInfo.FieldCollection.Where(w => w.DisplayName.Contains(filter)).OrderBy(x => x.DisplayName).ToList();
+              fields.AddRange(byName?.Except(fields));
             }
 
-            foreach (FieldInfo x in li1)
+            foreach (FieldInfo x in fields)
             {
-              // Keeps only fields whose parent field belongs to table2, the table the positions
+              // Keeps only fields whose parent field belongs to parentTable, the table the positions
               // hang off.
-              if (x.ParentField?.Table.LogicalName == table2)
+              if (x.ParentField?.Table.LogicalName == parentTable)
               {
                 ComboBoxItem temp = new ComboBoxItem() { Display = x.DisplayName + " [" + x.Table.LogicalName + "." + (!x.LogicalName.EndsWith("}1") ? x.LogicalName : "Virtuell") + "]", Value = x.LogicalName };
-                Boolean virt = !x.LogicalName.EndsWith("}1");
-                if (virtuell | virt)
+                Boolean notVirtuell = !x.LogicalName.EndsWith("}1");
+                if (virtuell | notVirtuell)
                 {
                   source.Add(temp);
                 }
@@ -168,8 +167,7 @@ namespace EvroTra.XRechnung.Common.Services
     private Object GetSorting()
     {
       // The value is an SQL sort keyword, ASC or DESC.
-      List<ComboBoxItem> source = new List<ComboBoxItem>{new ComboBoxItem {Display = "Aufsteigend", Value = "ASC" }, new ComboBoxItem {Display = "Absteigend", Value = "DESC" } };
-      return source;
+      return new List<ComboBoxItem>{new ComboBoxItem {Display = "Aufsteigend", Value = "ASC" }, new ComboBoxItem {Display = "Absteigend", Value = "DESC" } };
     }
 
     private void SetCurrency(ComboBoxEdit währung)
@@ -180,8 +178,8 @@ namespace EvroTra.XRechnung.Common.Services
 
     public void SetCountry(ComboBoxEdit land1)
     {
-      CountryCodes[] currencies = (CountryCodes[])Enum.GetValues(typeof(CountryCodes));
-      land1.ItemsSource = currencies.Select(currency => new ComboBoxItem { Display = currency.ToString(), Value = currency.ToString()}).ToList();
+      CountryCodes[] countries = (CountryCodes[])Enum.GetValues(typeof(CountryCodes));
+      land1.ItemsSource = countries.Select(country => new ComboBoxItem { Display = country.ToString(), Value = country.ToString()}).ToList();
     }
 
     public String GetLastUserFormat()
@@ -234,19 +232,19 @@ namespace EvroTra.XRechnung.Common.Services
       zahlungsart.ItemsSource = new List<ComboBoxItem> { new ComboBoxItem { Display = "SEPA Überweisung", Value = "SEPACreditTransfer" }, new ComboBoxItem { Display = "SEPA Lastschirft", Value = "SEPADirectDebit" } };
     }
 
-    public void SetAnsprechpartner2(String tabele, String fk, dynamic ansprechpartner2)
+    public void SetAnsprechpartner2(String table, String fk, dynamic ansprechpartner2)
     {
       // Accepts String, Memo and Double fields, including "}1" fields.
-      ansprechpartner2.ItemsSource = GetRelationFieldSource2(tabele, fk, new[] {DataType.String,DataType.Memo, DataType.Double}, true);
+      ansprechpartner2.ItemsSource = GetRelationFieldSource2(table, fk, new[] {DataType.String,DataType.Memo, DataType.Double}, true);
     }
 
-    public void SetMandateReference(String tabele, String fk, dynamic mandateReference)
+    public void SetMandateReference(String table, String fk, dynamic mandateReference)
     {
       // Accepts only String fields, without "}1" fields.
-      mandateReference.ItemsSource = GetRelationFieldSource2(tabele, fk, new[] {DataType.String}, false);
+      mandateReference.ItemsSource = GetRelationFieldSource2(table, fk, new[] {DataType.String}, false);
     }
 
-    private dynamic GetRelationFieldSource2(string table, string bez, DataType[] fieldTypes, Boolean virtuell)
+    private dynamic GetRelationFieldSource2(string table, string linkField, DataType[] fieldTypes, Boolean virtuell)
     {
       List<ComboTreeItem> source = new List<ComboTreeItem>{new ComboTreeItem()};
       if (!string.IsNullOrEmpty(table))
@@ -256,9 +254,9 @@ namespace EvroTra.XRechnung.Common.Services
         if (tableInfo != null)
         {
           // All fields are walked in display-name order. Type matches become plain entries. Lookup
-          // and Connection fields are expanded only when their name equals bez.
-          List<FieldInfo> li1 = tableInfo.FieldCollection.OrderBy(x => x.DisplayName).ToList();
-          foreach (FieldInfo field in li1)
+          // and Connection fields are expanded only when their name equals linkField.
+          List<FieldInfo> fields = tableInfo.FieldCollection.OrderBy(x => x.DisplayName).ToList();
+          foreach (FieldInfo field in fields)
           {
             if (fieldTypes.Any(a => a == field.Type))
             {
@@ -272,79 +270,79 @@ namespace EvroTra.XRechnung.Common.Services
                 Value = field.LogicalName ?? "",
                 Name = field.DisplayName + " [" + field.Table.LogicalName + "." + (!field.LogicalName.EndsWith("}1") ? field.LogicalName : "Virtuell") + "]"
               };
-              Boolean virt = !field.LogicalName.EndsWith("}1");
-              if (virtuell | virt)
+              Boolean notVirtuell = !field.LogicalName.EndsWith("}1");
+              if (virtuell | notVirtuell)
               {
                 source.Add(temp);
               }
             }
             else if (field.Type == DataType.Lookup)
             {
-              if (field.LogicalName == bez)
+              if (field.LogicalName == linkField)
               {
                 // The group header takes its ID before its children. Each child points to it
-                // through ParentID = temp1.ID.
-                ComboTreeItem temp1 = new ComboTreeItem
+                // through ParentID = group.ID.
+                ComboTreeItem group = new ComboTreeItem
                 {
                   ID = source.Count,
                   ParentID = source.Count,
                   Value = "",
                   Name = field.ParentField.Table.DisplayName + " [" + field.LogicalName + "]"
                 };
-                List<FieldInfo> li2 = field.ParentField.Table.FieldCollection.Where(w => fieldTypes.Any(a => a == w.Type)).OrderBy(x => x.DisplayName).ToList();
-                if (li2.Count > 0)
+                List<FieldInfo> parentFields = field.ParentField.Table.FieldCollection.Where(w => fieldTypes.Any(a => a == w.Type)).OrderBy(x => x.DisplayName).ToList();
+                if (parentFields.Count > 0)
                 {
                   // The header is added only when the related table has at least one matching
                   // field. If it is left out, the children still carry its ID as ParentID.
-                  source.Add(temp1);
+                  source.Add(group);
                 }
-                foreach (FieldInfo x in li2)
+                foreach (FieldInfo x in parentFields)
                 {
-                  ComboTreeItem temp2 = new ComboTreeItem
+                  ComboTreeItem child = new ComboTreeItem
                   {
                     ID = source.Count,
-                    ParentID = temp1.ID,
+                    ParentID = group.ID,
                     Value = field.LogicalName + "." + x.LogicalName,
                     Name = x.DisplayName + " [" + field.LogicalName + "." + (!x.LogicalName.EndsWith("}1") ? x.LogicalName : "Virtuell") + "]"
                   };
-                  Boolean virt = !x.LogicalName.EndsWith("}1");
-                  if (virtuell | virt)
+                  Boolean notVirtuell = !x.LogicalName.EndsWith("}1");
+                  if (virtuell | notVirtuell)
                   {
-                    source.Add(temp2);
+                    source.Add(child);
                   }
                 }
               }
             }
             else if (field.Type == DataType.Connection)
             {
-              if (field.LogicalName == bez)
+              if (field.LogicalName == linkField)
               {
-                ComboTreeItem temp1 = new ComboTreeItem
+                ComboTreeItem group = new ComboTreeItem
                 {
                   ID = source.Count,
                   ParentID = source.Count,
                   Value = "",
                   Name = field.DisplayName + " [" + field.LogicalName + "]"
                 };
-                List<FieldInfo> li2 = field.ParentField.Table.FieldCollection.Where(w => fieldTypes.Any(a => a == w.Type)).OrderBy(x => x.DisplayName).ToList();
-                if (li2.Count > 0)
+                List<FieldInfo> parentFields = field.ParentField.Table.FieldCollection.Where(w => fieldTypes.Any(a => a == w.Type)).OrderBy(x => x.DisplayName).ToList();
+                if (parentFields.Count > 0)
                 {
-                  source.Add(temp1);
+                  source.Add(group);
                 }
 
-                foreach (FieldInfo x in li2)
+                foreach (FieldInfo x in parentFields)
                 {
-                  ComboTreeItem temp2 = new ComboTreeItem
+                  ComboTreeItem child = new ComboTreeItem
                   {
                     ID = source.Count,
-                    ParentID = temp1.ID,
+                    ParentID = group.ID,
                     Value = field.LogicalName + "." + x.LogicalName,
                     Name = x.DisplayName + " [" + field.LogicalName + "." + (!x.LogicalName.EndsWith("}1") ? x.LogicalName : "Virtuell") + "]"
                   };
-                  Boolean virt = !x.LogicalName.EndsWith("}1");
-                  if (virtuell | virt)
+                  Boolean notVirtuell = !x.LogicalName.EndsWith("}1");
+                  if (virtuell | notVirtuell)
                   {
-                    source.Add(temp2);
+                    source.Add(child);
                   }
                 }
               }
@@ -360,16 +358,16 @@ namespace EvroTra.XRechnung.Common.Services
       System.Type type = item.GetType();
       // Skips bookkeeping and state properties, so a record that differs only in modifier, date,
       // version or lock counter still counts as the same.
-      List<string> ignor = new List<string> { "MODIFIEDBY", "DATEMODIFIED", "Version", "OptimisticLockField", "Error", "Item" };
-      IEnumerable<System.Reflection.PropertyInfo> props = type.GetProperties().Where(w => !ignor.Contains(w.Name));
+      List<string> ignored = new List<string> { "MODIFIEDBY", "DATEMODIFIED", "Version", "OptimisticLockField", "Error", "Item" };
+      IEnumerable<System.Reflection.PropertyInfo> props = type.GetProperties().Where(w => !ignored.Contains(w.Name));
       foreach (var p in props)
       {
         // Values are compared as trimmed strings, and null counts as empty. So "A " equals "A",
         // and null equals "". The comparison uses the ToString result, not the value's type.
-        string xold = type.GetProperty(p.Name).GetValue(old) != null ? type.GetProperty(p.Name).GetValue(old).ToString().Trim() : string.Empty;
-        string xitem = type.GetProperty(p.Name).GetValue(item) != null ? type.GetProperty(p.Name).GetValue(item).ToString().Trim() : string.Empty;
+        string oldValue = type.GetProperty(p.Name).GetValue(old) != null ? type.GetProperty(p.Name).GetValue(old).ToString().Trim() : string.Empty;
+        string newValue = type.GetProperty(p.Name).GetValue(item) != null ? type.GetProperty(p.Name).GetValue(item).ToString().Trim() : string.Empty;
         // Stops at the first differing property.
-        if (xold != xitem)
+        if (oldValue != newValue)
           return false;
       }
       return true;
@@ -410,17 +408,16 @@ namespace EvroTra.XRechnung.Common.Services
     private dynamic GetContactArt()
     {
       ISelectionListManager selectionListManager = CobraMain.Container.ResolveType<ISelectionListManager>();
-      IEnumerable<SymbolDefinition> tSymbols = selectionListManager.GetContactTypes();
+      IEnumerable<SymbolDefinition> contactTypes = selectionListManager.GetContactTypes();
       List<ComboBoxItem> source = new List<ComboBoxItem>();
-      foreach (SymbolDefinition definition in tSymbols)
+      foreach (SymbolDefinition definition in contactTypes)
       {
-        ComboBoxItem temp = new ComboBoxItem
+        source.Add(new ComboBoxItem
         {
           Image = ConvertToImageSource((Bitmap)definition.Symbol),
           Display = definition.DisplayText,
           Value = definition.Value.ToString()
-        };
-        source.Add(temp);
+        });
       }
       return source;
     }
@@ -506,9 +503,9 @@ namespace EvroTra.XRechnung.Common.Services
       List<ProjectObject> list = new List<ProjectObject>();
       ObservableCollection<ProjectObject> sys = new ObservableCollection<ProjectObject>();
       // Every main placeholder except {QR} is offered under "System".
-      List<string> testList = TemplateHandler.MainPlaceHolder.Where(w => w != "{QR}").ToList();
+      List<string> placeholders = TemplateHandler.MainPlaceHolder.Where(w => w != "{QR}").ToList();
      
-      foreach (string x in testList)
+      foreach (string x in placeholders)
       {
         sys.Add(new ProjectObject {Name = x, Value = x});
       }
@@ -527,51 +524,51 @@ namespace EvroTra.XRechnung.Common.Services
       bool addRelations = true;
 
       // The ADDRESSES node is added whenever that table exists, even when no table is given.
-      TableInfo ti = db.GetTableByLogicalName("ADDRESSES");
-      if (ti != null)
+      TableInfo addresses = db.GetTableByLogicalName("ADDRESSES");
+      if (addresses != null)
       {
         ObservableCollection<ProjectObject> subTable = new ObservableCollection<ProjectObject>();
-        foreach (var field in ti.FieldCollection.OrderBy(x => x.DisplayName))
+        foreach (var field in addresses.FieldCollection.OrderBy(x => x.DisplayName))
         {
           ObservableCollection<ProjectObject> subField = new ObservableCollection<ProjectObject>();
           // A field with a related table gets a child node for each field of that table. SUPERID
           // is listed but never expanded.
           if (field.ParentField != null && field.LogicalName != "SUPERID")
           {
-            foreach (var presentationElement in field.ParentField.Table.FieldCollection.OrderBy(x => x.DisplayName))
+            foreach (var parentField in field.ParentField.Table.FieldCollection.OrderBy(x => x.DisplayName))
             {
               // The value reads {table.field.subfield}, using display names throughout.
-              subField.Add(new ProjectObject {Name = presentationElement.DisplayName,Value = "{" + ti.DisplayName + "." + field.DisplayName + "." + presentationElement.DisplayName + "}"});
+              subField.Add(new ProjectObject {Name = parentField.DisplayName,Value = "{" + addresses.DisplayName + "." + field.DisplayName + "." + parentField.DisplayName + "}"});
             }
           }
          
-          subTable.Add(new ProjectObject { Name = field.DisplayName, Value = "{" + ti.DisplayName + "." + field.DisplayName + "}", Tasks = subField });
+          subTable.Add(new ProjectObject { Name = field.DisplayName, Value = "{" + addresses.DisplayName + "." + field.DisplayName + "}", Tasks = subField });
         }
-        list.Add(new ProjectObject { Name = ti.DisplayName, Tasks = subTable });
+        list.Add(new ProjectObject { Name = addresses.DisplayName, Tasks = subTable });
       }
 
       if (!string.IsNullOrEmpty(table))
       {
         // The chosen table comes after ADDRESSES. If the chosen table is ADDRESSES itself, it
         // appears twice.
-        TableInfo tablemain = db.GetTableByLogicalName(table);
-        if (tablemain != null)
+        TableInfo mainTable = db.GetTableByLogicalName(table);
+        if (mainTable != null)
         {
           ObservableCollection<ProjectObject> subTable = new ObservableCollection<ProjectObject>();
-          foreach (var field in tablemain.FieldCollection.OrderBy(x => x.DisplayName))
+          foreach (var field in mainTable.FieldCollection.OrderBy(x => x.DisplayName))
           {
             ObservableCollection<ProjectObject> subField = new ObservableCollection<ProjectObject>();
             if (field.ParentField != null && field.LogicalName != "SUPERID")
             {
-              foreach (var presentationElement in field.ParentField.Table.FieldCollection.OrderBy(x => x.DisplayName))
+              foreach (var parentField in field.ParentField.Table.FieldCollection.OrderBy(x => x.DisplayName))
               {
-                subField.Add(new ProjectObject { Name = presentationElement.DisplayName, Value = "{" + tablemain.DisplayName + "." + field.DisplayName + "." + presentationElement.DisplayName + "}" });
+                subField.Add(new ProjectObject { Name = parentField.DisplayName, Value = "{" + mainTable.DisplayName + "." + field.DisplayName + "." + parentField.DisplayName + "}" });
               }
             }
 
-            subTable.Add(new ProjectObject { Name = field.DisplayName, Value = "{" + tablemain.DisplayName + "." + field.DisplayName + "}", Tasks = subField });
+            subTable.Add(new ProjectObject { Name = field.DisplayName, Value = "{" + mainTable.DisplayName + "." + field.DisplayName + "}", Tasks = subField });
           }
-          list.Add(new ProjectObject { Name = tablemain.DisplayName, Tasks = subTable });
+          list.Add(new ProjectObject { Name = mainTable.DisplayName, Tasks = subTable });
         }
       }
       return list;
@@ -580,11 +577,11 @@ namespace EvroTra.XRechnung.Common.Services
     private List<ProjectObject> AddFieldList(TreeListNode node,ProjectObject obj, DataType[] fieldTypes, Boolean virtuell)
     {
       List<ProjectObject> list = new List<ProjectObject>();
-      List<FieldInfo> li1 = obj.TableInfo.FieldCollection.Where(w => fieldTypes.Any(a => a == w.Type)).OrderBy(x => x.DisplayName).ToList();
-      foreach (var tableInfo in li1)
+      List<FieldInfo> fields = obj.TableInfo.FieldCollection.Where(w => fieldTypes.Any(a => a == w.Type)).OrderBy(x => x.DisplayName).ToList();
+      foreach (var tableInfo in fields)
       {
-        Boolean virt = !tableInfo.LogicalName.EndsWith("}1");
-        if (virtuell | virt)
+        Boolean notVirtuell = !tableInfo.LogicalName.EndsWith("}1");
+        if (virtuell | notVirtuell)
         {
           ProjectObject temp = new ProjectObject();
           temp.ParentId = obj.Id;
@@ -609,8 +606,7 @@ namespace EvroTra.XRechnung.Common.Services
 
     public void SetFilterRechnung(String table, FilterBehavior filterBehavior)
     {
-      List<FilterField> source =  GetFilterSource(table);
-      filterBehavior.Fields.AddRange(source);
+      filterBehavior.Fields.AddRange(GetFilterSource(table));
     }
 
     public static List<FilterField> GetFilterSource(string table)
@@ -619,71 +615,71 @@ namespace EvroTra.XRechnung.Common.Services
       if (!string.IsNullOrWhiteSpace(table))
       {
         IDatabaseSchema db = CobraMain.Container.ResolveType<IDatabaseSchema>();
-        TableInfo ti1 = db.GetTableByLogicalName(table);
-        if (ti1 != null)
+        TableInfo tableInfo = db.GetTableByLogicalName(table);
+        if (tableInfo != null)
         {
           // Ordering by ID keeps schema order rather than alphabetical order. Fields ending in
           // "}1" are never filter candidates.
-          List<FieldInfo> li1 = ti1.AllFieldsCollection.Where(w=>!w.LogicalName.EndsWith("}1")).OrderBy(o=>o.ID).ToList();
-          foreach (var x in li1)
+          List<FieldInfo> fields = tableInfo.AllFieldsCollection.Where(w=>!w.LogicalName.EndsWith("}1")).OrderBy(o=>o.ID).ToList();
+          foreach (var field in fields)
           {
-            FilterField f1 = new FilterField
+            FilterField filterField = new FilterField
             {
-              Caption = x.DisplayName,
-              FieldName = x.LogicalName,
+              Caption = field.DisplayName,
+              FieldName = field.LogicalName,
               FilterMode = ColumnFilterMode.DisplayText,
               ShowAllFilterValues = false,
-              UnboundExpression = SqlService.GetDataTyp(table, x.LogicalName)
+              UnboundExpression = SqlService.GetDataTyp(table, field.LogicalName)
             };
             // A field is offered only if a data type expression could be found for it.
-            if (!string.IsNullOrEmpty(f1.UnboundExpression))
+            if (!string.IsNullOrEmpty(filterField.UnboundExpression))
             {
-              filter.Add(f1);
+              filter.Add(filterField);
             }
 
 
-            if (x.Type == Cobra.Common.Database.BusinessObjects.Schema.FieldType.Lookup)
+            if (field.Type == Cobra.Common.Database.BusinessObjects.Schema.FieldType.Lookup)
             {
 
-              List<FieldInfo> li2 = x.ParentField.Table.FieldCollection.Where(w=>!w.LogicalName.EndsWith("}1")).OrderBy(o=>o.ID).ToList();
-              foreach (var fi2 in li2)
+              List<FieldInfo> parentFields = field.ParentField.Table.FieldCollection.Where(w=>!w.LogicalName.EndsWith("}1")).OrderBy(o=>o.ID).ToList();
+              foreach (var parentField in parentFields)
               {
 
-                FilterField f2 = new FilterField
+                FilterField parentFilterField = new FilterField
                 {
-                  Caption = fi2.DisplayName,
-                  FieldName = fi2.Table.LogicalName + "." + fi2.LogicalName,
+                  Caption = parentField.DisplayName,
+                  FieldName = parentField.Table.LogicalName + "." + parentField.LogicalName,
                   FilterMode = ColumnFilterMode.DisplayText,
                   ShowAllFilterValues = false,
-                  GroupFields = x.DisplayName,
-                  UnboundExpression = SqlService.GetDataTyp(fi2.Table.LogicalName, fi2.LogicalName)
+                  GroupFields = field.DisplayName,
+                  UnboundExpression = SqlService.GetDataTyp(parentField.Table.LogicalName, parentField.LogicalName)
                 };
-                if (!string.IsNullOrEmpty(f2.UnboundExpression))
+                if (!string.IsNullOrEmpty(parentFilterField.UnboundExpression))
                 {
-                  filter.Add(f2);
+                  filter.Add(parentFilterField);
                 }
               }
             }
-            else if (x.Type == Cobra.Common.Database.BusinessObjects.Schema.FieldType.Connection)
+            else if (field.Type == Cobra.Common.Database.BusinessObjects.Schema.FieldType.Connection)
             {
 
-              List<FieldInfo> li2 = x.ParentField.Table.FieldCollection.Where(w=>!w.LogicalName.EndsWith("}1")).OrderBy(o=>o.ID).ToList();
-              foreach (var fi2 in li2)
+              List<FieldInfo> parentFields = field.ParentField.Table.FieldCollection.Where(w=>!w.LogicalName.EndsWith("}1")).OrderBy(o=>o.ID).ToList();
+              foreach (var parentField in parentFields)
               {
 
 
-                FilterField f2 = new FilterField
+                FilterField parentFilterField = new FilterField
                 {
-                  Caption = fi2.DisplayName,
-                  FieldName = x.LogicalName + "." + fi2.LogicalName,
+                  Caption = parentField.DisplayName,
+                  FieldName = field.LogicalName + "." + parentField.LogicalName,
                   FilterMode = ColumnFilterMode.DisplayText,
                   ShowAllFilterValues = false,
-                  GroupFields = x.DisplayName,
-                  UnboundExpression = SqlService.GetDataTyp(fi2.Table.LogicalName, fi2.LogicalName)
+                  GroupFields = field.DisplayName,
+                  UnboundExpression = SqlService.GetDataTyp(parentField.Table.LogicalName, parentField.LogicalName)
                 };
-                if (!string.IsNullOrEmpty(f2.UnboundExpression))
+                if (!string.IsNullOrEmpty(parentFilterField.UnboundExpression))
                 {
-                  filter.Add(f2);
+                  filter.Add(parentFilterField);
                 }
               }
             }
