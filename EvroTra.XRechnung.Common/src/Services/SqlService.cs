@@ -89,32 +89,32 @@ namespace EvroTra.XRechnung.Common.Services
 
         /// <summary>
         /// Lists the saved settings, one per parent 'Name' row, sorted by name. The Value holds the
-        /// ID as text. When BillTable is given, only settings whose 'InvoiceTable' child row equals
+        /// ID as text. When invoiceTable is given, only settings whose 'InvoiceTable' child row equals
         /// it are listed.
         /// </summary>
-        public List<ComboBoxItem> GetFormate(string BillTable = "")
+        public List<ComboBoxItem> GetFormate(string invoiceTable = "")
         {
-            List<ComboBoxItem> l1 = new List<ComboBoxItem>();
+            List<ComboBoxItem> formats = new List<ComboBoxItem>();
 
             string sqlCMD = $"SELECT [ID], [VALUE] FROM [{table}] WHERE [KEY] = 'Name' AND [MAINID] = 0 ORDER BY [VALUE]";
-            if (!string.IsNullOrEmpty(BillTable))
+            if (!string.IsNullOrEmpty(invoiceTable))
             {
-                // BillTable is written into the SQL text directly. Single quotes are doubled so
+                // invoiceTable is written into the SQL text directly. Single quotes are doubled so
                 // that the value stays a string literal.
                 sqlCMD = $"SELECT [P].[ID], [P].[VALUE] FROM [{table}] AS [P] JOIN [{table}] AS [C] ON [P].[ID] = [C].[MAINID] " +
-                    $"WHERE [P].[KEY] = 'Name' AND [P].[MAINID] = 0 AND [C].[KEY] = 'InvoiceTable' AND [C].[Value] = '{BillTable.Replace("'", "''")}' " +
+                    $"WHERE [P].[KEY] = 'Name' AND [P].[MAINID] = 0 AND [C].[KEY] = 'InvoiceTable' AND [C].[Value] = '{invoiceTable.Replace("'", "''")}' " +
                     $"ORDER BY [P].[VALUE]";
             }
 
-            using var sqlDR = uow.ExecuteReader(sqlCMD);
+            using var reader = uow.ExecuteReader(sqlCMD);
 
-            while (sqlDR.Read())
+            while (reader.Read())
             {
                 // A database NULL in the name column is shown as an empty string.
-                l1.Add(new ComboBoxItem { Display = sqlDR[1]?.ToString() ?? "", Value = sqlDR[0]?.ToString() });
+                formats.Add(new ComboBoxItem { Display = reader[1]?.ToString() ?? "", Value = reader[0]?.ToString() });
             }
 
-            return l1;
+            return formats;
         }
 
         /// <summary>
@@ -124,40 +124,39 @@ namespace EvroTra.XRechnung.Common.Services
         /// </summary>
         public XRechnung_Setting GetSetting(string id)
         {
-            XRechnung_Setting obj = new XRechnung_Setting { ID = Convert.ToInt32(id) };
+            XRechnung_Setting setting = new XRechnung_Setting { ID = Convert.ToInt32(id) };
 
-            if (obj.ID == 0) return null;
+            if (setting.ID == 0) return null;
 
-            System.Type objType = obj.GetType();
-            PropertyInfo[] properties = objType.GetProperties();
+            PropertyInfo[] properties = setting.GetType().GetProperties();
 
             string sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [ID] = @ID";
             // The parent row's own VALUE is the setting's name. Each of the other properties is a
             // child row whose MAINID is this ID and whose KEY is the property name.
-            object result = uow.ExecuteScalar(sqlCMD, new string[] { "@ID" }, new object[] { obj.ID });
-            obj.Name = result != null ? result.ToString() : null;
+            object result = uow.ExecuteScalar(sqlCMD, new string[] { "@ID" }, new object[] { setting.ID });
+            setting.Name = result != null ? result.ToString() : null;
 
             foreach (var prop in properties)
             {
                 string name = prop.Name;
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { name, obj.ID });
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { name, setting.ID });
 
                 // A missing child row leaves the property at its default value. Only string, int,
                 // bool and Version properties are filled; properties of any other type are never
                 // read here.
                 if (result != null)
                 {
-                    if (prop.PropertyType == typeof(string)) prop.SetValue(obj, result != null ? result.ToString() : null);
-                    else if (prop.PropertyType == typeof(int)) prop.SetValue(obj, Convert.ToInt32(result != null ? result.ToString() : null));
-                    else if (prop.PropertyType == typeof(bool)) prop.SetValue(obj, Convert.ToBoolean(result != null ? result.ToString() : null));
-                    else if (prop.PropertyType == typeof(Version)) prop.SetValue(obj, Version.Parse(result != null ? result.ToString() : null));
+                    if (prop.PropertyType == typeof(string)) prop.SetValue(setting, result != null ? result.ToString() : null);
+                    else if (prop.PropertyType == typeof(int)) prop.SetValue(setting, Convert.ToInt32(result != null ? result.ToString() : null));
+                    else if (prop.PropertyType == typeof(bool)) prop.SetValue(setting, Convert.ToBoolean(result != null ? result.ToString() : null));
+                    else if (prop.PropertyType == typeof(Version)) prop.SetValue(setting, Version.Parse(result != null ? result.ToString() : null));
                 }
             }
 
-            // The stored version: UpdateSetting below stamps obj.Version with the running
+            // The stored version: UpdateSetting below stamps setting.Version with the running
             // assembly's version, so the checks compare against this one.
-            Version version = obj.Version;
+            Version version = setting.Version;
 
             // A null Version counts as lower than any Version, so a setting that has no Version
             // row also goes through this block. It copies values from the old keys into the new
@@ -166,42 +165,42 @@ namespace EvroTra.XRechnung.Common.Services
             {
                 // Filter
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "FilterRechnung", obj.ID });
-                obj.Filter = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "FilterRechnung", setting.ID });
+                setting.Filter = result != null ? result.ToString() : null;
 
                 // Rechnungsart
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "KArt", obj.ID });
-                obj.Art = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "KArt", setting.ID });
+                setting.Art = result != null ? result.ToString() : null;
 
                 // RechnungGrupp
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "KGruppe", obj.ID });
-                obj.Group = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "KGruppe", setting.ID });
+                setting.Group = result != null ? result.ToString() : null;
 
                 // RechnungDarstellung
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "KBemerkung", obj.ID });
-                obj.Notes = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "KBemerkung", setting.ID });
+                setting.Notes = result != null ? result.ToString() : null;
 
 
 
 
                 // deleta alter XML Key
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "FilterRechnung", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "FilterRechnung", setting.ID });
 
                 // RechnungsartKTyp
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "KArt", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "KArt", setting.ID });
 
                 // RechnungGruppKTyp
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "KGruppe", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "KGruppe", setting.ID });
 
                 // BEarbeiten
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "KBemerkung", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "KBemerkung", setting.ID });
 
 
 
@@ -209,70 +208,70 @@ namespace EvroTra.XRechnung.Common.Services
 
                 // Abrechnungszeitraum
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Abrechnungszeitraum", obj.ID });
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Abrechnungszeitraum", setting.ID });
                 // If the key is missing, Convert.ToBoolean(null) gives false, so BillingPeriod
                 // ends up false rather than failing.
-                obj.BillingPeriod = Convert.ToBoolean(result != null ? result.ToString() : null);
+                setting.BillingPeriod = Convert.ToBoolean(result != null ? result.ToString() : null);
 
                 // Lieferdatum
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Lieferdatum", obj.ID });
-                obj.DeliveryDate = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Lieferdatum", setting.ID });
+                setting.DeliveryDate = result != null ? result.ToString() : null;
 
                 // Rechnungsnummer
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnungsnummer", obj.ID });
-                obj.InvoiceNo = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnungsnummer", setting.ID });
+                setting.InvoiceNo = result != null ? result.ToString() : null;
 
                 // Rechnungsdatum
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnungsdatum", obj.ID });
-                obj.InvoiceDate = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnungsdatum", setting.ID });
+                setting.InvoiceDate = result != null ? result.ToString() : null;
 
                 // Von
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Von", obj.ID });
-                obj.Start = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Von", setting.ID });
+                setting.Start = result != null ? result.ToString() : null;
 
                 // Bis
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bis", obj.ID });
-                obj.End = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bis", setting.ID });
+                setting.End = result != null ? result.ToString() : null;
 
                 // Fälligkeitsdatum
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Fälligkeitsdatum", obj.ID });
-                obj.DueDate = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Fälligkeitsdatum", setting.ID });
+                setting.DueDate = result != null ? result.ToString() : null;
 
                 // Bestellnummer
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bestellnummer", obj.ID });
-                obj.OrderNo = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bestellnummer", setting.ID });
+                setting.OrderNo = result != null ? result.ToString() : null;
 
                 // Bemerkung
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bemerkung", obj.ID });
-                obj.Note = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bemerkung", setting.ID });
+                setting.Note = result != null ? result.ToString() : null;
 
                 // Rechnung
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnung", obj.ID });
-                obj.InvoiceTable = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnung", setting.ID });
+                setting.InvoiceTable = result != null ? result.ToString() : null;
 
                 // Dokumentdatum
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Dokumentdatum", obj.ID });
-                obj.DocDate = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Dokumentdatum", setting.ID });
+                setting.DocDate = result != null ? result.ToString() : null;
 
                 // XRechnung_FK
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XRechnung_FK", obj.ID });
-                obj.Buyer = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XRechnung_FK", setting.ID });
+                setting.Buyer = result != null ? result.ToString() : null;
 
                 // Rechnungsempfänger
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnungsempfänger", obj.ID });
-                obj.Invoicee = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnungsempfänger", setting.ID });
+                setting.Invoicee = result != null ? result.ToString() : null;
 
 
 
@@ -282,55 +281,55 @@ namespace EvroTra.XRechnung.Common.Services
                 // delete alte XML keys
                 // Abrechnungszeitraum
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Abrechnungszeitraum", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Abrechnungszeitraum", setting.ID });
 
                 // Lieferdatum
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Lieferdatum", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Lieferdatum", setting.ID });
 
                 // Rechnungsnummer
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnungsnummer", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnungsnummer", setting.ID });
 
                 // Rechnungsdatum
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnungsdatum", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnungsdatum", setting.ID });
 
                 // Von
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Von", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Von", setting.ID });
 
                 // Bis
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bis", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bis", setting.ID });
 
                 // Fälligkeitsdatum
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Fälligkeitsdatum", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Fälligkeitsdatum", setting.ID });
 
                 // Bestellnummer
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bestellnummer", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bestellnummer", setting.ID });
 
                 // Bemerkung
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bemerkung", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bemerkung", setting.ID });
 
                 // Rechnung
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnung", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnung", setting.ID });
 
                 // Dokumentdatum
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Dokumentdatum", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Dokumentdatum", setting.ID });
 
                 // XRechnung_FK
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XRechnung_FK", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XRechnung_FK", setting.ID });
 
                 // Rechnungsempfänger
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnungsempfänger", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Rechnungsempfänger", setting.ID });
 
 
 
@@ -339,68 +338,68 @@ namespace EvroTra.XRechnung.Common.Services
 
                 // Position
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Position", obj.ID });
-                obj.LineTable = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Position", setting.ID });
+                setting.LineTable = result != null ? result.ToString() : null;
 
                 // OrderBy
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "OrderBy", obj.ID });
-                obj.LineOrderBy = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "OrderBy", setting.ID });
+                setting.LineOrderBy = result != null ? result.ToString() : null;
 
                 // Sorting
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Sorting", obj.ID });
-                obj.LineSorting = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Sorting", setting.ID });
+                setting.LineSorting = result != null ? result.ToString() : null;
 
                 // XPosition_FK
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XPosition_FK", obj.ID });
-                obj.LineFK = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XPosition_FK", setting.ID });
+                setting.LineFK = result != null ? result.ToString() : null;
 
                 // Menge
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Menge", obj.ID });
-                obj.LineQuantity = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Menge", setting.ID });
+                setting.LineQuantity = result != null ? result.ToString() : null;
 
                 // Bezeichnung
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bezeichnung", obj.ID });
-                obj.LineName = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bezeichnung", setting.ID });
+                setting.LineName = result != null ? result.ToString() : null;
 
                 // Einzelpreis_NETTO
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Einzelpreis_NETTO", obj.ID });
-                obj.LineUnitPrice = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Einzelpreis_NETTO", setting.ID });
+                setting.LineUnitPrice = result != null ? result.ToString() : null;
 
                 // Artikel_Nr
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Artikel_Nr", obj.ID });
-                obj.LineItemNo = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Artikel_Nr", setting.ID });
+                setting.LineItemNo = result != null ? result.ToString() : null;
 
                 // Detailbeschreibung
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Detailbeschreibung", obj.ID });
-                obj.LineComment = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Detailbeschreibung", setting.ID });
+                setting.LineComment = result != null ? result.ToString() : null;
 
                 // USt
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "USt", obj.ID });
-                obj.LineTaxPercent = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "USt", setting.ID });
+                setting.LineTaxPercent = result != null ? result.ToString() : null;
 
                 // Nachlassprozent
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Nachlassprozent", obj.ID });
-                obj.LineChargePercentage = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Nachlassprozent", setting.ID });
+                setting.LineChargePercentage = result != null ? result.ToString() : null;
 
                 // Nachlassbetrag
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Nachlassbetrag", obj.ID });
-                obj.LineChargeAmount = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Nachlassbetrag", setting.ID });
+                setting.LineChargeAmount = result != null ? result.ToString() : null;
 
                 // Nachlassgrund
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Nachlassgrund", obj.ID });
-                obj.LineChargeReason = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Nachlassgrund", setting.ID });
+                setting.LineChargeReason = result != null ? result.ToString() : null;
 
 
 
@@ -411,55 +410,55 @@ namespace EvroTra.XRechnung.Common.Services
                 // Delete alte XML Keys
                 // Position
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Position", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Position", setting.ID });
 
                 // OrderBy
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "OrderBy", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "OrderBy", setting.ID });
 
                 // Sorting
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Sorting", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Sorting", setting.ID });
 
                 // XPosition_FK
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XPosition_FK", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XPosition_FK", setting.ID });
 
                 // Menge
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Menge", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Menge", setting.ID });
 
                 // Bezeichnung
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bezeichnung", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Bezeichnung", setting.ID });
 
                 // Einzelpreis_NETTO
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Einzelpreis_NETTO", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Einzelpreis_NETTO", setting.ID });
 
                 // Artikel_Nr
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Artikel_Nr", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Artikel_Nr", setting.ID });
 
                 // Detailbeschreibung
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Detailbeschreibung", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Detailbeschreibung", setting.ID });
 
                 // USt
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "USt", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "USt", setting.ID });
 
                 // Nachlassprozent
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Nachlassprozent", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Nachlassprozent", setting.ID });
 
                 // Nachlassbetrag
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Nachlassbetrag", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Nachlassbetrag", setting.ID });
 
                 // Nachlassgrund
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Nachlassgrund", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Nachlassgrund", setting.ID });
 
 
 
@@ -469,43 +468,43 @@ namespace EvroTra.XRechnung.Common.Services
 
                 // Zahlungsart
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Zahlungsart", obj.ID });
-                obj.PaymentMeans = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Zahlungsart", setting.ID });
+                setting.PaymentMeans = result != null ? result.ToString() : null;
 
                 // Währung
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Währung", obj.ID });
-                obj.Currency = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Währung", setting.ID });
+                setting.Currency = result != null ? result.ToString() : null;
 
                 // Kontoinhaber
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Kontoinhaber", obj.ID });
-                obj.AccountHolder = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Kontoinhaber", setting.ID });
+                setting.AccountHolder = result != null ? result.ToString() : null;
 
                 // Verwendungszweck
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Verwendungszweck", obj.ID });
-                obj.PaymentReference = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Verwendungszweck", setting.ID });
+                setting.PaymentReference = result != null ? result.ToString() : null;
 
                 // Zahlungsbedingungen
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Zahlungsbedingungen", obj.ID });
-                obj.PaymentTerms = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Zahlungsbedingungen", setting.ID });
+                setting.PaymentTerms = result != null ? result.ToString() : null;
 
                 // Vorauszahlung
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Vorauszahlung", obj.ID });
-                obj.PrepaidAmount = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Vorauszahlung", setting.ID });
+                setting.PrepaidAmount = result != null ? result.ToString() : null;
 
                 // Charge
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Charge", obj.ID });
-                obj.ChargeTable = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Charge", setting.ID });
+                setting.ChargeTable = result != null ? result.ToString() : null;
 
                 // Charge_FK
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Charge_FK", obj.ID });
-                obj.ChargeFK = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Charge_FK", setting.ID });
+                setting.ChargeFK = result != null ? result.ToString() : null;
 
 
 
@@ -519,35 +518,35 @@ namespace EvroTra.XRechnung.Common.Services
 
                 // Zahlungsart
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Zahlungsart", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Zahlungsart", setting.ID });
 
                 // Währung
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Währung", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Währung", setting.ID });
 
                 // Kontoinhaber
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Kontoinhaber", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Kontoinhaber", setting.ID });
 
                 // Verwendungszweck
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Verwendungszweck", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Verwendungszweck", setting.ID });
 
                 // Zahlungsbedingungen
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Zahlungsbedingungen", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Zahlungsbedingungen", setting.ID });
 
                 // Vorauszahlung
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Vorauszahlung", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Vorauszahlung", setting.ID });
 
                 // Charge
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Charge", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Charge", setting.ID });
 
                 // Charge_FK
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Charge_FK", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Charge_FK", setting.ID });
 
 
 
@@ -558,13 +557,13 @@ namespace EvroTra.XRechnung.Common.Services
 
                 // Projektkennung
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Projektkennung", obj.ID });
-                obj.SpecifiedProcuringProject = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Projektkennung", setting.ID });
+                setting.SpecifiedProcuringProject = result != null ? result.ToString() : null;
 
                 // Vertragsnummer
                 sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Vertragsnummer", obj.ID });
-                obj.ContractReferencedDocument = result != null ? result.ToString() : null;
+                result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Vertragsnummer", setting.ID });
+                setting.ContractReferencedDocument = result != null ? result.ToString() : null;
 
 
 
@@ -576,11 +575,11 @@ namespace EvroTra.XRechnung.Common.Services
                 // delete alte XML keys
                 // Projektkennung
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Projektkennung", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Projektkennung", setting.ID });
 
                 // Vertragsnummer
                 sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Vertragsnummer", obj.ID });
+                uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Vertragsnummer", setting.ID });
 
 
 
@@ -594,7 +593,7 @@ namespace EvroTra.XRechnung.Common.Services
 
                 // UpdateSetting stamps Version with the running assembly's version. The checks
                 // below compare against the stored one, kept in version.
-                UpdateSetting(obj);
+                UpdateSetting(setting);
 
                 Helper.CleanUserIni();
             }
@@ -603,10 +602,10 @@ namespace EvroTra.XRechnung.Common.Services
             {
                 try
                 {
-                    obj.ContactEntry = true;
-                    obj.PaymentMeans = "SEPACreditTransfer";
+                    setting.ContactEntry = true;
+                    setting.PaymentMeans = "SEPACreditTransfer";
 
-                    UpdateSetting(obj);
+                    UpdateSetting(setting);
                 }
                 catch { }
             }
@@ -617,14 +616,14 @@ namespace EvroTra.XRechnung.Common.Services
                 {
                     // Umsatzsteuer
                     sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                    result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Umsatzsteuer_ID", obj.ID });
-                    obj.UstIdNr = result != null ? result.ToString() : null;
+                    result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Umsatzsteuer_ID", setting.ID });
+                    setting.UstIdNr = result != null ? result.ToString() : null;
 
                     // Umsatzsteuer_ID
                     sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                    uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Umsatzsteuer_ID", obj.ID });
+                    uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "Umsatzsteuer_ID", setting.ID });
 
-                    UpdateSetting(obj);
+                    UpdateSetting(setting);
                 }
                 catch { }
             }
@@ -637,66 +636,65 @@ namespace EvroTra.XRechnung.Common.Services
                 {
                     // InvoiceTabelle
                     sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                    result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XRechnung", obj.ID });
-                    obj.InvoiceTable = result != null ? result.ToString() : null;
+                    result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XRechnung", setting.ID });
+                    setting.InvoiceTable = result != null ? result.ToString() : null;
 
                     // InvoiceLineTabelle
                     sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                    result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XPosition", obj.ID });
-                    obj.LineTable = result != null ? result.ToString() : null;
+                    result = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XPosition", setting.ID });
+                    setting.LineTable = result != null ? result.ToString() : null;
 
                     // XRechnung_XRechnung
                     sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                    uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XRechnung", obj.ID });
+                    uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XRechnung", setting.ID });
 
                     // XRechnung_XPosition
                     sqlCMD = $"DELETE FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                    uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XPosition", obj.ID });
+                    uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "XPosition", setting.ID });
 
-                    UpdateSetting(obj);
+                    UpdateSetting(setting);
 
                     sqlCMD = $"SELECT TOP 1 [DATECREATE] FROM [{table}] WHERE [ID] = @ID";
-                    result = uow.ExecuteScalar(sqlCMD, new string[] { "@ID" }, new object[] { obj.ID });
-                    obj.DATECREATE = result != null ? result.ToString() : null;
+                    result = uow.ExecuteScalar(sqlCMD, new string[] { "@ID" }, new object[] { setting.ID });
+                    setting.DATECREATE = result != null ? result.ToString() : null;
 
                     sqlCMD = $"SELECT TOP 1 [CREATEDBY] FROM [{table}] WHERE [ID] = @ID";
-                    result = uow.ExecuteScalar(sqlCMD, new string[] { "@ID" }, new object[] { obj.ID });
-                    obj.CREATEDBY = result != null ? result.ToString() : null;
+                    result = uow.ExecuteScalar(sqlCMD, new string[] { "@ID" }, new object[] { setting.ID });
+                    setting.CREATEDBY = result != null ? result.ToString() : null;
 
-                    UpdateSetting(obj);
+                    UpdateSetting(setting);
                 }
                 catch { }
             }
 
-            return obj;
+            return setting;
         }
 
         /// <summary>
         /// Saves a setting as key/value rows. It returns OK on success, or the user's Yes/No answer
         /// when a concurrent edit is detected.
         /// </summary>
-        public DialogResult UpdateSetting(XRechnung_Setting obj)
+        public DialogResult UpdateSetting(XRechnung_Setting setting)
         {
             // The creation stamp is set only once. Later saves keep the values that were loaded.
             // Dates are stored as text in the form "dd.MM.yyyy HH:mm".
-            obj.DATECREATE ??= DateTime.Now.ToString("dd.MM.yyyy HH:mm");
-            obj.CREATEDBY ??= uow.CurrentUser.Shortname;
+            setting.DATECREATE ??= DateTime.Now.ToString("dd.MM.yyyy HH:mm");
+            setting.CREATEDBY ??= uow.CurrentUser.Shortname;
 
-            obj.Version = Assembly.GetExecutingAssembly().GetName().Version;
-            obj.DATEMODIFIED = DateTime.Now.ToString("dd.MM.yyyy HH:mm");
-            obj.MODIFIEDBY = uow.CurrentUser.Shortname;
+            setting.Version = Assembly.GetExecutingAssembly().GetName().Version;
+            setting.DATEMODIFIED = DateTime.Now.ToString("dd.MM.yyyy HH:mm");
+            setting.MODIFIEDBY = uow.CurrentUser.Shortname;
 
-            System.Type objType = obj.GetType();
             // 'Item' is how an indexer shows up in reflection. Reading it with GetValue and no
             // index arguments would throw. 'Error' is excluded as well, so it is never stored.
-            var ignor = new List<string> { "Error", "Item" };
-            var properties = objType.GetProperties().Where(w => !ignor.Contains(w.Name));
+            var ignored = new List<string> { "Error", "Item" };
+            var properties = setting.GetType().GetProperties().Where(w => !ignored.Contains(w.Name));
             int batch = 0;
 
             // ID 0 means the setting has not been stored yet.
-            if (obj.ID == 0)
+            if (setting.ID == 0)
             {
-                List<string> strings = new List<string>();
+                List<string> valueRows = new List<string>();
                 List<string> parameter = new List<string>();
                 List<object> values = new List<object>();
 
@@ -704,12 +702,12 @@ namespace EvroTra.XRechnung.Common.Services
 
                 // The parent 'Name' row has to be inserted first, because SCOPE_IDENTITY gives the
                 // ID that every child row uses as its MAINID.
-                object bob = uow.ExecuteScalar(sqlCMD + " (@MAINID, @KEY, @VALUE); SELECT SCOPE_IDENTITY();", new string[] { "@MAINID", "@KEY", "@VALUE" }, new object[] { 0, "Name", obj.Name });
+                object mainId = uow.ExecuteScalar(sqlCMD + " (@MAINID, @KEY, @VALUE); SELECT SCOPE_IDENTITY();", new string[] { "@MAINID", "@KEY", "@VALUE" }, new object[] { 0, "Name", setting.Name });
 
                 foreach (var prop in properties)
                 {
                     string name = prop.Name;
-                    object val = prop.GetValue(obj);
+                    object val = prop.GetValue(setting);
                     // Null and empty values get no row. GetSetting then leaves those properties at
                     // their defaults.
                     if (!string.IsNullOrEmpty(val?.ToString()))
@@ -718,7 +716,7 @@ namespace EvroTra.XRechnung.Common.Services
                         // one multi-row INSERT. For example, two values give "(@MAINID0, @KEY0,
                         // @VALUE0 ), (@MAINID1, @KEY1, @VALUE1 )".
                         parameter.Add($"@MAINID{batch}");
-                        values.Add(bob);
+                        values.Add(mainId);
 
                         parameter.Add($"@KEY{batch}");
                         values.Add(name);
@@ -726,33 +724,33 @@ namespace EvroTra.XRechnung.Common.Services
                         parameter.Add($"@VALUE{batch}");
                         values.Add(val.ToString());
 
-                        strings.Add($"(@MAINID{batch}, @KEY{batch}, @VALUE{batch} )");
+                        valueRows.Add($"(@MAINID{batch}, @KEY{batch}, @VALUE{batch} )");
 
                         batch++;
                     }
                 }
 
-                uow.ExecuteScalar(sqlCMD + " " + string.Join(", ", strings), parameter.ToArray(), values.ToArray());
+                uow.ExecuteScalar(sqlCMD + " " + string.Join(", ", valueRows), parameter.ToArray(), values.ToArray());
 
                 // The ID is set only after the children are written. Until then the object still
                 // takes the insert path.
-                obj.ID = Convert.ToInt32(bob);
+                setting.ID = Convert.ToInt32(mainId);
             }
             else
             {
-                // obj.ID is an int, so putting it straight into the SQL text only ever adds
+                // setting.ID is an int, so putting it straight into the SQL text only ever adds
                 // digits.
-                var sqlCmd = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = 'OptimisticLockField' AND [MAINID] = {obj.ID}";
+                var sqlCmd = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = 'OptimisticLockField' AND [MAINID] = {setting.ID}";
 
-                var objects = uow.ExecuteScalar(sqlCmd);
+                var storedLockField = uow.ExecuteScalar(sqlCmd);
 
                 // Optimistic lock check. The stored counter must still equal the one that was
                 // loaded. A missing lock row converts to 0, which matches a new object's 0.
-                if (obj.OptimisticLockField == Convert.ToInt32(objects))
+                if (setting.OptimisticLockField == Convert.ToInt32(storedLockField))
                 {
                     // The counter is raised before the loop, so the loop writes the new value
                     // together with the other properties.
-                    obj.OptimisticLockField++;
+                    setting.OptimisticLockField++;
 
                     List<string> parameter = new List<string>();
                     List<object> values = new List<object>();
@@ -760,7 +758,7 @@ namespace EvroTra.XRechnung.Common.Services
                     foreach (var prop in properties)
                     {
                         string name = prop.Name;
-                        object val = prop.GetValue(obj);
+                        object val = prop.GetValue(setting);
 
                         parameter.Add($"@VALUE");
                         // An empty value is stored as NULL instead of deleting the row.
@@ -772,13 +770,13 @@ namespace EvroTra.XRechnung.Common.Services
                         values.Add(name);
 
                         parameter.Add($"@MAINID");
-                        values.Add(obj.ID);
+                        values.Add(setting.ID);
 
-                        var result = uow.ExecuteNonQuery($"UPDATE [{table}] SET [VALUE] = @VALUE WHERE [KEY] = @KEY AND [MAINID] = @MAINID", parameter.ToArray(), values.ToArray());
+                        var rowsAffected = uow.ExecuteNonQuery($"UPDATE [{table}] SET [VALUE] = @VALUE WHERE [KEY] = @KEY AND [MAINID] = @MAINID", parameter.ToArray(), values.ToArray());
                         // An UPDATE that touched no row means the key did not exist yet. It is
                         // inserted only when there is a value, so empty properties never create
                         // rows.
-                        if (result == 0 && !string.IsNullOrEmpty(val?.ToString()))
+                        if (rowsAffected == 0 && !string.IsNullOrEmpty(val?.ToString()))
                         {
                             string sqlCMD = $"INSERT INTO [{table}] ([MAINID], [KEY], [VALUE]) VALUES ";
                             uow.ExecuteNonQuery(sqlCMD + "(@MAINID, @KEY, @VALUE)", parameter.ToArray(), values.ToArray());
@@ -794,7 +792,7 @@ namespace EvroTra.XRechnung.Common.Services
                 {
                     // Looks up who saved last, so the user can be told whose change won.
                     var sqlCMD = $"SELECT TOP 1 [VALUE] FROM [{table}] WHERE [KEY] = @KEY AND [MAINID] = @MAINID";
-                    object ergebnis = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "MODIFIEDBY", obj.ID });
+                    object ergebnis = uow.ExecuteScalar(sqlCMD, new string[] { "@KEY", "@MAINID" }, new object[] { "MODIFIEDBY", setting.ID });
                     string meldung = $"Dieser Datensatz wurde seit Beginn der Bearbeitung von '{ergebnis}' geändert und konnte daher nicht in die Datenbank zurückgeschrieben werden." + Environment.NewLine + "Ihre Änderungen müssen verworfen werden, damit Sie den Datensatz verlassen können." + Environment.NewLine + Environment.NewLine + "Sollen Ihre Änderungen jetzt verworfen werden?";
 
                     return MessageBoxHandler.WarningShowYesNo(meldung, "E-Rechnung");
@@ -807,10 +805,10 @@ namespace EvroTra.XRechnung.Common.Services
         /// <summary>
         /// Removes the parent row and all its child rows in one statement.
         /// </summary>
-        public void DeleteSetting(XRechnung_Setting obj)
+        public void DeleteSetting(XRechnung_Setting setting)
         {
             var sqlCMD = $"DELETE FROM [{table}] WHERE [ID] = @ID OR [MAINID] = @ID";
-            uow.ExecuteScalar(sqlCMD, new string[] { "@ID" }, new object[] { obj.ID });
+            uow.ExecuteScalar(sqlCMD, new string[] { "@ID" }, new object[] { setting.ID });
         }
 
         #region Helper
@@ -835,10 +833,10 @@ namespace EvroTra.XRechnung.Common.Services
             {
                 Cobra.Common.UnitOfWorkManagement.CobraUnitOfWork uow = Cobra.Common.CobraMain.UnitOfWorkProvider.UnitOfWorkUserDB;
                 string sql = "SELECT COUNT(*) FROM [ContactTypes] WHERE [DisplayName] = @DisplayName OR [ShortName] = @ShortName";
-                var i = (int)uow.ExecuteScalar(sql, new string[] { "@DisplayName", "@ShortName" }, new string[] { displayName, shortName });
+                var count = (int)uow.ExecuteScalar(sql, new string[] { "@DisplayName", "@ShortName" }, new string[] { displayName, shortName });
 
                 // Inserted as a non-system type that is enabled.
-                if (i == 0)
+                if (count == 0)
                 {
                     sql = "INSERT INTO [ContactTypes] " +
                         "([DisplayName] " +
