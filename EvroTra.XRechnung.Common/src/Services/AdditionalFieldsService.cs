@@ -36,26 +36,26 @@ public class AdditionalFieldsService
     /// </summary>
     internal bool CheckFields(XRechnung_Setting setting)
     {
-        List<string> notFounded = new List<string>();
-        List<JsonField> cFields = this.ConvertJson(setting.ContactFields);
+        List<string> notFound = new List<string>();
+        List<JsonField> contactFields = this.ConvertJson(setting.ContactFields);
 
         IDatabaseSchema schema = CobraMain.Container.ResolveType<IDatabaseSchema>();
         TableInfo table = schema.GetTableByName("CONTACTS");
 
-        foreach (JsonField field in cFields)
+        foreach (JsonField field in contactFields)
         {
-            FieldInfo item = schema.GetFieldByLogicalName(table, field.Name);
-            if (item == null)
+            FieldInfo fieldInfo = schema.GetFieldByLogicalName(table, field.Name);
+            if (fieldInfo == null)
             {
                 // Entries are formatted as "[name] = value" so the warning shows what was
                 // configured for each missing field.
-                notFounded.Add($"[{field.Name}] = {field.Value}");
+                notFound.Add($"[{field.Name}] = {field.Value}");
             }
         }
 
-        if (notFounded.Any())
+        if (notFound.Any())
         {
-            string text = "Weitere Felder (" + table.DisplayName + ") wurden nicht gefunden:" + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, notFounded);
+            string text = "Weitere Felder (" + table.DisplayName + ") wurden nicht gefunden:" + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, notFound);
             MessageBoxHandler.Warning(text, "E-Rechnung");
             return false;
         }
@@ -69,8 +69,8 @@ public class AdditionalFieldsService
     /// </summary>
     public List<JsonField> ConvertJson(string json)
     {
-        List<JsonField>? cFields = JsonConvert.DeserializeObject<List<JsonField>>(json ?? "");
-        return cFields ?? new List<JsonField>();
+        List<JsonField>? fields = JsonConvert.DeserializeObject<List<JsonField>>(json ?? "");
+        return fields ?? new List<JsonField>();
     }
 
     /// <summary>
@@ -81,29 +81,27 @@ public class AdditionalFieldsService
     {
         CobraUnitOfWork unitOfWork = CobraMain.UnitOfWorkProvider.DefaultUnitOfWork;
 
-        List<JsonField> cFields = this.ConvertJson(setting.ContactFields);
+        List<JsonField> contactFields = this.ConvertJson(setting.ContactFields);
 
         IDatabaseSchema schema = CobraMain.Container.ResolveType<IDatabaseSchema>();
-        foreach (JsonField field in cFields)
+        foreach (JsonField field in contactFields)
         {
             try
             {
-                FieldInfo db = schema.GetFieldByLogicalName(contact.GetTableDefintion(null).LogicalName, field.Name);
+                FieldInfo fieldInfo = schema.GetFieldByLogicalName(contact.GetTableDefintion(null).LogicalName, field.Name);
 
-                FieldDefinition definiton = FieldDefinition.GetFieldDefinitionFromType(db.Definition.FieldType);
-                string convert = this.Convert(field.Value, setting, desc, data);
-                object convert2 = this.ConvertToDbType(convert, definiton.SqlType);
+                FieldDefinition definition = FieldDefinition.GetFieldDefinitionFromType(fieldInfo.Definition.FieldType);
+                string text = this.Convert(field.Value, setting, desc, data);
+                object dbValue = this.ConvertToDbType(text, definition.SqlType);
 
-                int id = 0;
                 // A field with a parent field holds a reference, so an integer result is replaced
                 // by the referenced record from the parent table before it is set.
-                if (db.ParentField != null && convert2 is int id1)
+                if (fieldInfo.ParentField != null && dbValue is int id)
                 {
-                    id = id1;
-                    convert2 = Helper.GetRecord(db.ParentField.Table.LogicalName, id);
+                    dbValue = Helper.GetRecord(fieldInfo.ParentField.Table.LogicalName, id);
                 }
 
-                contact.SetMemberValue(field.Name, convert2);
+                contact.SetMemberValue(field.Name, dbValue);
             }
             catch (Exception e)
             {
@@ -130,21 +128,20 @@ public class AdditionalFieldsService
             List<Placeholder> items = new List<Placeholder>();
             TemplateHandler.AddDefault(items, setting, desc);
 
-            foreach (Match item in matches)
+            foreach (Match match in matches)
             {
-                Placeholder placeholder = PlaceholderConverter.GetPlaceholder(item.Value, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
-                items.Add(placeholder);
+                items.Add(PlaceholderConverter.GetPlaceholder(match.Value, data, setting.InvoiceTable, setting.Buyer, setting.LineTable));
             }
 
             // Keeps only placeholders of type Adresses, XRechnung or Default; every other type is
             // left unreplaced in the text.
             items = items.Where((Placeholder w) => !(w.Type != Type.Adresses && w.Type != Type.XRechnung) || w.Type == Type.Default)
                 .ToList();
-            foreach (Placeholder item2 in items)
+            foreach (Placeholder placeholder in items)
             {
                 // A placeholder with a null value is replaced by nothing, so its text is removed
                 // from the result.
-                value = value.Replace(item2.Text, item2.Value?.ToString());
+                value = value.Replace(placeholder.Text, placeholder.Value?.ToString());
             }
         }
 
@@ -178,7 +175,7 @@ public class AdditionalFieldsService
                 DateTime.TryParse(value, new CultureInfo("de-DE"), DateTimeStyles.None, out DateTime dateTime);
                 if (dateTime == DateTime.MinValue)
                 {
-                    return (System.DateTime?)null;
+                    return null;
                 }
 
                 return dateTime;
@@ -199,9 +196,9 @@ public class AdditionalFieldsService
         return value;
     }
 
-    public void Show(string x)
+    public void Show(string text)
     {
-        MessageBoxHandler.Show(x, "E-Rechnung");
+        MessageBoxHandler.Show(text, "E-Rechnung");
     }
 
     public List<string> ShowSelectionList(string selectionList)
@@ -209,9 +206,9 @@ public class AdditionalFieldsService
         List<string> list = new List<string>();
         if (!string.IsNullOrWhiteSpace(selectionList))
         {
-            ISelectionListManager slm = CobraMain.Container.ResolveType<ISelectionListManager>();
+            ISelectionListManager selectionListManager = CobraMain.Container.ResolveType<ISelectionListManager>();
 
-            IEnumerable<Cobra.Common.SelectionListManager.BusinessObjects.SelectionListEntry> result = slm.GetSelectionListEntries(selectionList, null, 0, 0, false);
+            IEnumerable<Cobra.Common.SelectionListManager.BusinessObjects.SelectionListEntry> result = selectionListManager.GetSelectionListEntries(selectionList, null, 0, 0, false);
             list = result.Select((Cobra.Common.SelectionListManager.BusinessObjects.SelectionListEntry s) => s.LongText).ToList();
         }
 
@@ -241,10 +238,10 @@ public class AdditionalFieldsService
             if (!string.IsNullOrEmpty(table))
             {
                 IDatabaseSchema schema = CobraMain.Container.ResolveType<IDatabaseSchema>();
-                TableInfo tableByLogicalName = schema.GetTableByLogicalName(table);
-                if (tableByLogicalName != null)
+                TableInfo tableInfo = schema.GetTableByLogicalName(table);
+                if (tableInfo != null)
                 {
-                    List<FieldInfo> fields = (from w in tableByLogicalName.FieldCollection
+                    List<FieldInfo> fields = (from w in tableInfo.FieldCollection
                                               where fieldTypes.Any((FieldType a) => a == w.Type)
                                               orderby w.DisplayName
                                               select w).ToList();
@@ -252,31 +249,31 @@ public class AdditionalFieldsService
                     {
                         // Fields whose display name contains the filter are appended regardless of
                         // type; Except keeps fields already selected from being added twice.
-                        List<FieldInfo>? list3 = (from w in tableByLogicalName.FieldCollection
+                        List<FieldInfo>? byName = (from w in tableInfo.FieldCollection
                                                   where w.DisplayName.Contains(filter)
                                                   orderby w.DisplayName
                                                   select w).ToList();
-                        fields.AddRange(list3?.Except(fields) ?? []);
+                        fields.AddRange(byName?.Except(fields) ?? []);
                     }
 
-                    foreach (var w in fields)
+                    foreach (var field in fields)
                     {
-                        FieldDefinition definition = FieldDefinition.GetFieldDefinitionFromType(w.Definition.FieldType);
+                        FieldDefinition definition = FieldDefinition.GetFieldDefinitionFromType(field.Definition.FieldType);
                         IColumnFormatter formatter = CobraMain.Container.ResolveType<IColumnFormatter>();
-                        string format = formatter.GetDotNetFormat(w.FormatMask);
+                        string format = formatter.GetDotNetFormat(field.FormatMask);
 
                         var item = new ComboBoxItem
                         {
-                            Display = w.DisplayName + " [" + w.Table.LogicalName + "." + ((!w.LogicalName.EndsWith("}1")) ? (w.LogicalName ?? "") : "Virtuell") + "]",
-                            Value = w.LogicalName,
+                            Display = field.DisplayName + " [" + field.Table.LogicalName + "." + ((!field.LogicalName.EndsWith("}1")) ? (field.LogicalName ?? "") : "Virtuell") + "]",
+                            Value = field.LogicalName,
                             SqlType = definition.SqlType.ToString(),
                             Mask = format,
-                            Size = w.Size,
-                            SelectionList = w.SelectionList == "$Empty$" ? null : w.SelectionList == "$Empty$" ? null : w.SelectionList,
+                            Size = field.Size,
+                            SelectionList = field.SelectionList == "$Empty$" ? null : field.SelectionList == "$Empty$" ? null : field.SelectionList,
                         };
                         // Logical names ending in "}1" are treated as virtual. They are listed
                         // only when virtuell is true, with "Virtuell" shown instead of the name.
-                        bool notVirtuell = !w.LogicalName.EndsWith("}1");
+                        bool notVirtuell = !field.LogicalName.EndsWith("}1");
 
                         if (virtuell || notVirtuell)
                         {
@@ -300,7 +297,7 @@ public class AdditionalFieldsService
     /// </summary>
     public List<ComboBoxItem> GetUserList()
     {
-        List<ComboBoxItem> items = new List<ComboBoxItem>
+        return new List<ComboBoxItem>
         {
             new()
             {Display = "Aktuelles Datum + X", Value = "{+3}", SqlType = "DateTime"},
@@ -325,7 +322,5 @@ public class AdditionalFieldsService
                 SqlType = "UnicodeString"
             },
         };
-
-        return items;
     }
 }
