@@ -28,13 +28,13 @@ public class ButtonCommandService
         string table = cv?.DataSourceTable.LogicalName;
         string displayName = cv?.DataSourceTable.DisplayName;
 
-        SqlService s = new SqlService();
-        List<ComboBoxItem> formates = s.GetFormate("");
+        SqlService sqlService = new SqlService();
+        List<ComboBoxItem> formates = sqlService.GetFormate("");
         ComboBoxItem? format = formates.FirstOrDefault(f => f.Value == formatId);
 
         if (format != null)
         {
-            XRechnung_Setting setting = s.GetSetting(formatId);
+            XRechnung_Setting setting = sqlService.GetSetting(formatId);
 
             // The record's table must equal the format's invoice table, otherwise the format does
             // not apply to it.

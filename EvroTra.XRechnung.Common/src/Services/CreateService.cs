@@ -91,10 +91,10 @@ public class CreateService
 	/// </summary>
 	public bool IsSettingValid(XRechnung_Setting setting)
 	{
-		if (Helper.IsModelValid(setting, out var list) == false)
+		if (Helper.IsModelValid(setting, out var results) == false)
 		{
 			var message = "Es sind noch nicht alle erforderlichen Felder korrekt ausgefüllt: " + Environment.NewLine +
-						  Environment.NewLine + string.Join(Environment.NewLine, list.Select(s => s.ErrorMessage));
+						  Environment.NewLine + string.Join(Environment.NewLine, results.Select(s => s.ErrorMessage));
 
 			MessageBoxHandler.Warning(message, "E-Rechnung");
 			return false;
@@ -105,8 +105,7 @@ public class CreateService
 
 	public bool CheckAdditionalFields(XRechnung_Setting setting)
 	{
-        var service = new AdditionalFieldsService();
-		return service.CheckFields(setting);
+		return new AdditionalFieldsService().CheckFields(setting);
 	}
 
     /// <summary>
@@ -116,8 +115,8 @@ public class CreateService
     /// </summary>
     public bool TemplateExists(XRechnung_Setting setting)
 	{
-        var di = new DirectoryInfo(_systemPath);
-        var parent = di.Parent.FullName;
+        var systemDirectory = new DirectoryInfo(_systemPath);
+        var parent = systemDirectory.Parent.FullName;
 
 		var main = setting.Template1?.Trim();
 		if (!string.IsNullOrEmpty(main))
@@ -159,31 +158,31 @@ public class CreateService
 		setting.Template1 = main;
 		setting.Template2 = sub;
 
-		var lost = ValidateTemplate(setting.Template1, setting.Template2, setting.InvoiceTable, setting.LineTable, setting.ChargeTable);
-		if (lost.Any())
+		var unknownPlaceholders = ValidateTemplate(setting.Template1, setting.Template2, setting.InvoiceTable, setting.LineTable, setting.ChargeTable);
+		if (unknownPlaceholders.Any())
 		{
 			var message = "Die folgenden Platzhalter aus der Word-Vorlage existieren nicht:";
-			if (lost.Count == 1)
+			if (unknownPlaceholders.Count == 1)
 			{
 				message = "Der folgende Platzhalter aus der Word-Vorlage existiert nicht:";
 			}
 
-			message = message + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, lost);
+			message = message + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, unknownPlaceholders);
 
 			MessageBoxHandler.Warning(message, "E-Rechnung");
 			return false;
 		}
 
-		var lost2 = CheckSubtable(setting.Template1, setting.LineTable, setting.ChargeTable);
-		if (lost2.Any())
+		var missingTablePlaceholders = CheckSubtable(setting.Template1, setting.LineTable, setting.ChargeTable);
+		if (missingTablePlaceholders.Any())
 		{
 			var message = "Die folgenden Platzhalter fehlen in der Hauptvorlage:";
-			if (lost2.Count == 1)
+			if (missingTablePlaceholders.Count == 1)
 			{
 				message = "Der folgende Platzhalter fehlt in der Hauptvorlage:";
 			}
 
-			message = message + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, lost2);
+			message = message + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, missingTablePlaceholders);
 
 			MessageBoxHandler.Warning(message, "E-Rechnung");
 			return false;
@@ -201,21 +200,21 @@ public class CreateService
 	{
 		var result = new List<string>();
 
-		var holder1 = TemplateHandler.GetPlaceHolder(main, TemplateHandler.Part.MainDocument);
-		var connection = CobraMain.Container.ResolveType<IDatabaseSchema>();
+		var mainPlaceholders = TemplateHandler.GetPlaceHolder(main, TemplateHandler.Part.MainDocument);
+		var schema = CobraMain.Container.ResolveType<IDatabaseSchema>();
 
-		var table = connection.GetTableByName(lineTable);
-		if (table != null && !holder1.Contains($"{{{table.DisplayName}}}"))
+		var table = schema.GetTableByName(lineTable);
+		if (table != null && !mainPlaceholders.Contains($"{{{table.DisplayName}}}"))
 		{
 			result.Add($"{{{table.DisplayName}}}");
 		}
 
 		if (!string.IsNullOrEmpty(chargeTable))
 		{
-			var table2 = connection.GetTableByName(chargeTable);
-			if (table2 != null && !holder1.Contains($"{{{table2.DisplayName}}}"))
+			var chargeTableInfo = schema.GetTableByName(chargeTable);
+			if (chargeTableInfo != null && !mainPlaceholders.Contains($"{{{chargeTableInfo.DisplayName}}}"))
 			{
-				result.Add($"{{{table2.DisplayName}}}");
+				result.Add($"{{{chargeTableInfo.DisplayName}}}");
 			}
 		}
 
@@ -232,13 +231,13 @@ public class CreateService
 	{
 		var dynamicTables = new List<string> { "ADDRESSES", rechnung };
 
-		var connection = CobraMain.Container.ResolveType<IDatabaseSchema>();
-		var table = connection.GetTableByName(position);
+		var schema = CobraMain.Container.ResolveType<IDatabaseSchema>();
+		var table = schema.GetTableByName(position);
 
 		// Get all Word Placeholder from Template 
-		var holder1 = TemplateHandler.GetPlaceHolder(main, TemplateHandler.Part.MainDocument);
-		var holder2 = TemplateHandler.GetPlaceHolder(sub, TemplateHandler.Part.SubDocument);
-		var complete = holder1.Concat(holder2).ToList();
+		var mainPlaceholders = TemplateHandler.GetPlaceHolder(main, TemplateHandler.Part.MainDocument);
+		var subPlaceholders = TemplateHandler.GetPlaceHolder(sub, TemplateHandler.Part.SubDocument);
+		var complete = mainPlaceholders.Concat(subPlaceholders).ToList();
 
 
 		// Ger all PlaceHolder from Database
@@ -256,7 +255,7 @@ public class CreateService
 		if (!string.IsNullOrEmpty(charge))
 		{
 			// Add table placeholder to the known ones
-			table = connection.GetTableByName(charge);
+			table = schema.GetTableByName(charge);
 			if (table != null)
 			{
 				knownHolder = knownHolder.Concat(new[] { $"{{{table.DisplayName}}}" }).ToArray();
@@ -273,7 +272,7 @@ public class CreateService
 			if (fieldName.Contains("."))
 			{
 				var fieldArray = fieldName.Split('.');
-				table = connection.GetTableByName(fieldArray[0]);
+				table = schema.GetTableByName(fieldArray[0]);
 				if (table != null)
 				{
 					if (dynamicTables.Contains(table.LogicalName))
@@ -331,8 +330,7 @@ public class CreateService
 
         // The same placeholder can appear in both templates or fail at several segments, so
         // duplicates are removed before the count picks the singular or plural message.
-        var result = lostPlaceHolder.Distinct().ToList();
-		return result;
+        return lostPlaceHolder.Distinct().ToList();
 	}
 
 	/// <summary>
@@ -362,8 +360,8 @@ public class CreateService
 				return false;
 			}
 
-			var setting2 = controller.GetSettings();
-			var root = GetRoot(setting2.ProviderSettings);
+			var dmsSettings = controller.GetSettings();
+			var root = GetRoot(dmsSettings.ProviderSettings);
 			if (string.IsNullOrEmpty(root))
 			{
 				var message = @"Es wurde noch kein <a href=""https://admin.help.example/docs/dokumentenverwaltung/dokuverwalt#einstellungen"">Stammverzeichnis</a> für die Dokumentenverwaltung ausgewählt.";
@@ -382,12 +380,12 @@ public class CreateService
 	/// </summary>
 	private string GetRoot(string providerSettings)
 	{
-		var x = new XmlDocument();
-		x.LoadXml(providerSettings);
+		var document = new XmlDocument();
+		document.LoadXml(providerSettings);
 
-        var result = x.SelectSingleNode("//RootPath");
+        var rootNode = document.SelectSingleNode("//RootPath");
 
-		return result != null ? result.InnerText : null;
+		return rootNode != null ? rootNode.InnerText : null;
 	}
 
 	/// <summary>
@@ -407,13 +405,13 @@ public class CreateService
 			var datasources = CobraMain.Container.ResolveType<IDatabaseController>().DataSources.Where(x =>
 				x.TableName == setting.InvoiceTable && x.DataSourceId == dataSource.DataSourceId);
 			
-			var x = CobraMain.Container.ResolveType<ICurrentViewData>();
+			var currentView = CobraMain.Container.ResolveType<ICurrentViewData>();
 			foreach (var item in datasources)
 			{
-				x.Bind(item.DataSourceId);
+				currentView.Bind(item.DataSourceId);
 				// Only positive integer ids are used, and an id bound by several data sources
 				// appears once.
-				if (x.CurrentId is int id)
+				if (currentView.CurrentId is int id)
 				{
 					if (id > 0)
 					{
@@ -505,12 +503,12 @@ public class CreateService
     /// Returns null when no format is given, the setting is missing, or a check fails after its
     /// warning; otherwise returns the record list.
     /// </summary>
-    public List<ComboBoxItem> GetViewFormat(string Format, Type type)
+    public List<ComboBoxItem> GetViewFormat(string format, Type type)
 	{
-		if (!string.IsNullOrEmpty(Format))
+		if (!string.IsNullOrEmpty(format))
 		{
 			var service = new SqlService();
-			var setting = service.GetSetting(Format);
+			var setting = service.GetSetting(format);
 			if (setting != null)
 			{
 				if (!string.IsNullOrEmpty(setting.InvoiceTable))
@@ -519,8 +517,7 @@ public class CreateService
 					{
 						if (!string.IsNullOrEmpty(setting.DocDate))
 						{
-							var result = GetRecords(setting, type);
-                            return result;
+							return GetRecords(setting, type);
 						}
 						else
 						{
@@ -559,9 +556,9 @@ public class CreateService
 			return true;
 
 		var filterRechnung = CriteriaOperator.Parse(setting.Filter);
-		var filterRecored = CriteriaOperator.Parse("ID = ?", datensatz);
+		var filterRecord = CriteriaOperator.Parse("ID = ?", datensatz);
 
-		var filter = CriteriaOperator.And(filterRechnung, filterRecored);
+		var filter = CriteriaOperator.And(filterRechnung, filterRecord);
 
 		IDatabaseController controller = CobraMain.Container.ResolveType<IDatabaseController>();
 		IEnumerable<ReadOnlyDynamicClass> rows = controller.FindRecords(CobraDatabaseType.CurrentConnection, setting.InvoiceTable, filter);
@@ -569,8 +566,8 @@ public class CreateService
 		{
 			// Shows the filter as readable text built from the table's filter fields, not the raw
 			// criteria string.
-			var filter2 = ConvertFilter(setting.InvoiceTable, setting.Filter);
-            var message = "Dieser Datensatz entspricht nicht Ihren Filterkriterien." + Environment.NewLine + Environment.NewLine + filter2;
+			var filterText = ConvertFilter(setting.InvoiceTable, setting.Filter);
+            var message = "Dieser Datensatz entspricht nicht Ihren Filterkriterien." + Environment.NewLine + Environment.NewLine + filterText;
 
             MessageBoxHandler.Info(message, "E-Rechnung");
 			return false;
@@ -590,14 +587,14 @@ public class CreateService
 
 	public string GetCurrentTableCaption()
 	{
-		var x = CobraMain.Container.ResolveType<IRibbonContextController>().Current.Commands.FirstOrDefault(c => c.CommandName == "TableDesciptionCommand") as ICobraCommandButton;
-		return x?.Caption;
+		var command = CobraMain.Container.ResolveType<IRibbonContextController>().Current.Commands.FirstOrDefault(c => c.CommandName == "TableDesciptionCommand") as ICobraCommandButton;
+		return command?.Caption;
 	}
 
 	public string GetCurrentDisplay(ICobraDataSource dataSource)
 	{
-		var dynate = Helper.GetRecord(dataSource.TableName, (int) dataSource.RecordId);
-		return dynate?.GetDisplayNameForScope(DisplayFormatScope.Document);
+		var record = Helper.GetRecord(dataSource.TableName, (int) dataSource.RecordId);
+		return record?.GetDisplayNameForScope(DisplayFormatScope.Document);
 	}
 
 	/// <summary>
@@ -605,8 +602,7 @@ public class CreateService
 	/// </summary>
 	public int GetCurrentId(ICobraDataSource dataSource)
 	{
-		int id = (int) dataSource.RecordId;
-		return id;
+		return (int) dataSource.RecordId;
 	}
 
 	/// <summary>
@@ -614,24 +610,24 @@ public class CreateService
 	/// </summary>
 	public bool CheckIsoFormat()
 	{
-        dynamic zipShow = CobraMain.Container.ResolveType<IZipViewController>();
-        ZipCountryMode mode = zipShow.ZipController.CurrentConfiguration.ClientSettings.CountryMode;
+        dynamic zipViewController = CobraMain.Container.ResolveType<IZipViewController>();
+        ZipCountryMode mode = zipViewController.ZipController.CurrentConfiguration.ClientSettings.CountryMode;
         if (mode == ZipCountryMode.Country2Letter)
         {
             return true;
         }
 
-        var text = mode.ToString();
+        var modeName = mode.ToString();
         if (mode == ZipCountryMode.CountryCodeVehicle || mode == ZipCountryMode.CountryCode)
         {
-            text = "KFZ-Ländercodes";
+            modeName = "KFZ-Ländercodes";
         }
         else if (mode == ZipCountryMode.Country3Letter)
         {
-            text = "ISO 3166-1 alpha-3";
+            modeName = "ISO 3166-1 alpha-3";
         }
 
-        string message = $"Für die E-Rechnung wird der Ländercode im <a href=\"https://einvoice.help.example/docs/ErsteHilfe#iso-3166-alpha-2-einstellen-und-reorganisieren\">ISO 3166-1 alpha-2</a> (2-stellig) benötigt." + Environment.NewLine + "Aktuelle Einstellung: " + text;
+        string message = $"Für die E-Rechnung wird der Ländercode im <a href=\"https://einvoice.help.example/docs/ErsteHilfe#iso-3166-alpha-2-einstellen-und-reorganisieren\">ISO 3166-1 alpha-2</a> (2-stellig) benötigt." + Environment.NewLine + "Aktuelle Einstellung: " + modeName;
 
         MessageBoxHandler.WarningHtml(message, "E-Rechnung");
         return false;
