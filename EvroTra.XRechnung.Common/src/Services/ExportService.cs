@@ -89,25 +89,25 @@ namespace EvroTra.XRechnung.Common.Services
         {
             // Shows every validation message at once, so the user sees all the missing fields
             // together.
-            bool b = Helper.IsModelValid(setting, out var results);
-            if (!b)
+            bool isValid = Helper.IsModelValid(setting, out var results);
+            if (!isValid)
             {
                 var message = $"Es sind noch nicht alle erforderlichen Felder korrekt ausgefüllt: {Environment.NewLine}{Environment.NewLine}{string.Join(Environment.NewLine, results.Select(s => s.ErrorMessage))}";
                 MessageBoxHandler.Warning(message, $"E-Rechnung");
             }
-            return b;
+            return isValid;
         }
 
         public bool Export(string zipFileName)
         {
             MessageBoxHandler.ShowSplashScreen();
             var controller = CobraMain.Container.ResolveType<IDmsController>();
-            var UOW = CobraMain.UnitOfWorkProvider.DefaultUnitOfWork;
-            var XPClassInfo = UOW.GetClassInfo("", setting.InvoiceTable);
+            var unitOfWork = CobraMain.UnitOfWorkProvider.DefaultUnitOfWork;
+            var classInfo = unitOfWork.GetClassInfo("", setting.InvoiceTable);
             LoggerHandler.Info(criteria.ToString());
             // Records are sorted by ID. If two records reference the same file, each copy goes
             // into the archive under a numbered name.
-            List<DynamicClass> collection = UOW.GetObjects(XPClassInfo, criteria, new DevExpress.Xpo.SortingCollection("ID"), int.MaxValue, false, false).OfType<DynamicClass>().ToList();
+            List<DynamicClass> collection = unitOfWork.GetObjects(classInfo, criteria, new DevExpress.Xpo.SortingCollection("ID"), int.MaxValue, false, false).OfType<DynamicClass>().ToList();
             List<string> filenames = new List<string>() { };
             List<string> nonexisting = new List<string>();
             foreach (var item in collection)
@@ -122,16 +122,15 @@ namespace EvroTra.XRechnung.Common.Services
                 }
                 else
                 {
-                    var name = item.GetDisplayNameForScope();
-                    nonexisting.Add(name);
+                    nonexisting.Add(item.GetDisplayNameForScope());
                 }
             }
             // Missing documents are only listed. The user decides whether to go on without them;
             // declining aborts before anything is written.
             if (nonexisting.Any())
             {
-                var message1 = $"Die folgenden Rechnungen wurden nicht gefunden. Möchten Sie ohne diese fortfahren?{Environment.NewLine}{Environment.NewLine}{string.Join(Environment.NewLine, nonexisting)}";
-                if (MessageBoxHandler.InfoYesNo(message1, $"E-Rechnung") != DialogResult.Yes)
+                var message = $"Die folgenden Rechnungen wurden nicht gefunden. Möchten Sie ohne diese fortfahren?{Environment.NewLine}{Environment.NewLine}{string.Join(Environment.NewLine, nonexisting)}";
+                if (MessageBoxHandler.InfoYesNo(message, $"E-Rechnung") != DialogResult.Yes)
                 {
                     return false;
                 }
@@ -185,8 +184,7 @@ namespace EvroTra.XRechnung.Common.Services
                 }
             }
             // This reports files found against records matched, not entries actually written.
-            var message2 = $"Es wurden {filenames.Count} von {collection.Count} Exportiert"; ;
-            MessageBoxHandler.Info(message2, $"E-Rechnung");
+            MessageBoxHandler.Info($"Es wurden {filenames.Count} von {collection.Count} Exportiert", $"E-Rechnung");
             if (filenames.Count > 0)
             {
                 var folder = Path.GetDirectoryName(zipFileName);
@@ -205,10 +203,10 @@ namespace EvroTra.XRechnung.Common.Services
         {
             if (setting != null)
             {
-                var UOW = CobraMain.UnitOfWorkProvider.DefaultUnitOfWork;
-                var XPClassInfo = UOW.GetClassInfo("", setting.InvoiceTable);
+                var unitOfWork = CobraMain.UnitOfWorkProvider.DefaultUnitOfWork;
+                var classInfo = unitOfWork.GetClassInfo("", setting.InvoiceTable);
                 LoggerHandler.Info(criteria.ToString());
-                List<DynamicClass> collection = UOW.GetObjects(XPClassInfo, criteria, new DevExpress.Xpo.SortingCollection("ID"), int.MaxValue, false, false).OfType<DynamicClass>().ToList();
+                List<DynamicClass> collection = unitOfWork.GetObjects(classInfo, criteria, new DevExpress.Xpo.SortingCollection("ID"), int.MaxValue, false, false).OfType<DynamicClass>().ToList();
                 return $" ({collection.Count})";
             }
             return " (0)";

@@ -186,10 +186,10 @@ namespace EvroTra.XRechnung.Common.Services
                 {
                     buyer = invoice.GetMemberValue(setting.Buyer) as Cobra.Common.Database.Data.DynamicClass;
                 }
-                var buyeridlist = new List<string>();
+                var addressIds = new List<string>();
                 if (buyer != null)
                 {
-                    buyeridlist.Add(buyer.CurrentId.ToString());
+                    addressIds.Add(buyer.CurrentId.ToString());
                 }
 
                 if (!string.IsNullOrEmpty(setting.Invoicee))
@@ -205,13 +205,13 @@ namespace EvroTra.XRechnung.Common.Services
                     }
                     if (invoicee != null)
                     {
-                        buyeridlist.Add(invoicee.CurrentId.ToString());
+                        addressIds.Add(invoicee.CurrentId.ToString());
                     }
                 }
                 // Buyer and invoicee may be the same address. Removing duplicates audits it only
                 // once.
-                buyeridlist = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Distinct(buyeridlist));
-                var idCollections = new Dictionary<string, List<string>> { { "ADDRESSES", buyeridlist } };
+                addressIds = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Distinct(addressIds));
+                var idCollections = new Dictionary<string, List<string>> { { "ADDRESSES", addressIds } };
                 var pbdController = Cobra.Common.CobraMain.Container.ResolveType<IPersonalDataController>();
                 string reason = "";
                 string to = "";
@@ -233,10 +233,9 @@ namespace EvroTra.XRechnung.Common.Services
                 {
                     reason = setting.PbdExportReason;
                 }
-                AuditArea auditArea = AuditArea.Letter;
                 // The debug line is written only when the audit call reports success. It names
                 // only the buyer id.
-                if (pbdController.AuditPersonalDataEntrys(idCollections, reason, string.Empty, to, country, AuditOperation.Export, auditArea))
+                if (pbdController.AuditPersonalDataEntrys(idCollections, reason, string.Empty, to, country, AuditOperation.Export, AuditArea.Letter))
                 {
                     LoggerHandler.Debug($"INSERT DSG ID {buyer?.CurrentId} EXPORT");
                 }
