@@ -165,7 +165,7 @@ public class DocumentService
 		string text = Regex.Replace(setting.AccountHolder ?? "", "[^a-zA-Z0-9\\s]", "");
 		// The amount must use a dot as decimal separator regardless of the current culture, so
 		// 1234.5 becomes "1234.50". A missing grand total leaves the amount empty after "EUR".
-		string value = ((decimal?)desc.GrandTotalAmount)?.ToString("F2").Replace(",", ".");
+		string value = desc.GrandTotalAmount?.ToString("F2").Replace(",", ".");
 		// EPC payment QR payload, one field per LF-separated line: service tag, version, character
 		// set, transfer type, BIC, name, IBAN, "EUR" plus amount, then purpose and reference
 		// fields before the payment reference. Field order is fixed; moving or dropping a
@@ -203,19 +203,19 @@ public class DocumentService
 		iDmsController.SuppressUserInterface = true;
 		string fileName = iDmsController.AddFile(string.Empty, output, fieldByLogicalName, ExternalDocumentOption.Link, (int)data.CurrentId, description);
 		((XPBaseObject)data).Reload();
-		((XPBaseObject)data).SetMemberValue(setting.DocDate, (object)DateTime.Now);
-		((XPBaseObject)data).SetMemberValue(setting.DocRef, (object)fileName);
+		((XPBaseObject)data).SetMemberValue(setting.DocDate, DateTime.Now);
+		((XPBaseObject)data).SetMemberValue(setting.DocRef, fileName);
 		string text = (string)((XPBaseObject)data).GetMemberValue(setting.E_Mail);
 		// With the "Replace" rule the buyer email always replaces the stored one; otherwise it
 		// only fills an empty field. Without a buyer contact the stored email stays.
 		if (desc.BuyerContact != null && (setting.CopyRule == "Replace" || string.IsNullOrEmpty(text)))
 		{
-			((XPBaseObject)data).SetMemberValue(setting.E_Mail, (object)desc.BuyerContact.EmailAddress);
+			((XPBaseObject)data).SetMemberValue(setting.E_Mail, desc.BuyerContact.EmailAddress);
 		}
 		// An invoicee link is filled from the buyer only when that link is still empty.
 		if (!string.IsNullOrEmpty(setting.Invoicee) && GetAdressesFK2() == null)
 		{
-			((XPBaseObject)data).SetMemberValue(setting.Invoicee, (object)GetAdressesFK());
+			((XPBaseObject)data).SetMemberValue(setting.Invoicee, GetAdressesFK());
 		}
 		defaultUnitOfWork.CommitChanges();
 		LoggerHandler.Debug($"UPDATE {((ReadOnlyDynamicClass)data).GetTableDefintion(null).LogicalName} ID {((ReadOnlyDynamicClass)data).CurrentId}");
@@ -224,15 +224,15 @@ public class DocumentService
 			return;
 		}
 		Contact obj = new Contact(defaultUnitOfWork);
-		((XPBaseObject)obj).SetMemberValue("SUPERID", (object)((ReadOnlyDynamicClass)GetAdressesFK()).CurrentId);
-		((XPBaseObject)obj).SetMemberValue("ART", (object)setting.Art);
+		((XPBaseObject)obj).SetMemberValue("SUPERID", ((ReadOnlyDynamicClass)GetAdressesFK()).CurrentId);
+		((XPBaseObject)obj).SetMemberValue("ART", setting.Art);
 		// The group "Öffentlich" is left out, so the entry has no user group.
 		if (setting.Group != "Öffentlich")
 		{
-			((XPBaseObject)obj).SetMemberValue("USERGROUP", (object)setting.Group);
+			((XPBaseObject)obj).SetMemberValue("USERGROUP", setting.Group);
 		}
-		((XPBaseObject)obj).SetMemberValue("NOTES0", (object)GetNotes(setting.Notes));
-		((XPBaseObject)obj).SetMemberValue("DOCUMENTREF1", (object)fileName);
+		((XPBaseObject)obj).SetMemberValue("NOTES0", GetNotes(setting.Notes));
+		((XPBaseObject)obj).SetMemberValue("DOCUMENTREF1", fileName);
 		defaultUnitOfWork.CommitChanges();
 		LoggerHandler.Debug($"INSERT CONTACT ID {obj.ID}");
 		AdditionalFieldsService additionalFieldsService = new AdditionalFieldsService();
@@ -244,14 +244,14 @@ public class DocumentService
 			return;
 		}
 		Contact obj2 = new Contact(defaultUnitOfWork);
-		((XPBaseObject)obj2).SetMemberValue("SUPERID", (object)((ReadOnlyDynamicClass)GetAdressesFK2()).CurrentId);
-		((XPBaseObject)obj2).SetMemberValue("ART", (object)setting.Art);
+		((XPBaseObject)obj2).SetMemberValue("SUPERID", ((ReadOnlyDynamicClass)GetAdressesFK2()).CurrentId);
+		((XPBaseObject)obj2).SetMemberValue("ART", setting.Art);
 		if (setting.Group != "Öffentlich")
 		{
-			((XPBaseObject)obj2).SetMemberValue("USERGROUP", (object)setting.Group);
+			((XPBaseObject)obj2).SetMemberValue("USERGROUP", setting.Group);
 		}
-		((XPBaseObject)obj2).SetMemberValue("NOTES0", (object)GetNotes(setting.Notes));
-		((XPBaseObject)obj2).SetMemberValue("DOCUMENTREF1", (object)fileName);
+		((XPBaseObject)obj2).SetMemberValue("NOTES0", GetNotes(setting.Notes));
+		((XPBaseObject)obj2).SetMemberValue("DOCUMENTREF1", fileName);
 		defaultUnitOfWork.CommitChanges();
 		LoggerHandler.Debug($"INSERT CONTACT ID {obj2.ID}");
 		additionalFieldsService.Update(obj2, setting, desc, data);
@@ -479,15 +479,15 @@ public class DocumentService
 				break;
 			case "{Prozentsatz}":
 				// An empty percentage gives no text at all, without the "%" sign.
-				placeholder.Value = ((decimal?)line.ChargePercentage).HasValue ? $"{line.ChargePercentage:G} %" : null;
+				placeholder.Value = line.ChargePercentage.HasValue ? $"{line.ChargePercentage:G} %" : null;
 				break;
 			case "{Basisbetrag}":
-				placeholder.Value = ((decimal?)line.BasisAmount)?.ToString("N2");
+				placeholder.Value = line.BasisAmount?.ToString("N2");
 				break;
 			case "{Betrag}":
 				// Allowances print as negative amounts and charges as positive, so an allowance of
 				// 10 prints as "-10.00".
-				placeholder.Value = $"{line.Amount * (decimal)(line.ChargeIndicator ? 1 : (-1)):N2}";
+				placeholder.Value = $"{line.Amount * (line.ChargeIndicator ? 1 : -1):N2}";
 				break;
 			case "{USt%}":
 				placeholder.Value = $"{line.Tax.Percent:G} %";
@@ -562,7 +562,7 @@ public class DocumentService
 					DocumentRange[] array2 = document.FindAll(item.Text, SearchOptions.CaseSensitive);
 					foreach (DocumentRange range in array2.Take(1))
 					{
-						document.ReplaceAll(item.Text, text2.ToString().Trim(), SearchOptions.CaseSensitive, range);
+						document.ReplaceAll(item.Text, text2.Trim(), SearchOptions.CaseSensitive, range);
 					}
 				}
 				continue;
@@ -701,7 +701,7 @@ public class DocumentService
 				placeholder.Value = line.AssociatedDocument?.Notes?.FirstOrDefault()?.Content;
 				break;
 			case "{Einzelpreis}":
-				placeholder.Value = ((decimal?)line.GrossUnitPrice)?.ToString("N2");
+				placeholder.Value = line.GrossUnitPrice?.ToString("N2");
 				break;
 			case "{Gesamtpreis}":
 				// The total price is unit price times quantity and is null if either is missing.
