@@ -114,8 +114,7 @@ public class DocumentService
 	{
 		DocumentRange[] array = document.FindAll(textToFind, SearchOptions.None);
 		string[] array2 = field.Split('#');
-		DocumentRange[] array3 = array;
-		foreach (DocumentRange documentRange in array3)
+		foreach (DocumentRange documentRange in array)
 		{
 			document.Unit = DocumentUnit.Centimeter;
 			document.Delete(documentRange);
@@ -175,8 +174,7 @@ public class DocumentService
 		QRCode qRCode = new QRCode(qRCodeData);
 		Bitmap qrCodeImage = qRCode.GetGraphic(20, Color.Black, Color.White, false);
 		DocumentRange[] array = document.FindAll(platzhalter, SearchOptions.None);
-		DocumentRange[] array2 = array;
-		foreach (DocumentRange documentRange in array2)
+		foreach (DocumentRange documentRange in array)
 		{
 			document.Unit = DocumentUnit.Millimeter;
 			document.Delete(documentRange);
@@ -286,8 +284,7 @@ public class DocumentService
 	{
 		// "SUPERID" as buyer field means the built-in address link "ADDRESSES" instead of a named
 		// field.
-		DynamicClass dynamicClass = ((setting.Buyer.ToUpper() == "SUPERID") ? (((XPBaseObject)data).GetMemberValue("ADDRESSES") as DynamicClass) : (((XPBaseObject)data).GetMemberValue(setting.Buyer) as DynamicClass));
-		return dynamicClass;
+		return ((setting.Buyer.ToUpper() == "SUPERID") ? (((XPBaseObject)data).GetMemberValue("ADDRESSES") as DynamicClass) : (((XPBaseObject)data).GetMemberValue(setting.Buyer) as DynamicClass));
 	}
 
 	private DynamicClass GetAdressesFK2()
@@ -333,8 +330,7 @@ public class DocumentService
 					File.Delete(text);
 					pdfFileAttachment.Description = attachment.ID;
 					pdfFileAttachment.FileName = attachment.Filename;
-					PdfFileAttachment embeddedFile = pdfFileAttachment;
-					pdfDocumentProcessor.AttachFile(embeddedFile);
+					pdfDocumentProcessor.AttachFile(pdfFileAttachment);
 				}
 				pdfDocumentProcessor.SaveDocument(output);
 			}
@@ -386,23 +382,20 @@ public class DocumentService
 			DocumentRange[] array2 = richEditDocumentServer.Document.FindAll(Helper.Regex, documentRange);
 			List<Placeholder> list = new List<Placeholder>();
 			AddDefaultPosition(list, line);
-			DocumentRange[] array3 = array2;
-			foreach (DocumentRange range in array3)
+			foreach (DocumentRange range in array2)
 			{
 				string aggregate = richEditDocumentServer.Document.GetText(range);
 				Placeholder placeholder = PlaceholderConverter.GetPlaceholder(aggregate, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
 				list.Add(placeholder);
 			}
 			ReplaceSub(richEditDocumentServer.Document, list, position);
-			DocumentRange[] array4 = array;
 			// Every occurrence of the table marker is replaced by the filled line table. The
 			// marker ranges were found once before the loop, so each later line is inserted at the
 			// same start position as the earlier ones.
-			foreach (DocumentRange position2 in array4)
+			foreach (DocumentRange position2 in array)
 			{
 				document.Delete(position2);
-				DocumentPosition end = position2.Start;
-				targetDocumentServer.Document.InsertDocumentContent(end, documentRange);
+				targetDocumentServer.Document.InsertDocumentContent(position2.Start, documentRange);
 			}
 		}
 	}
@@ -444,28 +437,24 @@ public class DocumentService
 			DocumentRange[] array2 = richEditDocumentServer.Document.FindAll(Helper.Regex, documentRange);
 			List<Placeholder> list = new List<Placeholder>();
 			AddDefaultCharge(list, line);
-			DocumentRange[] array3 = array2;
-			foreach (DocumentRange range in array3)
+			foreach (DocumentRange range in array2)
 			{
 				string aggregate = richEditDocumentServer.Document.GetText(range);
 				Placeholder placeholder = PlaceholderConverter.GetPlaceholder(aggregate, data, setting.InvoiceTable, setting.Buyer, setting.ChargeTable);
 				list.Add(placeholder);
 			}
 			ReplaceSub(richEditDocumentServer.Document, list, position);
-			DocumentRange[] array4 = array;
-			foreach (DocumentRange position2 in array4)
+			foreach (DocumentRange position2 in array)
 			{
 				document.Delete(position2);
-				DocumentPosition end = position2.Start;
-				targetDocumentServer.Document.InsertDocumentContent(end, documentRange);
+				targetDocumentServer.Document.InsertDocumentContent(position2.Start, documentRange);
 			}
 		}
 	}
 
 	private void AddDefaultCharge(List<Placeholder> list, AbstractTradeAllowanceCharge line)
 	{
-		string[] chargePlaceHolder = TemplateHandler.ChargePlaceHolder;
-		foreach (string text in chargePlaceHolder)
+		foreach (string text in TemplateHandler.ChargePlaceHolder)
 		{
 			Placeholder placeholder = new Placeholder
 			{
@@ -672,8 +661,7 @@ public class DocumentService
 
 	private void AddDefaultPosition(List<Placeholder> list, TradeLineItem line)
 	{
-		string[] subPlaceHolder = TemplateHandler.SubPlaceHolder;
-		foreach (string text in subPlaceHolder)
+		foreach (string text in TemplateHandler.SubPlaceHolder)
 		{
 			Placeholder placeholder = new Placeholder
 			{
