@@ -56,42 +56,42 @@ public class DocumentService
 		string output = Path.Combine(path, Path.GetFileNameWithoutExtension(xmlFile) + ".pdf");
 		using RichEditDocumentServer richEditDocumentServer = new RichEditDocumentServer();
 		richEditDocumentServer.Document.LoadDocument(setting.Template1);
-		List<Placeholder> list = new List<Placeholder>();
-		TemplateHandler.AddDefault(list, setting, desc);
+		List<Placeholder> placeholders = new List<Placeholder>();
+		TemplateHandler.AddDefault(placeholders, setting, desc);
 		// Placeholders are collected from the body and from every header and footer, because a
 		// plain body search does not cover those sub-documents.
 		DocumentRange[] array = richEditDocumentServer.Document.FindAll(Helper.Regex);
 		foreach (DocumentRange range in array)
 		{
-			string aggregate = richEditDocumentServer.Document.GetText(range);
-			Placeholder placeholder = PlaceholderConverter.GetPlaceholder(aggregate, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
-			list.Add(placeholder);
+			string placeholderText = richEditDocumentServer.Document.GetText(range);
+			Placeholder placeholder = PlaceholderConverter.GetPlaceholder(placeholderText, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
+			placeholders.Add(placeholder);
 		}
 		foreach (Section section in richEditDocumentServer.Document.Sections)
 		{
-			foreach (HeaderFooterType value in Enum.GetValues(typeof(HeaderFooterType)))
+			foreach (HeaderFooterType headerFooterType in Enum.GetValues(typeof(HeaderFooterType)))
 			{
-				SubDocument subDocument = section.BeginUpdateHeader(value);
+				SubDocument subDocument = section.BeginUpdateHeader(headerFooterType);
 				DocumentRange[] array2 = subDocument.FindAll(Helper.Regex);
-				foreach (DocumentRange range2 in array2)
+				foreach (DocumentRange range in array2)
 				{
-					string aggregate2 = subDocument.GetText(range2);
-					Placeholder placeholder2 = PlaceholderConverter.GetPlaceholder(aggregate2, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
-					list.Add(placeholder2);
+					string placeholderText = subDocument.GetText(range);
+					Placeholder placeholder = PlaceholderConverter.GetPlaceholder(placeholderText, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
+					placeholders.Add(placeholder);
 				}
 				section.EndUpdateHeader(subDocument);
 			}
-			foreach (HeaderFooterType value2 in Enum.GetValues(typeof(HeaderFooterType)))
+			foreach (HeaderFooterType headerFooterType in Enum.GetValues(typeof(HeaderFooterType)))
 			{
-				SubDocument subDocument2 = section.BeginUpdateFooter(value2);
-				DocumentRange[] array2 = subDocument2.FindAll(Helper.Regex);
-				foreach (DocumentRange range3 in array2)
+				SubDocument subDocument = section.BeginUpdateFooter(headerFooterType);
+				DocumentRange[] array2 = subDocument.FindAll(Helper.Regex);
+				foreach (DocumentRange range in array2)
 				{
-					string aggregate3 = subDocument2.GetText(range3);
-					Placeholder placeholder3 = PlaceholderConverter.GetPlaceholder(aggregate3, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
-					list.Add(placeholder3);
+					string placeholderText = subDocument.GetText(range);
+					Placeholder placeholder = PlaceholderConverter.GetPlaceholder(placeholderText, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
+					placeholders.Add(placeholder);
 				}
-				section.EndUpdateFooter(subDocument2);
+				section.EndUpdateFooter(subDocument);
 			}
 		}
 		// Line items and charges must be merged before ReplaceMain, because the merged tables may
@@ -100,7 +100,7 @@ public class DocumentService
 		MergeChargeDocument(richEditDocumentServer);
 		// The placeholder list was built from the template before merging, so placeholders that
 		// only appear in the merged line content are not in it.
-		ReplaceMain(richEditDocumentServer.Document, list);
+		ReplaceMain(richEditDocumentServer.Document, placeholders);
 		// A PDF that could not be written completely is neither stored nor linked; Type stays empty.
 		if (!Save(richEditDocumentServer, output, xmlFile, desc.GetAdditionalReferencedDocuments()))
 		{
@@ -112,9 +112,9 @@ public class DocumentService
 
 	private void AddImage(Document document, string textToFind, string field, object value)
 	{
-		DocumentRange[] array = document.FindAll(textToFind, SearchOptions.None);
-		string[] array2 = field.Split('#');
-		foreach (DocumentRange documentRange in array)
+		DocumentRange[] ranges = document.FindAll(textToFind, SearchOptions.None);
+		string[] fieldParts = field.Split('#');
+		foreach (DocumentRange documentRange in ranges)
 		{
 			document.Unit = DocumentUnit.Centimeter;
 			document.Delete(documentRange);
@@ -126,53 +126,53 @@ public class DocumentService
 			}
 			Shape shape = document.Shapes.InsertPicture(documentRange.Start, image);
 			shape.TextWrapping = TextWrappingType.InLineWithText;
-			if (array2.Length != 2)
+			if (fieldParts.Length != 2)
 			{
 				continue;
 			}
 			// The field after "#" may hold a size such as "3,5x2", read with German number format
 			// as height and then width in centimetres. A zero or unreadable number keeps the
 			// picture's own size for that side.
-			string[] array4 = array2[1].Split(new char[2] { 'x', 'X' }, StringSplitOptions.RemoveEmptyEntries);
-			if (array4.Length != 0 && !string.IsNullOrEmpty(array4[0]))
+			string[] size = fieldParts[1].Split(new char[2] { 'x', 'X' }, StringSplitOptions.RemoveEmptyEntries);
+			if (size.Length != 0 && !string.IsNullOrEmpty(size[0]))
 			{
-				float result;
-				float value2 = (float.TryParse(array4[0], NumberStyles.Float, new CultureInfo("de-DE"), out result) ? result : 0f);
-				if (value2 != 0f)
+				float parsedHeight;
+				float height = (float.TryParse(size[0], NumberStyles.Float, new CultureInfo("de-DE"), out parsedHeight) ? parsedHeight : 0f);
+				if (height != 0f)
 				{
-					((DrawingObject)shape).Height = value2;
+					((DrawingObject)shape).Height = height;
 				}
 			}
-			if (array4.Length <= 1 || string.IsNullOrEmpty(array4[1]))
+			if (size.Length <= 1 || string.IsNullOrEmpty(size[1]))
 			{
 				continue;
 			}
-			float result2;
-			float value3 = (float.TryParse(array4[1], NumberStyles.Float, new CultureInfo("de-DE"), out result2) ? result2 : 0f);
-			if (value3 != 0f)
+			float parsedWidth;
+			float width = (float.TryParse(size[1], NumberStyles.Float, new CultureInfo("de-DE"), out parsedWidth) ? parsedWidth : 0f);
+			if (width != 0f)
 			{
-				((DrawingObject)shape).Width = value3;
+				((DrawingObject)shape).Width = width;
 			}
 		}
 	}
 
 	private void AddQR(Document document, string platzhalter)
 	{
-		QRCodeGenerator qRCodeGenerator = new QRCodeGenerator();
+		QRCodeGenerator qrGenerator = new QRCodeGenerator();
 		// Anything except letters, digits and whitespace is stripped from the holder name, so
 		// "Müller & Co." becomes "Mller  Co".
-		string text = Regex.Replace(setting.AccountHolder ?? "", "[^a-zA-Z0-9\\s]", "");
+		string accountHolder = Regex.Replace(setting.AccountHolder ?? "", "[^a-zA-Z0-9\\s]", "");
 		// The amount must use a dot as decimal separator regardless of the current culture, so
 		// 1234.5 becomes "1234.50". A missing grand total leaves the amount empty after "EUR".
-		string value = desc.GrandTotalAmount?.ToString("F2").Replace(",", ".");
+		string amount = desc.GrandTotalAmount?.ToString("F2").Replace(",", ".");
 		// EPC payment QR payload, one field per LF-separated line: service tag, version, character
 		// set, transfer type, BIC, name, IBAN, "EUR" plus amount, then purpose and reference
 		// fields before the payment reference. Field order is fixed; moving or dropping a
 		// separator shifts every later field.
-		string plainText = "BCD\n002\n1\nSCT\n" + setting.BIC + "\n" + text + "\n" + setting.IBAN + "\nEUR" + value + "\n\n\n" + desc.PaymentReference + "\n";
-		QRCodeData qRCodeData = qRCodeGenerator.CreateQrCode(plainText, QRCodeGenerator.ECCLevel.M);
-		QRCode qRCode = new QRCode(qRCodeData);
-		Bitmap qrCodeImage = qRCode.GetGraphic(20, Color.Black, Color.White, false);
+		string plainText = "BCD\n002\n1\nSCT\n" + setting.BIC + "\n" + accountHolder + "\n" + setting.IBAN + "\nEUR" + amount + "\n\n\n" + desc.PaymentReference + "\n";
+		QRCodeData qrData = qrGenerator.CreateQrCode(plainText, QRCodeGenerator.ECCLevel.M);
+		QRCode qrCode = new QRCode(qrData);
+		Bitmap qrCodeImage = qrCode.GetGraphic(20, Color.Black, Color.White, false);
 		DocumentRange[] array = document.FindAll(platzhalter, SearchOptions.None);
 		foreach (DocumentRange documentRange in array)
 		{
@@ -189,31 +189,31 @@ public class DocumentService
 	private void AttachPdfToCobra(string output, string description)
 	{
 		CobraUnitOfWork defaultUnitOfWork = CobraMain.UnitOfWorkProvider.DefaultUnitOfWork;
-		IDatabaseSchema iDatabaseSchema = CobraMain.Container.ResolveType<IDatabaseSchema>();
-		FieldInfo fieldByLogicalName = iDatabaseSchema.GetFieldByLogicalName(setting.InvoiceTable, setting.DocRef);
-		IDmsController iDmsController = CobraMain.Container.ResolveType<IDmsController>();
+		IDatabaseSchema schema = CobraMain.Container.ResolveType<IDatabaseSchema>();
+		FieldInfo docRefField = schema.GetFieldByLogicalName(setting.InvoiceTable, setting.DocRef);
+		IDmsController dmsController = CobraMain.Container.ResolveType<IDmsController>();
 		// Without an active document management nothing is stored or updated, and no contact entry
 		// is created.
-		if (!iDmsController.IsDmsActive)
+		if (!dmsController.IsDmsActive)
 		{
 			return;
 		}
-		iDmsController.SuppressUserInterface = true;
-		string fileName = iDmsController.AddFile(string.Empty, output, fieldByLogicalName, ExternalDocumentOption.Link, (int)data.CurrentId, description);
+		dmsController.SuppressUserInterface = true;
+		string fileName = dmsController.AddFile(string.Empty, output, docRefField, ExternalDocumentOption.Link, (int)data.CurrentId, description);
 		((XPBaseObject)data).Reload();
 		((XPBaseObject)data).SetMemberValue(setting.DocDate, DateTime.Now);
 		((XPBaseObject)data).SetMemberValue(setting.DocRef, fileName);
-		string text = (string)((XPBaseObject)data).GetMemberValue(setting.E_Mail);
+		string storedEmail = (string)((XPBaseObject)data).GetMemberValue(setting.E_Mail);
 		// With the "Replace" rule the buyer email always replaces the stored one; otherwise it
 		// only fills an empty field. Without a buyer contact the stored email stays.
-		if (desc.BuyerContact != null && (setting.CopyRule == "Replace" || string.IsNullOrEmpty(text)))
+		if (desc.BuyerContact != null && (setting.CopyRule == "Replace" || string.IsNullOrEmpty(storedEmail)))
 		{
 			((XPBaseObject)data).SetMemberValue(setting.E_Mail, desc.BuyerContact.EmailAddress);
 		}
 		// An invoicee link is filled from the buyer only when that link is still empty.
-		if (!string.IsNullOrEmpty(setting.Invoicee) && GetAdressesFK2() == null)
+		if (!string.IsNullOrEmpty(setting.Invoicee) && GetInvoiceeAddress() == null)
 		{
-			((XPBaseObject)data).SetMemberValue(setting.Invoicee, GetAdressesFK());
+			((XPBaseObject)data).SetMemberValue(setting.Invoicee, GetBuyerAddress());
 		}
 		defaultUnitOfWork.CommitChanges();
 		LoggerHandler.Debug($"UPDATE {((ReadOnlyDynamicClass)data).GetTableDefintion(null).LogicalName} ID {((ReadOnlyDynamicClass)data).CurrentId}");
@@ -221,38 +221,38 @@ public class DocumentService
 		{
 			return;
 		}
-		Contact obj = new Contact(defaultUnitOfWork);
-		((XPBaseObject)obj).SetMemberValue("SUPERID", ((ReadOnlyDynamicClass)GetAdressesFK()).CurrentId);
-		((XPBaseObject)obj).SetMemberValue("ART", setting.Art);
+		Contact contact = new Contact(defaultUnitOfWork);
+		((XPBaseObject)contact).SetMemberValue("SUPERID", ((ReadOnlyDynamicClass)GetBuyerAddress()).CurrentId);
+		((XPBaseObject)contact).SetMemberValue("ART", setting.Art);
 		// The group "Öffentlich" is left out, so the entry has no user group.
 		if (setting.Group != "Öffentlich")
 		{
-			((XPBaseObject)obj).SetMemberValue("USERGROUP", setting.Group);
+			((XPBaseObject)contact).SetMemberValue("USERGROUP", setting.Group);
 		}
-		((XPBaseObject)obj).SetMemberValue("NOTES0", GetNotes(setting.Notes));
-		((XPBaseObject)obj).SetMemberValue("DOCUMENTREF1", fileName);
+		((XPBaseObject)contact).SetMemberValue("NOTES0", GetNotes(setting.Notes));
+		((XPBaseObject)contact).SetMemberValue("DOCUMENTREF1", fileName);
 		defaultUnitOfWork.CommitChanges();
-		LoggerHandler.Debug($"INSERT CONTACT ID {obj.ID}");
+		LoggerHandler.Debug($"INSERT CONTACT ID {contact.ID}");
 		AdditionalFieldsService additionalFieldsService = new AdditionalFieldsService();
-		additionalFieldsService.Update(obj, setting, desc, data);
+		additionalFieldsService.Update(contact, setting, desc, data);
 		// A second contact entry is made for the invoicee only when one is set and it is a
 		// different record from the buyer.
-		if (GetAdressesFK2() == null || ((ReadOnlyDynamicClass)GetAdressesFK()).CurrentId == ((ReadOnlyDynamicClass)GetAdressesFK2()).CurrentId)
+		if (GetInvoiceeAddress() == null || ((ReadOnlyDynamicClass)GetBuyerAddress()).CurrentId == ((ReadOnlyDynamicClass)GetInvoiceeAddress()).CurrentId)
 		{
 			return;
 		}
-		Contact obj2 = new Contact(defaultUnitOfWork);
-		((XPBaseObject)obj2).SetMemberValue("SUPERID", ((ReadOnlyDynamicClass)GetAdressesFK2()).CurrentId);
-		((XPBaseObject)obj2).SetMemberValue("ART", setting.Art);
+		Contact invoiceeContact = new Contact(defaultUnitOfWork);
+		((XPBaseObject)invoiceeContact).SetMemberValue("SUPERID", ((ReadOnlyDynamicClass)GetInvoiceeAddress()).CurrentId);
+		((XPBaseObject)invoiceeContact).SetMemberValue("ART", setting.Art);
 		if (setting.Group != "Öffentlich")
 		{
-			((XPBaseObject)obj2).SetMemberValue("USERGROUP", setting.Group);
+			((XPBaseObject)invoiceeContact).SetMemberValue("USERGROUP", setting.Group);
 		}
-		((XPBaseObject)obj2).SetMemberValue("NOTES0", GetNotes(setting.Notes));
-		((XPBaseObject)obj2).SetMemberValue("DOCUMENTREF1", fileName);
+		((XPBaseObject)invoiceeContact).SetMemberValue("NOTES0", GetNotes(setting.Notes));
+		((XPBaseObject)invoiceeContact).SetMemberValue("DOCUMENTREF1", fileName);
 		defaultUnitOfWork.CommitChanges();
-		LoggerHandler.Debug($"INSERT CONTACT ID {obj2.ID}");
-		additionalFieldsService.Update(obj2, setting, desc, data);
+		LoggerHandler.Debug($"INSERT CONTACT ID {invoiceeContact.ID}");
+		additionalFieldsService.Update(invoiceeContact, setting, desc, data);
 	}
 
 	private string GetNotes(string value)
@@ -265,29 +265,29 @@ public class DocumentService
 		MatchCollection matchCollection = Helper.Regex.Matches(value);
 		List<Placeholder> list = new List<Placeholder>();
 		TemplateHandler.AddDefault(list, setting, desc);
-		foreach (Match item in matchCollection)
+		foreach (Match match in matchCollection)
 		{
-			Placeholder placeholder = PlaceholderConverter.GetPlaceholder(item.Value, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
+			Placeholder placeholder = PlaceholderConverter.GetPlaceholder(match.Value, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
 			list.Add(placeholder);
 		}
 		// Only address, invoice and default values are used in the notes; line-item placeholders
 		// are dropped.
 		list = list.Where((Placeholder w) => w.Type == Model.Type.Adresses || w.Type == Model.Type.XRechnung || w.Type == Model.Type.Default).ToList();
-		foreach (Placeholder item2 in list)
+		foreach (Placeholder placeholder in list)
 		{
-			value = value.Replace(item2.Text, item2.Value?.ToString());
+			value = value.Replace(placeholder.Text, placeholder.Value?.ToString());
 		}
 		return value;
 	}
 
-	private DynamicClass GetAdressesFK()
+	private DynamicClass GetBuyerAddress()
 	{
 		// "SUPERID" as buyer field means the built-in address link "ADDRESSES" instead of a named
 		// field.
 		return ((setting.Buyer.ToUpper() == "SUPERID") ? (((XPBaseObject)data).GetMemberValue("ADDRESSES") as DynamicClass) : (((XPBaseObject)data).GetMemberValue(setting.Buyer) as DynamicClass));
 	}
 
-	private DynamicClass GetAdressesFK2()
+	private DynamicClass GetInvoiceeAddress()
 	{
 		DynamicClass dynamicClass = null;
 		if (!string.IsNullOrEmpty(setting.Invoicee))
@@ -297,7 +297,7 @@ public class DocumentService
 		return dynamicClass;
 	}
 
-	private bool Save(RichEditDocumentServer srv, string output, string xmlFile, List<AdditionalReferencedDocument> attachments)
+	private bool Save(RichEditDocumentServer server, string output, string xmlFile, List<AdditionalReferencedDocument> attachments)
 	{
 		try
 		{
@@ -312,7 +312,7 @@ public class DocumentService
 			};
 			using (FileStream stream = new FileStream(output, FileMode.Create))
 			{
-				srv.ExportToPdf(stream, pdfExportOptions);
+				server.ExportToPdf(stream, pdfExportOptions);
 			}
 			// The PDF is written first and then reopened to add the invoice XML and any extra
 			// referenced documents as file attachments.
@@ -323,11 +323,11 @@ public class DocumentService
 				document.AttachZugferdInvoice(File.ReadAllBytes(xmlFile), PdfZugferdVersion.Version2_1, PdfZugferdConformanceLevel.EN16931);
 				foreach (AdditionalReferencedDocument attachment in attachments)
 				{
-					string text = Path.GetTempFileName();
-					File.WriteAllBytes(text, attachment.AttachmentBinaryObject);
+					string tempFile = Path.GetTempFileName();
+					File.WriteAllBytes(tempFile, attachment.AttachmentBinaryObject);
 					PdfFileAttachment pdfFileAttachment = new PdfFileAttachment();
-					pdfFileAttachment.Data = File.ReadAllBytes(text);
-					File.Delete(text);
+					pdfFileAttachment.Data = File.ReadAllBytes(tempFile);
+					File.Delete(tempFile);
 					pdfFileAttachment.Description = attachment.ID;
 					pdfFileAttachment.FileName = attachment.Filename;
 					pdfDocumentProcessor.AttachFile(pdfFileAttachment);
@@ -336,7 +336,7 @@ public class DocumentService
 			}
 			// A Word copy of the filled document is also saved next to the PDF.
 			string fileName = Path.Combine(path, Path.GetFileNameWithoutExtension(xmlFile) + ".docx");
-			srv.Document.SaveDocument(fileName, DocumentFormat.OpenXml);
+			server.Document.SaveDocument(fileName, DocumentFormat.OpenXml);
 			return true;
 		}
 		catch (Exception ex)
@@ -349,25 +349,25 @@ public class DocumentService
 	private void MergePositionDocument(RichEditDocumentServer targetDocumentServer)
 	{
 		Document document = targetDocumentServer.Document;
-		IDatabaseSchema iDatabaseSchema = CobraMain.Container.ResolveType<IDatabaseSchema>();
-		TableInfo tableByName = iDatabaseSchema.GetTableByName(setting.LineTable);
-		string searchingText = "{" + tableByName.DisplayName + "}";
-		DocumentRange[] array = document.FindAll(searchingText, SearchOptions.WholeWord);
-		XPCollection xPCollection = ((setting.LineFK == "SUPERID") ? (((XPBaseObject)data).GetMemberValue(setting.LineTable) as XPCollection) : (((XPBaseObject)data).GetMemberValue(setting.LineTable + "_" + setting.LineFK) as XPCollection));
+		IDatabaseSchema schema = CobraMain.Container.ResolveType<IDatabaseSchema>();
+		TableInfo lineTableInfo = schema.GetTableByName(setting.LineTable);
+		string searchingText = "{" + lineTableInfo.DisplayName + "}";
+		DocumentRange[] markers = document.FindAll(searchingText, SearchOptions.WholeWord);
+		XPCollection lineRecords = ((setting.LineFK == "SUPERID") ? (((XPBaseObject)data).GetMemberValue(setting.LineTable) as XPCollection) : (((XPBaseObject)data).GetMemberValue(setting.LineTable + "_" + setting.LineFK) as XPCollection));
 		if (setting.LineSorting == "ASC")
 		{
-			((XPBaseCollection)xPCollection).Sorting = new SortingCollection(new SortProperty(setting.LineOrderBy, SortingDirection.Ascending));
+			((XPBaseCollection)lineRecords).Sorting = new SortingCollection(new SortProperty(setting.LineOrderBy, SortingDirection.Ascending));
 		}
 		else
 		{
-			((XPBaseCollection)xPCollection).Sorting = new SortingCollection(new SortProperty(setting.LineOrderBy, SortingDirection.Descending));
+			((XPBaseCollection)lineRecords).Sorting = new SortingCollection(new SortProperty(setting.LineOrderBy, SortingDirection.Descending));
 		}
 		List<TradeLineItem> tradeLineItems = desc.GetTradeLineItems();
 		// Line items are matched to database rows by position after sorting, so both must have the
 		// same count and order. A shorter collection makes the index go out of range.
 		for (int i = 0; i < tradeLineItems.Count; i++)
 		{
-			DynamicClass position = xPCollection[i] as DynamicClass;
+			DynamicClass position = lineRecords[i] as DynamicClass;
 			TradeLineItem line = tradeLineItems[i];
 			using RichEditDocumentServer richEditDocumentServer = new RichEditDocumentServer();
 			DocumentRange documentRange = null;
@@ -379,10 +379,10 @@ public class DocumentService
 			// The first table of the second template is the layout for one line item; a template
 			// without tables adds no lines.
 			documentRange = richEditDocumentServer.Document.Tables[0].Range;
-			DocumentRange[] array2 = richEditDocumentServer.Document.FindAll(Helper.Regex, documentRange);
+			DocumentRange[] placeholderRanges = richEditDocumentServer.Document.FindAll(Helper.Regex, documentRange);
 			List<Placeholder> list = new List<Placeholder>();
 			AddDefaultPosition(list, line);
-			foreach (DocumentRange range in array2)
+			foreach (DocumentRange range in placeholderRanges)
 			{
 				string aggregate = richEditDocumentServer.Document.GetText(range);
 				Placeholder placeholder = PlaceholderConverter.GetPlaceholder(aggregate, data, setting.InvoiceTable, setting.Buyer, setting.LineTable);
@@ -392,10 +392,10 @@ public class DocumentService
 			// Every occurrence of the table marker is replaced by the filled line table. The
 			// marker ranges were found once before the loop, so each later line is inserted at the
 			// same start position as the earlier ones.
-			foreach (DocumentRange position2 in array)
+			foreach (DocumentRange marker in markers)
 			{
-				document.Delete(position2);
-				targetDocumentServer.Document.InsertDocumentContent(position2.Start, documentRange);
+				document.Delete(marker);
+				targetDocumentServer.Document.InsertDocumentContent(marker.Start, documentRange);
 			}
 		}
 	}
@@ -407,22 +407,22 @@ public class DocumentService
 			return;
 		}
 		Document document = targetDocumentServer.Document;
-		IDatabaseSchema iDatabaseSchema = CobraMain.Container.ResolveType<IDatabaseSchema>();
-		TableInfo tableByName = iDatabaseSchema.GetTableByName(setting.ChargeTable);
-		string searchingText = "{" + tableByName.DisplayName + "}";
-		DocumentRange[] array = document.FindAll(searchingText, SearchOptions.WholeWord);
-		XPCollection xPCollection = ((setting.ChargeFK == "SUPERID") ? (((XPBaseObject)data).GetMemberValue(setting.ChargeTable) as XPCollection) : (((XPBaseObject)data).GetMemberValue(setting.ChargeTable + "_" + setting.ChargeFK) as XPCollection));
+		IDatabaseSchema schema = CobraMain.Container.ResolveType<IDatabaseSchema>();
+		TableInfo chargeTableInfo = schema.GetTableByName(setting.ChargeTable);
+		string searchingText = "{" + chargeTableInfo.DisplayName + "}";
+		DocumentRange[] markers = document.FindAll(searchingText, SearchOptions.WholeWord);
+		XPCollection chargeRecords = ((setting.ChargeFK == "SUPERID") ? (((XPBaseObject)data).GetMemberValue(setting.ChargeTable) as XPCollection) : (((XPBaseObject)data).GetMemberValue(setting.ChargeTable + "_" + setting.ChargeFK) as XPCollection));
 		if (setting.ChargeSorting == "ASC")
 		{
-			((XPBaseCollection)xPCollection).Sorting = new SortingCollection(new SortProperty(setting.ChargeOrderBy, SortingDirection.Ascending));
+			((XPBaseCollection)chargeRecords).Sorting = new SortingCollection(new SortProperty(setting.ChargeOrderBy, SortingDirection.Ascending));
 		}
 		else
 		{
-			((XPBaseCollection)xPCollection).Sorting = new SortingCollection(new SortProperty(setting.ChargeOrderBy, SortingDirection.Descending));
+			((XPBaseCollection)chargeRecords).Sorting = new SortingCollection(new SortProperty(setting.ChargeOrderBy, SortingDirection.Descending));
 		}
 		for (int i = 0; i < desc.GetTradeAllowances().Count; i++)
 		{
-			DynamicClass position = xPCollection[i] as DynamicClass;
+			DynamicClass position = chargeRecords[i] as DynamicClass;
 			TradeAllowance line = desc.GetTradeAllowances()[i];
 			using RichEditDocumentServer richEditDocumentServer = new RichEditDocumentServer();
 			DocumentRange documentRange = null;
@@ -434,20 +434,20 @@ public class DocumentService
 				continue;
 			}
 			documentRange = richEditDocumentServer.Document.Tables[1].Range;
-			DocumentRange[] array2 = richEditDocumentServer.Document.FindAll(Helper.Regex, documentRange);
+			DocumentRange[] placeholderRanges = richEditDocumentServer.Document.FindAll(Helper.Regex, documentRange);
 			List<Placeholder> list = new List<Placeholder>();
 			AddDefaultCharge(list, line);
-			foreach (DocumentRange range in array2)
+			foreach (DocumentRange range in placeholderRanges)
 			{
 				string aggregate = richEditDocumentServer.Document.GetText(range);
 				Placeholder placeholder = PlaceholderConverter.GetPlaceholder(aggregate, data, setting.InvoiceTable, setting.Buyer, setting.ChargeTable);
 				list.Add(placeholder);
 			}
 			ReplaceSub(richEditDocumentServer.Document, list, position);
-			foreach (DocumentRange position2 in array)
+			foreach (DocumentRange marker in markers)
 			{
-				document.Delete(position2);
-				targetDocumentServer.Document.InsertDocumentContent(position2.Start, documentRange);
+				document.Delete(marker);
+				targetDocumentServer.Document.InsertDocumentContent(marker.Start, documentRange);
 			}
 		}
 	}
@@ -503,10 +503,10 @@ public class DocumentService
 		return null;
 	}
 
-	private void ReplaceMain(Document document, List<Placeholder> placeholder)
+	private void ReplaceMain(Document document, List<Placeholder> placeholders)
 	{
-		bool flag = false;
-		foreach (Placeholder item in placeholder)
+		bool rowsDuplicated = false;
+		foreach (Placeholder item in placeholders)
 		{
 			if (item.Type == Model.Type.USt)
 			{
@@ -515,7 +515,7 @@ public class DocumentService
 				int count = desc.GetApplicableTradeTaxes().Count;
 				// The rows are duplicated only once, for the first tax placeholder found; the
 				// other tax placeholders in the same row are copied along with it.
-				if (!flag)
+				if (!rowsDuplicated)
 				{
 					DocumentRange[] array = document.FindAll(item.Text, SearchOptions.CaseSensitive);
 					foreach (DocumentRange documentRange in array)
@@ -530,28 +530,28 @@ public class DocumentService
 							// the unreplaced placeholders that the loop below fills.
 							for (int j = 0; j < count - 1; j++)
 							{
-								TableRow row2 = table.Rows.InsertAfter(index);
-								for (int k = 0; k < row2.Cells.Count; k++)
+								TableRow newRow = table.Rows.InsertAfter(index);
+								for (int k = 0; k < newRow.Cells.Count; k++)
 								{
 									string rtfText = document.GetRtfText(table.Rows[index].Cells[k].ContentRange);
-									document.InsertRtfText(row2.Cells[k].ContentRange.Start, rtfText);
+									document.InsertRtfText(newRow.Cells[k].ContentRange.Start, rtfText);
 								}
 							}
-							flag = true;
+							rowsDuplicated = true;
 						}
 					}
 				}
 				// Each pass replaces only the first remaining occurrence, so the tax rows are
 				// filled from top to bottom in the order of the applicable taxes.
-				foreach (Tax appplicableTradeTax in desc.GetApplicableTradeTaxes())
+				foreach (Tax applicableTax in desc.GetApplicableTradeTaxes())
 				{
 					// Reverse-charge taxes (category AE) print a label instead of a percentage.
 					// Placeholder texts other than the three tax fields become empty.
-					string text2 = ((!(item.Text == "{USt%}")) ? ((!(item.Text == "{Basisbetrag}")) ? ((!(item.Text == "{Steuerbetrag}")) ? "" : appplicableTradeTax.TaxAmount.ToString("N2")) : appplicableTradeTax.BasisAmount.ToString("N2")) : ((appplicableTradeTax.CategoryCode != TaxCategoryCodes.AE) ? $"{appplicableTradeTax.Percent} %" : "Reverse Charge"));
+					string taxText = ((!(item.Text == "{USt%}")) ? ((!(item.Text == "{Basisbetrag}")) ? ((!(item.Text == "{Steuerbetrag}")) ? "" : applicableTax.TaxAmount.ToString("N2")) : applicableTax.BasisAmount.ToString("N2")) : ((applicableTax.CategoryCode != TaxCategoryCodes.AE) ? $"{applicableTax.Percent} %" : "Reverse Charge"));
 					DocumentRange[] array2 = document.FindAll(item.Text, SearchOptions.CaseSensitive);
 					foreach (DocumentRange range in array2.Take(1))
 					{
-						document.ReplaceAll(item.Text, text2.Trim(), SearchOptions.CaseSensitive, range);
+						document.ReplaceAll(item.Text, taxText.Trim(), SearchOptions.CaseSensitive, range);
 					}
 				}
 				continue;
@@ -574,75 +574,75 @@ public class DocumentService
 			}
 			// Plain placeholders are replaced in the body and then in every header and footer kind
 			// of every section. A null value removes the placeholder text.
-			string text3 = ((item.Value == null) ? string.Empty : item.Value.ToString());
-			document.ReplaceAll(item.Text, text3.Trim(), SearchOptions.CaseSensitive);
+			string valueText = ((item.Value == null) ? string.Empty : item.Value.ToString());
+			document.ReplaceAll(item.Text, valueText.Trim(), SearchOptions.CaseSensitive);
 			foreach (Section section in document.Sections)
 			{
 				foreach (HeaderFooterType value in Enum.GetValues(typeof(HeaderFooterType)))
 				{
 					SubDocument subDocument = section.BeginUpdateHeader(value);
-					subDocument.ReplaceAll(item.Text, text3.Trim(), SearchOptions.CaseSensitive);
+					subDocument.ReplaceAll(item.Text, valueText.Trim(), SearchOptions.CaseSensitive);
 					section.EndUpdateHeader(subDocument);
 				}
-				foreach (HeaderFooterType value2 in Enum.GetValues(typeof(HeaderFooterType)))
+				foreach (HeaderFooterType value in Enum.GetValues(typeof(HeaderFooterType)))
 				{
-					SubDocument subDocument2 = section.BeginUpdateFooter(value2);
-					subDocument2.ReplaceAll(item.Text, text3.Trim(), SearchOptions.CaseSensitive);
-					section.EndUpdateFooter(subDocument2);
+					SubDocument subDocument = section.BeginUpdateFooter(value);
+					subDocument.ReplaceAll(item.Text, valueText.Trim(), SearchOptions.CaseSensitive);
+					section.EndUpdateFooter(subDocument);
 				}
 			}
 		}
 	}
 
-	private void ReplaceSub(Document document, List<Placeholder> placeholder, DynamicClass position)
+	private void ReplaceSub(Document document, List<Placeholder> placeholders, DynamicClass position)
 	{
-		foreach (Placeholder place in placeholder)
+		foreach (Placeholder placeholder in placeholders)
 		{
-			if (place.Type == Model.Type.XPosition)
+			if (placeholder.Type == Model.Type.XPosition)
 			{
-				IDatabaseSchema iDatabaseSchema = CobraMain.Container.ResolveType<IDatabaseSchema>();
-				TableInfo tableByName = iDatabaseSchema.GetTableByName(setting.LineTable);
+				IDatabaseSchema schema = CobraMain.Container.ResolveType<IDatabaseSchema>();
+				TableInfo lineTableInfo = schema.GetTableByName(setting.LineTable);
 				// A name made of three dot-separated parts refers to a field of a record linked to
 				// the line, read through the parent field's table by display name.
-				string[] arr = place.Text.Replace("{", "").Replace("}", "").Split('.');
-				if (arr.Count() == 3)
+				string[] parts = placeholder.Text.Replace("{", "").Replace("}", "").Split('.');
+				if (parts.Count() == 3)
 				{
-					FieldInfo fieldInfo = tableByName.FieldCollection.FirstOrDefault((FieldInfo f) => f.LogicalName == place.Feld);
-					object obj = Helper.GetCobraValue(position, fieldInfo?.LogicalName);
-					DynamicClass dynamicClass = obj as DynamicClass;
-					if (dynamicClass != null)
+					FieldInfo fieldInfo = lineTableInfo.FieldCollection.FirstOrDefault((FieldInfo f) => f.LogicalName == placeholder.Feld);
+					object value = Helper.GetCobraValue(position, fieldInfo?.LogicalName);
+					DynamicClass linkedRecord = value as DynamicClass;
+					if (linkedRecord != null)
 					{
-						fieldInfo = fieldInfo.ParentField.Table.FieldCollection.FirstOrDefault((FieldInfo f) => f.DisplayName == arr[2]);
-						obj = Helper.GetCobraValue(dynamicClass, fieldInfo?.LogicalName);
+						fieldInfo = fieldInfo.ParentField.Table.FieldCollection.FirstOrDefault((FieldInfo f) => f.DisplayName == parts[2]);
+						value = Helper.GetCobraValue(linkedRecord, fieldInfo?.LogicalName);
 					}
-					place.Value = Helper.ConvertFormat(fieldInfo, obj);
-					string text = ((place.Value == null) ? string.Empty : place.Value.ToString());
-					document.ReplaceAll(place.Text, text.Trim(), SearchOptions.CaseSensitive);
+					placeholder.Value = Helper.ConvertFormat(fieldInfo, value);
+					string text = ((placeholder.Value == null) ? string.Empty : placeholder.Value.ToString());
+					document.ReplaceAll(placeholder.Text, text.Trim(), SearchOptions.CaseSensitive);
 				}
-				else if (place.Feld != null && place.Feld.StartsWith("IMAGE#"))
+				else if (placeholder.Feld != null && placeholder.Feld.StartsWith("IMAGE#"))
 				{
 					// An image placeholder on a line takes the line record's image. Without one,
 					// the value already on the placeholder is passed on.
 					ImageItem image = position.GetImage(null);
 					if (image != null)
 					{
-						place.Value = image.IMAGEDATA;
+						placeholder.Value = image.IMAGEDATA;
 					}
-					AddImage(document, place.Text, place.Feld, place.Value);
+					AddImage(document, placeholder.Text, placeholder.Feld, placeholder.Value);
 				}
 				else
 				{
-					FieldInfo fieldInfo2 = tableByName.FieldCollection.FirstOrDefault((FieldInfo f) => f.LogicalName == place.Feld);
-					object cobraValue = Helper.GetCobraValue(position, fieldInfo2?.LogicalName);
-					place.Value = Helper.ConvertFormat(fieldInfo2, cobraValue);
-					string text2 = ((place.Value == null) ? string.Empty : place.Value.ToString());
-					document.ReplaceAll(place.Text, text2.Trim(), SearchOptions.CaseSensitive);
+					FieldInfo fieldInfo = lineTableInfo.FieldCollection.FirstOrDefault((FieldInfo f) => f.LogicalName == placeholder.Feld);
+					object cobraValue = Helper.GetCobraValue(position, fieldInfo?.LogicalName);
+					placeholder.Value = Helper.ConvertFormat(fieldInfo, cobraValue);
+					string text = ((placeholder.Value == null) ? string.Empty : placeholder.Value.ToString());
+					document.ReplaceAll(placeholder.Text, text.Trim(), SearchOptions.CaseSensitive);
 				}
 			}
 			else
 			{
-				string text3 = ((place.Value == null) ? string.Empty : place.Value.ToString());
-				document.ReplaceAll(place.Text, text3.Trim(), SearchOptions.CaseSensitive);
+				string text = ((placeholder.Value == null) ? string.Empty : placeholder.Value.ToString());
+				document.ReplaceAll(placeholder.Text, text.Trim(), SearchOptions.CaseSensitive);
 			}
 		}
 	}
@@ -704,8 +704,8 @@ public class DocumentService
 				// non-zero amount; otherwise the placeholder keeps a null value and prints empty.
 				if (line.GetSpecifiedTradeAllowances().Sum((TradeAllowance s) => s.ActualAmount) != 0m)
 				{
-					decimal? num3 = line.GetSpecifiedTradeAllowances().Sum((TradeAllowance s) => s.ChargePercentage);
-					placeholder.Value = (num3 > 0m) ? num3?.ToString("G") + " %" : "";
+					decimal? percentSum = line.GetSpecifiedTradeAllowances().Sum((TradeAllowance s) => s.ChargePercentage);
+					placeholder.Value = (percentSum > 0m) ? percentSum?.ToString("G") + " %" : "";
 				}
 				break;
 			case "{Rabatt}":
